@@ -1,0 +1,6 @@
+namespace Constants.DataAccess
+{
+    public static class AcessoADados
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Constants.Enumeracoes
+{
+    public enum FormasDeLancamentoDeRebates
+    {
+        Desconto,
+        Faturamento
+    }
+}

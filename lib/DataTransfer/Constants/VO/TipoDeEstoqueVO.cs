@@ -1,0 +1,7 @@
+namespace Constants.VO
+{
+    public static class TipoDeEstoqueVO
+    {
+        public const string Combustivel = "Combustível";
+    }
+}

@@ -1,0 +1,7 @@
+namespace DataTransfer.DTO
+{
+    public class BalancaDTO
+    {
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DataTransfer.DTO
+{
+    public class CulturaDTO
+    {
+        public int Id { get; set; }
+        public string Nome { get; set; }
+        public bool Ativo { get; set; }
+    }
+}

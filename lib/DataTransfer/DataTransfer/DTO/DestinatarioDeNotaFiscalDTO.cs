@@ -1,0 +1,8 @@
+namespace DataTransfer.DTO
+{
+    public class DestinatarioDeNotaFiscalDTO
+    {
+        public string CnpjCpf { get; set; }
+        public string InscricaoEstadual { get; set; }
+    }
+}

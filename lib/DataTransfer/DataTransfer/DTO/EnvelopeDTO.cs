@@ -1,0 +1,7 @@
+namespace DataTransfer.DTO
+{
+    public class EnvelopeDTO
+    {
+        public byte[] DadosAsByteArray { get; set; }
+    }
+}

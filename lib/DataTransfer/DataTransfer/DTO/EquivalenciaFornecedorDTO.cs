@@ -1,0 +1,8 @@
+namespace DataTransfer.DTO
+{
+    public class EquivalenciaFornecedorDTO
+    {
+        public string Valor { get; set; }
+        public int IdEquivalente { get; set; }
+    }
+}

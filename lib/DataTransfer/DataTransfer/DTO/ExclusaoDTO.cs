@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace DataTransfer.DTO
+{
+    public class ExclusaoDTO
+    {
+        public List<int> Ids { get; set; }
+        public JustificativaDTO Justificativa { get; set; }
+    }
+}

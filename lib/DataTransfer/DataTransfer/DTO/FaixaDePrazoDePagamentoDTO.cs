@@ -1,0 +1,7 @@
+namespace DataTransfer.DTO
+{
+    public class FaixaDePrazoDePagamentoDTO
+    {
+        public decimal ValorLimite { get; set; }
+    }
+}

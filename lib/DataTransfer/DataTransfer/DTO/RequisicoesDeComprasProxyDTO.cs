@@ -1,0 +1,9 @@
+namespace DataTransfer.DTO
+{
+    public class RequisicoesDeComprasProxyDTO
+    {
+        public class RequisicaoDTO
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace DataTransfer.DTO
+{
+    public class ResumosNFeDTO
+    {
+        public List<ResumoNFeDTO> Resumos { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace DataTransfer.DTO
+{
+    public class ValorDeMoedaDTO
+    {
+        public DateTime Data { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DataTransfer.Proxy
+{
+    public class ItemDeImobilizadoProxy
+    {
+        public int Id { get; set; }
+        public int? IdItemPrincipal { get; set; }
+        public string Descricao { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace DataTransfer.Proxy
+{
+    public class PrevisaoDeContaAPagarProxy
+    {
+        public int Id { get; set; }
+        public string FormaDeBaixa { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Domain.entity
+{
+    public class ContaAPagar
+    {
+        public int Id { get; set; }
+        public decimal ValorPrincipal { get; set; }
+        public DateTime DataVencimento { get; set; }
+        public decimal ValorPago { get; set; }
+    }
+}

@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using Domain.selectable;
+using Infra.Type;
+
+namespace Domain.service
+{
+    public class FilterManager<T>
+    {
+        private List<T> dados = new List<T>();
+        private readonly Dictionary<string, SelectableList> opcoes = new Dictionary<string, SelectableList>();
+
+        public FilterManager()
+        {
+        }
+
+        public FilterManager(IEnumerable<T> dados)
+        {
+            ReplaceOriginalData(dados);
+        }
+
+        public ExtendedBindingList<T> FilteredData { get; } = new ExtendedBindingList<T>();
+
+        public SelectableList GetOptions(string nomeDaPropriedade)
+        {
+            if (!opcoes.TryGetValue(nomeDaPropriedade, out var lista))
+            {
+                lista = new SelectableList();
+                preencheOpcoes(lista, propriedade(nomeDaPropriedade));
+                opcoes[nomeDaPropriedade] = lista;
+            }
+            return lista;
+        }
+
+        public void ApplyFilters()
+        {
+            var filtros = opcoes.Select(o => new { Propriedade = propriedade(o.Key), Selecionados = new HashSet<string>(o.Value.Where(i => i.IsSelected).Select(i => i.Caption ?? string.Empty)) }).ToList();
+            FilteredData.Replace(dados.Where(item => filtros.All(f => f.Selecionados.Contains(texto(f.Propriedade, item)))).ToList());
+        }
+
+        public bool IsFiltered(string nomeDaPropriedade)
+        {
+            return opcoes.TryGetValue(nomeDaPropriedade, out var lista) && lista.Any(i => !i.IsSelected);
+        }
+
+        public void ReplaceOriginalData(IEnumerable<T> dados)
+        {
+            this.dados = dados.ToList();
+            foreach (var opcao in opcoes)
+                preencheOpcoes(opcao.Value, propriedade(opcao.Key));
+            ApplyFilters();
+        }
+
+        private void preencheOpcoes(SelectableList lista, PropertyDescriptor propriedade)
+        {
+            var naoSelecionados = new HashSet<string>(lista.Where(i => !i.IsSelected).Select(i => i.Caption ?? string.Empty));
+            var captions = dados.Select(item => propriedade.GetValue(item)).OrderBy(v => v, Comparer<object>.Create(compara)).Select(v => v?.ToString() ?? string.Empty).Distinct().ToList();
+            lista.Clear();
+            lista.AddRange(captions.Select((c, i) => new SelectableItem { Id = i, Caption = c, IsSelected = !naoSelecionados.Contains(c) }));
+        }
+
+        private static PropertyDescriptor propriedade(string nomeDaPropriedade)
+        {
+            return TypeDescriptor.GetProperties(typeof(T)).Find(nomeDaPropriedade, false) ?? throw new ArgumentException($"Propriedade {nomeDaPropriedade} não encontrada!");
+        }
+
+        private static string texto(PropertyDescriptor propriedade, T item)
+        {
+            return propriedade.GetValue(item)?.ToString() ?? string.Empty;
+        }
+
+        private static int compara(object a, object b)
+        {
+            if (a == null) return b == null ? 0 : -1;
+            if (b == null) return 1;
+            if (a is string textoA && b is string textoB) return string.Compare(textoA, textoB, StringComparison.CurrentCultureIgnoreCase);
+            if (a is IComparable comparavel && a.GetType() == b.GetType()) return comparavel.CompareTo(b);
+            return string.Compare(a.ToString(), b.ToString(), StringComparison.CurrentCultureIgnoreCase);
+        }
+    }
+}

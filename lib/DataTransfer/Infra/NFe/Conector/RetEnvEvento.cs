@@ -1,0 +1,7 @@
+namespace Infra.NFe.Conector
+{
+    public class RetEnvEvento
+    {
+        public RetEvento Evento { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Infra.NFe.Conector
+{
+    public class RetEvento
+    {
+        public InfRetEvento InfEvento { get; set; }
+    }
+}

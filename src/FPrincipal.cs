@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Forms;
+
+namespace ValnoVia
+{
+    // The main window: an MDI parent whose menu opens each top-level screen of the module.
+    public class FPrincipal : Form
+    {
+        private readonly MenuStrip menu = new MenuStrip();
+        private readonly ToolStripMenuItem mnuCompras = new ToolStripMenuItem("Compras");
+        private readonly ToolStripMenuItem mnuJanelas = new ToolStripMenuItem("Janelas");
+
+        public FPrincipal()
+        {
+            Text = "ValnoVia - Compras";
+            IsMdiContainer = true;
+            WindowState = FormWindowState.Maximized;
+            menu.Items.AddRange(new ToolStripItem[] { mnuCompras, mnuJanelas });
+            menu.MdiWindowListItem = mnuJanelas;
+            MainMenuStrip = menu;
+            Controls.Add(menu);
+        }
+
+        private void AbreTela(Form tela)
+        {
+            tela.MdiParent = this;
+            tela.Show();
+        }
+    }
+}
