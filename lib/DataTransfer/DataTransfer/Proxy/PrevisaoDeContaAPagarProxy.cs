@@ -4,5 +4,6 @@ namespace DataTransfer.Proxy
     {
         public int Id { get; set; }
         public string FormaDeBaixa { get; set; }
+        public decimal ValorPrincipal { get; set; }
     }
 }

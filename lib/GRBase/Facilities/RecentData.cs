@@ -1,0 +1,9 @@
+using DataTransfer.DTO;
+
+namespace Facilities
+{
+    public static class RecentData
+    {
+        public static LancamentoDeContasAPagarDTO LancamentoDeContasAPagar { get; set; }
+    }
+}

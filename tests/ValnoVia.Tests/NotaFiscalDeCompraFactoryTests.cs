@@ -1,0 +1,81 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using DataTransfer.DTO;
+using Facilities.classes;
+using Infra.NFe;
+using ValnoVia.Factory;
+using Xunit;
+
+namespace ValnoVia.Tests
+{
+    public class NotaFiscalDeCompraFactoryTests
+    {
+        private static NotaFiscalDeCompraDTO cria(string arquivo)
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            Login.Entra();
+            var nfe = new NFeDeserializer().Deserialize(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dados", arquivo));
+            return new NotaFiscalDeCompraFactory().Cria(nfe,
+                new EmpresaDTO { Id = 1, Nome = "Fazenda Modelo", RazaoSocial = "FAZENDA MODELO S.A.", CnpjCpf = "11.444.777/0001-61" },
+                new ClienteFornecedorDTO { Id = 7, Nome = "FORNECEDORA EXEMPLO LTDA", CpfCnpj = "11.222.333/0001-81" },
+                new[] { new AnoAgricolaDTO { Id = 3, AnoFormatado = "2023/2024", DataInicial = new DateTime(2023, 7, 1), DataFinal = new DateTime(2024, 6, 30) } },
+                new InscricaoEstadualDTO { Id = 5, Numero = "222333444555" });
+        }
+
+        [Fact]
+        public void ImportaNFe400ComItensImpostosEAjusteDeDesconto()
+        {
+            var nota = cria("nfe400.xml");
+
+            Assert.Equal(1234, nota.NumeroNotaFiscal);
+            Assert.Equal(new DateTime(2024, 3, 15), nota.DataDeEmissao);
+            Assert.Equal(new DateTime(2024, 4, 15), nota.DataDeVencimento);
+            Assert.Equal("35240311222333000181550010000012341123456781", nota.ChaveDeAcesso);
+            Assert.Equal(3, nota.IdAnoAgricola);
+            Assert.Equal(7, nota.IdFornecedor);
+            Assert.Equal(2, nota.Itens.Count);
+
+            var parafuso = nota.Itens[0];
+            Assert.Equal("UN", parafuso.AbreviaturaDaUnidade);
+            Assert.Equal(10m, parafuso.Quantidade);
+            Assert.Equal(2.5m, parafuso.ValorUnitario);
+            Assert.Equal("00", parafuso.CstIcmsOrigem);
+            Assert.Equal(4.32m, parafuso.ValorIcms);
+            Assert.Equal(1.20m, parafuso.ValorIpi);
+            Assert.Equal("01", parafuso.CstPis);
+            Assert.Equal(25.20m, parafuso.ValorLiquido);
+
+            var oleo = nota.Itens[1];
+            Assert.Equal("1", oleo.OrigemMercadoria);
+            Assert.Equal("20", oleo.CstIcmsOrigem);
+            Assert.Equal(40m, oleo.ValorBcIcms);
+            Assert.Equal(0.65m, oleo.AliquotaPis);
+            Assert.Equal(60m, oleo.ValorBcCofins);
+            Assert.Equal(1.80m, oleo.ValorCofins);
+            Assert.Equal(60m, oleo.ValorLiquido);
+
+            // The items' net total (85.20) exceeds vNF (82.80): the difference becomes the invoice discount.
+            Assert.Equal(2.40m, nota.ValorDoDesconto);
+        }
+
+        [Fact]
+        public void RecusaNotaDeHomologacao()
+        {
+            var erro = Assert.Throws<Exception>(() => cria("nfe400-homologacao.xml"));
+            Assert.Contains("homologação", erro.Message);
+        }
+
+        [Fact]
+        public void ImportaNFe310()
+        {
+            var nota = cria("nfe310.xml");
+
+            Assert.Equal(987, nota.NumeroNotaFiscal);
+            Assert.Single(nota.Itens);
+            Assert.Equal(7.20m, nota.Itens[0].ValorIcmsSt);
+            Assert.Equal(107.20m, nota.Itens[0].ValorLiquido);
+        }
+    }
+}
