@@ -5,6 +5,7 @@ namespace DataTransfer.DTO
     public class ResumoNFeDTO
     {
         public int Id { get; set; }
+        public string Nsu { get; set; }
         public int TipoDeOperacao { get; set; }
         public int SituacaoNFe { get; set; }
         public int CodigoManifestacao { get; set; }

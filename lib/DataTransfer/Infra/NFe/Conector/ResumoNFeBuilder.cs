@@ -79,7 +79,7 @@ namespace Infra.NFe.Conector
             return resumo;
         }
 
-        private static ResumoNFeDTO novo(string cnpj, string nsu) => new ResumoNFeDTO { CnpjCpfDestinatario = cnpj };
+        private static ResumoNFeDTO novo(string cnpj, string nsu) => new ResumoNFeDTO { CnpjCpfDestinatario = cnpj, Nsu = nsu };
 
         private static string texto(XElement pai, string nome) => pai?.Element(ns + nome)?.Value;
 
