@@ -1,0 +1,40 @@
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Facilities.classes
+{
+    public static class DataGridFacilities
+    {
+        // An underscore in a header text marks a line break.
+        public static void WrapColumnHeaders(DataGridView grid)
+        {
+            grid.ColumnHeadersDefaultCellStyle.WrapMode = DataGridViewTriState.True;
+            foreach (DataGridViewColumn coluna in grid.Columns)
+                if (coluna.HeaderText != null)
+                    coluna.HeaderText = coluna.HeaderText.Replace('_', '\n');
+        }
+
+        public static int[] SelectedIndexes(DataGridView grid)
+        {
+            return grid.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index)
+                .Concat(grid.SelectedCells.Cast<DataGridViewCell>().Select(c => c.RowIndex))
+                .Where(i => i >= 0).Distinct().OrderBy(i => i).ToArray();
+        }
+
+        public static void SelectRows(DataGridView grid, int[] indices)
+        {
+            var validos = indices.Where(i => i >= 0 && i < grid.Rows.Count).ToList();
+            var primeiraColuna = grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).FirstOrDefault();
+            if (validos.Count > 0 && primeiraColuna != null)
+                grid.CurrentCell = grid.Rows[validos[0]].Cells[primeiraColuna.Index];
+            grid.ClearSelection();
+            foreach (var indice in validos)
+                grid.Rows[indice].Selected = true;
+        }
+
+        public static int LastRowIndex(this DataGridView grid)
+        {
+            return grid.Rows.Count - 1;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GRBase.Interfaces
+{
+    public interface ISearchable
+    {
+        string TextToSearch { get; set; }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Constants.VO;
+using DataTransfer.DTO;
+using Domain.selectable;
+
+namespace GRBase.generico
+{
+    public class GenericFormModal : Form, IView
+    {
+        public GenericFormModal()
+        {
+            StartPosition = FormStartPosition.CenterParent;
+            ShowInTaskbar = false;
+        }
+
+        public virtual void AtribuiDataSources() { }
+        public virtual void AtribuiDataBindings() { }
+        public virtual void AtribuiPermissoes() { }
+        public virtual void AplicaModoConsulta() { }
+
+        // Read-only, recursively: buttons hidden, text boxes read-only, grids read-only, other inputs disabled; containers stay enabled.
+        public void AplicaModoConsulta(Control container)
+        {
+            foreach (Control controle in container.Controls)
+            {
+                if (controle is Button)
+                    controle.Visible = false;
+                else if (controle is TextBoxBase texto)
+                    texto.ReadOnly = true;
+                else if (controle is DataGridView grid)
+                    grid.ReadOnly = true;
+                else if (controle is UserControl || controle is ListControl || controle is ButtonBase || controle is DateTimePicker || controle is UpDownBase
+                    || controle is LinkLabel || controle is TrackBar || controle is MonthCalendar)
+                    controle.Enabled = false;
+                else
+                    AplicaModoConsulta(controle);
+            }
+        }
+
+        public void showMessage(string mensagem, MessageBoxIcon icone) => ViewPadrao.showMessage(this, mensagem, icone);
+        public void showWaitCursor() => ViewPadrao.showWaitCursor();
+        public void showDefaultCursor() => ViewPadrao.showDefaultCursor();
+        public void showMessage(Exception ex) => ViewPadrao.showMessage(this, ex);
+        public void showMessage(string mensagem) => ViewPadrao.showMessage(this, mensagem, MessageBoxIcon.Warning);
+        public void showInfo(string mensagem) => ViewPadrao.showMessage(this, mensagem, MessageBoxIcon.Information);
+        public bool Confirma(string pergunta) => ViewPadrao.Confirma(this, pergunta);
+        public void Fecha(bool ok) => ViewPadrao.Fecha(this, ok);
+        public SelectableItem SelecionaItem(string titulo, ExtendedSelectableList itens) => ViewPadrao.SelecionaItem(this, titulo, null, itens);
+        public SelectableItem SelecionaItem(string titulo, int? idItemPadrao, ExtendedSelectableList itens, bool b1 = false, bool b2 = false) => ViewPadrao.SelecionaItem(this, titulo, idItemPadrao, itens);
+        public bool SelecionaOpcoesDeAutoFiltro(SelectableList opcoes) => ViewPadrao.SelecionaOpcoesDeAutoFiltro(this, opcoes);
+        public bool EditaPeriodo(PeriodoDTO periodo, int maximoDeDias) => ViewPadrao.EditaPeriodo(this, periodo, maximoDeDias);
+        public bool EditaClassificacaoContabil(bool modoConsulta, ClassificacaoContabilDTO classificacao) => throw ViewPadrao.NaoDisponivel("EditaClassificacaoContabil");
+        public bool EditaClassificacaoContabil(string titulo, bool modoConsulta, ClassificacaoContabilDTO classificacao) => throw ViewPadrao.NaoDisponivel("EditaClassificacaoContabil");
+        public bool EditaClienteFornecedor(ClienteFornecedorDTO fornecedor, bool modoConsulta) => throw ViewPadrao.NaoDisponivel("EditaClienteFornecedor");
+        public bool EditaUnidadeDeMedida(UnidadeDeMedidaDTO unidade) => throw ViewPadrao.NaoDisponivel("EditaUnidadeDeMedida");
+        public UnidadeDeMedidaDTO SelecionaUnidadeDeMedida(List<UnidadeDeMedidaDTO> unidades) => ViewPadrao.SelecionaUnidadeDeMedida(this, unidades);
+        public ContaContabilDTO SelecionaContaContabil(bool b) => throw ViewPadrao.NaoDisponivel("SelecionaContaContabil");
+        public DateTime? AjustaDataDeVencimento(DateTime vencimento) => ViewPadrao.AjustaDataDeVencimento(this, vencimento);
+        public void ApresentaLancamentoContabil(LancamentoContabilDTO lancamento) => ViewPadrao.ApresentaLancamentoContabil(this, lancamento);
+        public void ApresentaHistoricoDeTransacoes(string tabela, int idRegistro, string titulo) => ViewPadrao.ApresentaHistoricoDeTransacoes(this, tabela, idRegistro, titulo);
+        public void ApresentaDocumentoPdf(string caminhoDoPdf) => ViewPadrao.ApresentaDocumentoPdf(caminhoDoPdf);
+        public void ConsultaDocumentosVinculados(string nomeDoArquivo, string origem, int idOrigem) => throw ViewPadrao.NaoDisponivel("ConsultaDocumentosVinculados");
+        public bool EditaArgumentosParaBusca(List<CampoDeBuscaVO> campos, ArgumentosParaBuscaDTO argumentos) => ViewPadrao.EditaArgumentosParaBusca(this, campos, argumentos);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Presentation.Infra.Context
+{
+    public static class Context
+    {
+        public static string NomeDoAplicativo { get; } = "ValnoVia - Compras";
+    }
+}
