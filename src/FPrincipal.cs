@@ -16,6 +16,8 @@ namespace ValnoVia
             IsMdiContainer = true;
             WindowState = FormWindowState.Maximized;
             menu.Items.AddRange(new ToolStripItem[] { mnuCompras, mnuJanelas });
+            mnuCompras.DropDownItems.Add("054 - Fretes de compras", null, (s, e) => AbreTela(new FListaFretesDeCompras()));
+            mnuCompras.DropDownItems.Add("102 - Acompanhamento de ordens de compras", null, (s, e) => AbreTela(new FRelatorioDeItensDeOrdensDeCompra()));
             menu.MdiWindowListItem = mnuJanelas;
             MainMenuStrip = menu;
             Controls.Add(menu);

@@ -1,8 +1,8 @@
 using Domain.service;
 using ExcelUtility;
 using Facilities.classes;
-using IxsaVan.generico;
-using IxsaVan.selecao;
+using GRBase.generico;
+using GRBase.selecao;
 using PdfUtility;
 using System;
 using System.Collections.Generic;

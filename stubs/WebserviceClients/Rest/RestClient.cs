@@ -12,10 +12,17 @@ namespace WebserviceClients.Rest
 {
     public static class RestClient
     {
-        private static readonly Dictionary<string, MethodInfo> rotas = typeof(Banco).Assembly.GetTypes()
+        private static readonly Dictionary<string, MethodInfo> rotas = tipos()
             .SelectMany(t => t.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
             .Where(m => m.GetCustomAttribute<RotaAttribute>() != null)
             .ToDictionary(m => m.GetCustomAttribute<RotaAttribute>().Nome, StringComparer.OrdinalIgnoreCase);
+
+        // Under Mono the WPF stand-ins of this assembly can't be loaded: the routes are read from the other types.
+        private static IEnumerable<Type> tipos()
+        {
+            try { return typeof(Banco).Assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
+        }
 
         public static T Get<T>(string rota, params object[] args)
         {

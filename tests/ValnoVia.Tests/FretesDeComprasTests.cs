@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DataTransfer.DTO;
+using Facilities.classes;
+using Servidor;
+using WebserviceClients.Rest;
+using Xunit;
+
+// The screens' tests share Application.OpenForms and the in-memory store, so the test classes run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ValnoVia.Tests
+{
+    // Screen "054 - Fretes de compras" driven through its own handlers, over the seeded freights (ids 1-4 not authorized, 5 authorized).
+    public class FretesDeComprasTests
+    {
+        public FretesDeComprasTests()
+        {
+            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("pt-BR");
+            Login.Entra();
+        }
+
+        [Theory]
+        [InlineData(0, new[] { 1, 2, 3, 4 }, 109600, 10352.00, 10280.00, 94.45, 1.20)]
+        [InlineData(1, new[] { 5 }, 38400, 4224.00, 4224.00, 110.00, 0)]
+        [InlineData(2, new[] { 1, 2, 3, 4, 5 }, 148000, 14576.00, 14504.00, 98.49, 1.20)]
+        public void ListaOsFretesDaEscolhaComATotalizacao(int escolha, int[] ids, int peso, double bruto, double liquido, double porTonelada, double precoDesconto)
+        {
+            using (var tela = Abre())
+            {
+                var cbListar = Campo<ComboBox>(tela, "cbListar");
+                cbListar.SelectedIndex = escolha;
+                Chama(tela, "cbListar_SelectionChangeCommitted");
+
+                var linhas = Linhas(tela);
+                Assert.Equal(ids, linhas.Take(linhas.Count - 1).Select(l => l.Id).OrderBy(i => i));
+                Assert.Equal("26.531.894/0001-30", linhas.First(l => l.Id == ids[0]).CpfCnpjDaTransportadora);
+                var total = linhas.Last();
+                Assert.Equal(0, total.Id);
+                Assert.Equal(peso, total.PesoLiquido);
+                Assert.Equal((decimal)bruto, total.ValorTotalBruto);
+                Assert.Equal((decimal)liquido, total.ValorTotalLiquido);
+                Assert.Equal((decimal)porTonelada, total.ValorPorTonelada);
+                Assert.Equal((decimal)precoDesconto, total.PrecoDesconto);
+            }
+        }
+
+        [Fact]
+        public void AutorizaECancelaOPagamentoDeDoisFretes()
+        {
+            using (var tela = Abre())
+            {
+                Seleciona(tela, 1, 2);
+                Assert.Equal(new[] { "AutorizacaoDePagamentoDeServicosView" }, Responde(tela, "btAutorizarPagamento_Click", DialogResult.OK));
+
+                var autorizados = Fretes(false, true).Where(f => f.Id == 1 || f.Id == 2).ToList();
+                Assert.Equal(2, autorizados.Count);
+                var idAutorizacao = autorizados[0].IdAutorizacaoDePagamento.Value;
+                Assert.All(autorizados, f => Assert.Equal((idAutorizacao, DateTime.Today), (f.IdAutorizacaoDePagamento.Value, f.DataFechamento.Value)));
+                var conta = Assert.Single(Banco.Conjunto<ContaAPagar>("ContasAPagar"), c => c.IdAutorizacaoDePagamento == idAutorizacao);
+                Assert.Equal((5, 1, 5198.00m, DateTime.Today), (conta.IdFornecedor, conta.IdEmpresa, conta.ValorPrincipal, conta.DataVencimento));
+                Assert.All(Linhas(tela).Where(l => l.Id == 1 || l.Id == 2), l => Assert.Equal(idAutorizacao, l.IdAutorizacaoDePagamento));
+
+                Seleciona(tela, 1, 2);
+                Assert.Equal(new[] { "MessageBoxForm" }, Responde(tela, "btCancelarAutorizacao_Click", DialogResult.Yes));
+
+                Assert.Equal(new[] { 1, 2 }, Fretes(true, false).Select(f => f.Id).Where(id => id <= 2).OrderBy(id => id));
+                Assert.DoesNotContain(Banco.Conjunto<ContaAPagar>("ContasAPagar"), c => c.IdAutorizacaoDePagamento == idAutorizacao);
+                Assert.All(Linhas(tela).Where(l => l.Id == 1 || l.Id == 2), l => Assert.Null(l.IdAutorizacaoDePagamento));
+                var historico = RestClient.Get<List<Transacao>>("AdministracaoAPI/Transacoes/Lista", "CONHECIMENTOS DE TRANSPORTE", 2);
+                Assert.Equal(2, historico.Count(t => t.Descricao.Contains($"autorização {idAutorizacao}") || t.Descricao.Contains($"pagamento {idAutorizacao} ")));
+            }
+        }
+
+        [Fact]
+        public void RecusaAutorizarFretesDeDuasTransportadoras()
+        {
+            using (var tela = Abre())
+            {
+                var autorizacoes = Banco.Conjunto<AutorizacaoDePagamentoDeServicosDTO>("AutorizacoesDePagamentoDeServicos").Count;
+                Seleciona(tela, 1, 3);
+                var textos = new List<string>();
+                Assert.Equal(new[] { "MessageBoxForm" }, Responde(tela, "btAutorizarPagamento_Click", DialogResult.OK, textos));
+                Assert.Contains("Para esta operação selecione apenas fretes da mesma transportadora!", textos);
+                Assert.Equal(autorizacoes, Banco.Conjunto<AutorizacaoDePagamentoDeServicosDTO>("AutorizacoesDePagamentoDeServicos").Count);
+                Assert.Contains(Fretes(true, false), f => f.Id == 1);
+            }
+        }
+
+        private static FListaFretesDeCompras Abre()
+        {
+            var tela = new FListaFretesDeCompras();
+            tela.Show();
+            Application.DoEvents();
+            return tela;
+        }
+
+        private static List<FretesDeComprasDTO.Item> Fretes(bool semPagamentoAutorizado, bool pagamentoAutorizado)
+        {
+            return RestClient.Get<FretesDeComprasDTO>("ComprasAPI/FretesDeCompras", semPagamentoAutorizado, pagamentoAutorizado).Itens;
+        }
+
+        private static List<FretesDeComprasDTO.Item> Linhas(Form tela)
+        {
+            return Campo<DataGridView>(tela, "grid").Rows.Cast<DataGridViewRow>().Select(r => (FretesDeComprasDTO.Item)r.DataBoundItem).ToList();
+        }
+
+        private static void Seleciona(Form tela, params int[] ids)
+        {
+            var grid = Campo<DataGridView>(tela, "grid");
+            grid.ClearSelection();
+            foreach (DataGridViewRow linha in grid.Rows)
+                linha.Selected = ids.Contains(((FretesDeComprasDTO.Item)linha.DataBoundItem).Id);
+        }
+
+        // The base forms offer no test hook for their message boxes, so a timer answers each modal dialog the handler opens
+        // (on this thread), as the user would: the dialog's accept button for OK, else the given result. Returns the dialogs' types.
+        private static List<string> Responde(Form tela, string manipulador, DialogResult resposta, List<string> textos = null)
+        {
+            var respondidos = new List<Form>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var dialogo in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !f.InvokeRequired && !respondidos.Contains(f)).ToList())
+                    {
+                        respondidos.Add(dialogo);
+                        textos?.AddRange(dialogo.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(c => c.FieldType == typeof(string)).Select(c => (string)c.GetValue(dialogo)));
+                        if (resposta == DialogResult.OK && dialogo.AcceptButton is Button aceitar && dialogo.GetType().Name != "MessageBoxForm")
+                            aceitar.PerformClick();
+                        else
+                            dialogo.DialogResult = resposta;
+                    }
+                };
+                timer.Start();
+                Chama(tela, manipulador);
+            }
+            return respondidos.Select(d => d.GetType().Name).ToList();
+        }
+
+        private static T Campo<T>(object objeto, string nome)
+        {
+            return (T)objeto.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(objeto);
+        }
+
+        private static void Chama(object objeto, string metodo)
+        {
+            objeto.GetType().GetMethod(metodo, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(objeto, new object[] { null, EventArgs.Empty });
+        }
+    }
+}

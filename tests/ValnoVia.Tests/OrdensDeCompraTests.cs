@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DataTransfer.DTO;
+using Facilities.Caches;
+using Facilities.classes;
+using GRBase.generico;
+using iTextSharp.text.pdf;
+using ValnoVia.ViewModels;
+using ValnoVia.Views;
+using ValnoVia.Writers;
+using WebserviceClients.Rest;
+using Xunit;
+
+namespace ValnoVia.Tests
+{
+    public class OrdensDeCompraTests
+    {
+        public OrdensDeCompraTests()
+        {
+            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("pt-BR");
+            Login.Entra();
+        }
+
+        // Seed: items 1 (KG, 12 000 of 20 000 received) and 2 (TON, all received) of order 1 (05/10/2026), item 3 (L, all received)
+        // of order 2 (10/11/2026), items 4 (UN) and 5 (L) of order 3 (20/08/2025), nothing received.
+        [Theory]
+        [InlineData(true, false, null, null, new[] { 1, 4, 5 }, 0)]
+        [InlineData(false, true, null, null, new[] { 2, 3 }, 0)]
+        [InlineData(true, true, "01/10/2026", "31/12/2026", new[] { 1, 2, 3 }, 0)]
+        [InlineData(true, true, "01/11/2026", null, new[] { 3 }, 15000)]
+        public void RelatorioFiltraPorSaldoEPeriodo(bool comSaldo, bool totalmenteRecebidas, string inicio, string fim, int[] itensEsperados, int quantidadeTotal)
+        {
+            using (var form = new FRelatorioDeItensDeOrdensDeCompra())
+            {
+                defineFiltros(form, inicio, fim, comSaldo, totalmenteRecebidas);
+                Assert.Empty(fechaDialogos(() => chama(form, "carregaDados")));
+                var linhas = (IList<ItensDeOrdensDeCompraDTO.Item>)campo<DataGridView>(form, "grid").DataSource;
+                var itens = linhas.Where(l => !l.IsTotal).ToList();
+                Assert.Equal(itensEsperados, itens.Select(l => l.IdItemDeOrdem.Value).OrderBy(i => i));
+                var total = linhas.Single(l => l.IsTotal);
+                Assert.Equal(quantidadeTotal, total.QuantidadePedida);
+                Assert.Equal(itens.Sum(l => l.ValorLiquido), total.ValorLiquido);
+                var npk = itens.FirstOrDefault(l => l.IdItemDeOrdem == 1);
+                if (npk != null)
+                {
+                    Assert.Equal(12000m, npk.QuantidadeRecebida);
+                    Assert.Equal(8000m, npk.SaldoAReceber);
+                    Assert.Equal(45600m, npk.ValorDaMercadoriaRecebida);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("10/12/2026", "01/12/2026", "A data inicial não pode ser superior a data final!")]
+        [InlineData("01/01/2025", "02/01/2026", "O período informado não pode ultrapassar 365 dias!")]
+        [InlineData("01/12/2025", "01/12/2026", null)]
+        public void PeriodoInvalidoERecusado(string inicio, string fim, string mensagem)
+        {
+            using (var form = new FRelatorioDeItensDeOrdensDeCompra())
+            {
+                defineFiltros(form, inicio, fim, true, false);
+                var valido = false;
+                var mensagens = fechaDialogos(() => valido = (bool)chama(form, "validaFiltros"));
+                Assert.Equal(mensagem == null, valido);
+                Assert.Equal(mensagem == null ? new string[0] : new[] { mensagem }, mensagens.Select(m => m.Trim()));
+            }
+        }
+
+        [Fact]
+        public void DetalhamentoDeEntregasTotalizaNoSumario()
+        {
+            using (var view = new GenericFormModal())
+            {
+                var viewModel = new DetalhamentoDeEntregasViewModel(view, 2, "Calcário dolomítico");
+                Assert.Equal(3, viewModel.Entregas.Count);
+                Assert.Equal("45871", viewModel.Entregas[0].NumeroESerieDaNotaFiscal);
+                Assert.Equal("Depósito de insumos - Matriz", viewModel.Entregas[0].NomeDoLocalDeArmazenagem);
+                var sumario = Assert.IsType<DetalhamentoDeEntregasViewModel.Sumario>(viewModel.Entregas.Last());
+                Assert.Equal(50m, sumario.Quantidade);
+                Assert.Equal(9000m, sumario.Valor);
+                Assert.Equal(9000m, sumario.ValorLiquido);
+                Assert.Null(sumario.ValorUnitario);
+            }
+        }
+
+        [Fact]
+        public void ItemDeOrdemCalculaValoresComDescontos()
+        {
+            var ordem = RestClient.Get<OrdemDeCompraDTO>("ComprasAPI/OrdensDeCompras/Ordem", 3);
+            var item = ordem.Itens[1];
+            using (var view = new ItemDeOrdemDeCompraView(ordem, item, false))
+            {
+                var viewModel = new ItemDeOrdemDeCompraViewModel(view, ordem, item, false);
+                viewModel.Quantidade = 3;
+                viewModel.PrecoUnitario = 33.3333m;
+                viewModel.Desconto = 2.01m;
+                Assert.Equal(100.00m, viewModel.ValorBruto);
+                // Its share of the order's discount (87,99) also comes off.
+                Assert.Equal(10.00m, viewModel.ValorDaCompra);
+                Assert.Equal(3.3333m, viewModel.ValorUnitarioMedio);
+                viewModel.ValorBruto = 120m;
+                Assert.Equal(40m, viewModel.PrecoUnitario);
+                Assert.Equal(30.00m, item.ValorDaCompra);
+            }
+        }
+
+        [Fact]
+        public void PdfDaOrdemTrazNumeroEItens()
+        {
+            var ordem = RestClient.Get<OrdemDeCompraDTO>("ComprasAPI/OrdensDeCompras/Ordem", 1);
+            var moeda = RestClient.Get<MoedaDTO>("ComprasAPI/OrdensDeCompras/Moeda", 1);
+            var pdf = OrdemDeCompraPdfWriter.Write(ordem, moeda, Cache.EmpresaCache.Consulta(ordem.Empresa.Id)).ToArray();
+            var leitor = new PdfReader(pdf);
+            var conteudo = string.Concat(Enumerable.Range(1, leitor.NumberOfPages).Select(p => Encoding.GetEncoding(28591).GetString(leitor.GetPageContent(p))));
+            Assert.Contains("(Ordem de Compra 1)", conteudo);
+            Assert.Contains("Fertilizante NPK 04-14-08", conteudo);
+            Assert.Contains("Calcário dolomítico", conteudo);
+            Assert.Contains("(85.000,00)", conteudo);
+        }
+
+        private static void defineFiltros(FRelatorioDeItensDeOrdensDeCompra form, string inicio, string fim, bool comSaldo, bool totalmenteRecebidas)
+        {
+            defineData(campo<DateTimePicker>(form, "tbDataInicial"), inicio);
+            defineData(campo<DateTimePicker>(form, "tbDataFinal"), fim);
+            campo<CheckBox>(form, "chkComSaldo").Checked = comSaldo;
+            campo<CheckBox>(form, "chkSemSaldo").Checked = totalmenteRecebidas;
+        }
+
+        private static void defineData(DateTimePicker data, string valor)
+        {
+            if (valor != null) data.Value = DateTime.Parse(valor);
+            data.Checked = valor != null;
+        }
+
+        private static T campo<T>(object alvo, string nome) => (T)alvo.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(alvo);
+
+        private static object chama(object alvo, string nome) => alvo.GetType().GetMethod(nome, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(alvo, null);
+
+        // Closes every form that opens while acao runs (message boxes included) and returns their texts, so no dialog blocks the test.
+        private static List<string> fechaDialogos(Action acao)
+        {
+            var textos = new List<string>();
+            var abertos = Application.OpenForms.Cast<Form>().ToList();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var dialogo in Application.OpenForms.Cast<Form>().Except(abertos).ToList())
+                    {
+                        textos.Add(textoDe(dialogo));
+                        dialogo.Close();
+                    }
+                };
+                timer.Start();
+                acao();
+            }
+            return textos;
+        }
+
+        private static string textoDe(Form dialogo)
+        {
+            var campos = dialogo.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string));
+            return campos.Select(f => (string)f.GetValue(dialogo)).FirstOrDefault(t => !string.IsNullOrEmpty(t) && t != dialogo.Text) ?? dialogo.Text;
+        }
+    }
+}
