@@ -14,6 +14,7 @@ namespace ValnoVia
         {
             Text = "ValnoVia - Compras";
             IsMdiContainer = true;
+            Size = new System.Drawing.Size(1280, 800);
             WindowState = FormWindowState.Maximized;
             menu.Items.AddRange(new ToolStripItem[] { mnuCompras, mnuJanelas });
             mnuCompras.DropDownItems.Add("054 - Fretes de compras", null, (s, e) => AbreTela(new FListaFretesDeCompras()));
