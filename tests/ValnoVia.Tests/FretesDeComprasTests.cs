@@ -1,18 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using DataTransfer.DTO;
-using Facilities.classes;
 using Servidor;
 using WebserviceClients.Rest;
 using Xunit;
-
-// The screens' tests share Application.OpenForms and the in-memory store, so the test classes run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ValnoVia.Tests
 {
@@ -21,8 +14,7 @@ namespace ValnoVia.Tests
     {
         public FretesDeComprasTests()
         {
-            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("pt-BR");
-            Login.Entra();
+            Telas.AbreSessao();
         }
 
         [Theory]
@@ -33,9 +25,8 @@ namespace ValnoVia.Tests
         {
             using (var tela = Abre())
             {
-                var cbListar = Campo<ComboBox>(tela, "cbListar");
-                cbListar.SelectedIndex = escolha;
-                Chama(tela, "cbListar_SelectionChangeCommitted");
+                Telas.Campo<ComboBox>(tela, "cbListar").SelectedIndex = escolha;
+                Telas.Clica(tela, "cbListar_SelectionChangeCommitted");
 
                 var linhas = Linhas(tela);
                 Assert.Equal(ids, linhas.Take(linhas.Count - 1).Select(l => l.Id).OrderBy(i => i));
@@ -56,7 +47,7 @@ namespace ValnoVia.Tests
             using (var tela = Abre())
             {
                 Seleciona(tela, 1, 2);
-                Assert.Equal(new[] { "AutorizacaoDePagamentoDeServicosView" }, Responde(tela, "btAutorizarPagamento_Click", DialogResult.OK));
+                Assert.Equal(new[] { "AutorizacaoDePagamentoDeServicosView" }, Telas.Responde(() => Telas.Clica(tela, "btAutorizarPagamento_Click")).Select(d => d.Tipo));
 
                 var autorizados = Fretes(false, true).Where(f => f.Id == 1 || f.Id == 2).ToList();
                 Assert.Equal(2, autorizados.Count);
@@ -67,7 +58,7 @@ namespace ValnoVia.Tests
                 Assert.All(Linhas(tela).Where(l => l.Id == 1 || l.Id == 2), l => Assert.Equal(idAutorizacao, l.IdAutorizacaoDePagamento));
 
                 Seleciona(tela, 1, 2);
-                Assert.Equal(new[] { "MessageBoxForm" }, Responde(tela, "btCancelarAutorizacao_Click", DialogResult.Yes));
+                Assert.Equal(new[] { "MessageBoxForm" }, Telas.Responde(() => Telas.Clica(tela, "btCancelarAutorizacao_Click"), DialogResult.Yes).Select(d => d.Tipo));
 
                 Assert.Equal(new[] { 1, 2 }, Fretes(true, false).Select(f => f.Id).Where(id => id <= 2).OrderBy(id => id));
                 Assert.DoesNotContain(Banco.Conjunto<ContaAPagar>("ContasAPagar"), c => c.IdAutorizacaoDePagamento == idAutorizacao);
@@ -84,9 +75,8 @@ namespace ValnoVia.Tests
             {
                 var autorizacoes = Banco.Conjunto<AutorizacaoDePagamentoDeServicosDTO>("AutorizacoesDePagamentoDeServicos").Count;
                 Seleciona(tela, 1, 3);
-                var textos = new List<string>();
-                Assert.Equal(new[] { "MessageBoxForm" }, Responde(tela, "btAutorizarPagamento_Click", DialogResult.OK, textos));
-                Assert.Contains("Para esta operação selecione apenas fretes da mesma transportadora!", textos);
+                var dialogo = Assert.Single(Telas.Responde(() => Telas.Clica(tela, "btAutorizarPagamento_Click")));
+                Assert.Equal(("MessageBoxForm", "Para esta operação selecione apenas fretes da mesma transportadora!"), dialogo);
                 Assert.Equal(autorizacoes, Banco.Conjunto<AutorizacaoDePagamentoDeServicosDTO>("AutorizacoesDePagamentoDeServicos").Count);
                 Assert.Contains(Fretes(true, false), f => f.Id == 1);
             }
@@ -107,50 +97,15 @@ namespace ValnoVia.Tests
 
         private static List<FretesDeComprasDTO.Item> Linhas(Form tela)
         {
-            return Campo<DataGridView>(tela, "grid").Rows.Cast<DataGridViewRow>().Select(r => (FretesDeComprasDTO.Item)r.DataBoundItem).ToList();
+            return Telas.Campo<DataGridView>(tela, "grid").Rows.Cast<DataGridViewRow>().Select(r => (FretesDeComprasDTO.Item)r.DataBoundItem).ToList();
         }
 
         private static void Seleciona(Form tela, params int[] ids)
         {
-            var grid = Campo<DataGridView>(tela, "grid");
+            var grid = Telas.Campo<DataGridView>(tela, "grid");
             grid.ClearSelection();
             foreach (DataGridViewRow linha in grid.Rows)
                 linha.Selected = ids.Contains(((FretesDeComprasDTO.Item)linha.DataBoundItem).Id);
-        }
-
-        // The base forms offer no test hook for their message boxes, so a timer answers each modal dialog the handler opens
-        // (on this thread), as the user would: the dialog's accept button for OK, else the given result. Returns the dialogs' types.
-        private static List<string> Responde(Form tela, string manipulador, DialogResult resposta, List<string> textos = null)
-        {
-            var respondidos = new List<Form>();
-            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var dialogo in Application.OpenForms.Cast<Form>().Where(f => f.Modal && !f.InvokeRequired && !respondidos.Contains(f)).ToList())
-                    {
-                        respondidos.Add(dialogo);
-                        textos?.AddRange(dialogo.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(c => c.FieldType == typeof(string)).Select(c => (string)c.GetValue(dialogo)));
-                        if (resposta == DialogResult.OK && dialogo.AcceptButton is Button aceitar && dialogo.GetType().Name != "MessageBoxForm")
-                            aceitar.PerformClick();
-                        else
-                            dialogo.DialogResult = resposta;
-                    }
-                };
-                timer.Start();
-                Chama(tela, manipulador);
-            }
-            return respondidos.Select(d => d.GetType().Name).ToList();
-        }
-
-        private static T Campo<T>(object objeto, string nome)
-        {
-            return (T)objeto.GetType().GetField(nome, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(objeto);
-        }
-
-        private static void Chama(object objeto, string metodo)
-        {
-            objeto.GetType().GetMethod(metodo, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(objeto, new object[] { null, EventArgs.Empty });
         }
     }
 }

@@ -1,9 +1,6 @@
 using System;
-using System.Globalization;
 using System.IO;
-using System.Threading;
 using DataTransfer.DTO;
-using Facilities.classes;
 using Infra.NFe;
 using ValnoVia.Factory;
 using Xunit;
@@ -14,8 +11,7 @@ namespace ValnoVia.Tests
     {
         private static NotaFiscalDeCompraDTO cria(string arquivo)
         {
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
-            Login.Entra();
+            Telas.AbreSessao();
             var nfe = new NFeDeserializer().Deserialize(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dados", arquivo));
             return new NotaFiscalDeCompraFactory().Cria(nfe,
                 new EmpresaDTO { Id = 1, Nome = "Fazenda Modelo", RazaoSocial = "FAZENDA MODELO S.A.", CnpjCpf = "11.444.777/0001-61" },

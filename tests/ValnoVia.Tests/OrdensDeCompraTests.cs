@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using DataTransfer.DTO;
 using Facilities.Caches;
-using Facilities.classes;
 using GRBase.generico;
 using iTextSharp.text.pdf;
 using ValnoVia.ViewModels;
@@ -23,8 +19,7 @@ namespace ValnoVia.Tests
     {
         public OrdensDeCompraTests()
         {
-            Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("pt-BR");
-            Login.Entra();
+            Telas.AbreSessao();
         }
 
         // Seed: items 1 (KG, 12 000 of 20 000 received) and 2 (TON, all received) of order 1 (05/10/2026), item 3 (L, all received)
@@ -39,8 +34,8 @@ namespace ValnoVia.Tests
             using (var form = new FRelatorioDeItensDeOrdensDeCompra())
             {
                 defineFiltros(form, inicio, fim, comSaldo, totalmenteRecebidas);
-                Assert.Empty(fechaDialogos(() => chama(form, "carregaDados")));
-                var linhas = (IList<ItensDeOrdensDeCompraDTO.Item>)campo<DataGridView>(form, "grid").DataSource;
+                Assert.Empty(Telas.Responde(() => Telas.Chama(form, "carregaDados")));
+                var linhas = (IList<ItensDeOrdensDeCompraDTO.Item>)Telas.Campo<DataGridView>(form, "grid").DataSource;
                 var itens = linhas.Where(l => !l.IsTotal).ToList();
                 Assert.Equal(itensEsperados, itens.Select(l => l.IdItemDeOrdem.Value).OrderBy(i => i));
                 var total = linhas.Single(l => l.IsTotal);
@@ -66,7 +61,7 @@ namespace ValnoVia.Tests
             {
                 defineFiltros(form, inicio, fim, true, false);
                 var valido = false;
-                var mensagens = fechaDialogos(() => valido = (bool)chama(form, "validaFiltros"));
+                var mensagens = Telas.Responde(() => valido = (bool)Telas.Chama(form, "validaFiltros")).Select(d => d.Texto);
                 Assert.Equal(mensagem == null, valido);
                 Assert.Equal(mensagem == null ? new string[0] : new[] { mensagem }, mensagens.Select(m => m.Trim()));
             }
@@ -126,47 +121,16 @@ namespace ValnoVia.Tests
 
         private static void defineFiltros(FRelatorioDeItensDeOrdensDeCompra form, string inicio, string fim, bool comSaldo, bool totalmenteRecebidas)
         {
-            defineData(campo<DateTimePicker>(form, "tbDataInicial"), inicio);
-            defineData(campo<DateTimePicker>(form, "tbDataFinal"), fim);
-            campo<CheckBox>(form, "chkComSaldo").Checked = comSaldo;
-            campo<CheckBox>(form, "chkSemSaldo").Checked = totalmenteRecebidas;
+            defineData(Telas.Campo<DateTimePicker>(form, "tbDataInicial"), inicio);
+            defineData(Telas.Campo<DateTimePicker>(form, "tbDataFinal"), fim);
+            Telas.Campo<CheckBox>(form, "chkComSaldo").Checked = comSaldo;
+            Telas.Campo<CheckBox>(form, "chkSemSaldo").Checked = totalmenteRecebidas;
         }
 
         private static void defineData(DateTimePicker data, string valor)
         {
             if (valor != null) data.Value = DateTime.Parse(valor);
             data.Checked = valor != null;
-        }
-
-        private static T campo<T>(object alvo, string nome) => (T)alvo.GetType().GetField(nome, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(alvo);
-
-        private static object chama(object alvo, string nome) => alvo.GetType().GetMethod(nome, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(alvo, null);
-
-        // Closes every form that opens while acao runs (message boxes included) and returns their texts, so no dialog blocks the test.
-        private static List<string> fechaDialogos(Action acao)
-        {
-            var textos = new List<string>();
-            var abertos = Application.OpenForms.Cast<Form>().ToList();
-            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    foreach (var dialogo in Application.OpenForms.Cast<Form>().Except(abertos).ToList())
-                    {
-                        textos.Add(textoDe(dialogo));
-                        dialogo.Close();
-                    }
-                };
-                timer.Start();
-                acao();
-            }
-            return textos;
-        }
-
-        private static string textoDe(Form dialogo)
-        {
-            var campos = dialogo.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string));
-            return campos.Select(f => (string)f.GetValue(dialogo)).FirstOrDefault(t => !string.IsNullOrEmpty(t) && t != dialogo.Text) ?? dialogo.Text;
         }
     }
 }
