@@ -1,5 +1,5 @@
-using IxsaVan.generico;
-using IxsaVan.viewModel;
+using GRBase.generico;
+using GRBase.viewModel;
 using System;
 
 namespace ValnoVia.ViewModels

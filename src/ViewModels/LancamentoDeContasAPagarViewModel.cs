@@ -5,7 +5,7 @@ using Domain.entity;
 using Domain.selectable;
 using Domain.type;
 using Facilities;
-using Facilities.Caches.Cache;
+using static Facilities.Caches.Cache; using Cache = Facilities.Caches.Cache;
 using Facilities.classes;
 using GRBase.viewModel;
 using ValnoVia.Interfaces;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DataTransfer.DTO;
 using ExcelUtility;
-using ExcelUtility.ExcelDataCell;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
 using Presentation.Infra.Context;

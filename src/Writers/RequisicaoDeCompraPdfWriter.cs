@@ -267,7 +267,7 @@ namespace ValnoVia.Writers
 
             var ms = new MemoryStream(byteArrayIn);
             var logoTipoImagem = System.Drawing.Image.FromStream(ms);
-            return Image.GetInstance(logoTipoImagem, System.Drawing.Imaging.ImageFormat.Bmp);
+            return Image.GetInstance(byteArrayIn);
         }
     }
 }

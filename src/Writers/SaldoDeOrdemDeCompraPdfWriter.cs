@@ -1,7 +1,6 @@
 using System.IO;
 
 using DataTransfer.DTO;
-using DataTransfer.Cache;
 
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -10,7 +9,7 @@ using Constants.DataAccess;
 
 using PdfUtility;
 
-using Facilities.Caches.Cache;
+using static Facilities.Caches.Cache;
 
 using Infra.TypeExtension;
 using Presentation.Infra.Context;
@@ -217,9 +216,8 @@ namespace ValnoVia.Writers
 
         private static Image GetImageFromArray(byte[] byteArrayIn)
         {
-            // The bytes are decoded through System.Drawing and passed to iTextSharp as BMP, so any
-            // format System.Drawing can read is accepted.
-            Image returnImage = Image.GetInstance(System.Drawing.Image.FromStream(new MemoryStream(byteArrayIn)), System.Drawing.Imaging.ImageFormat.Bmp);
+            // The bytes are handed to iTextSharp as they are, so any format it reads (PNG, JPEG, GIF, BMP) is accepted.
+            Image returnImage = Image.GetInstance(byteArrayIn);
             return returnImage;
         }
     }
