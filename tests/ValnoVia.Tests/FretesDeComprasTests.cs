@@ -42,6 +42,26 @@ namespace ValnoVia.Tests
         }
 
         [Fact]
+        public void FiltraPelaTransportadoraERecalculaOsTotais()
+        {
+            using (var tela = Abre())
+            {
+                Telas.Campo<ComboBox>(tela, "cbListar").SelectedIndex = 2;
+                Telas.Clica(tela, "cbListar_SelectionChangeCommitted");
+                var outra = Linhas(tela).First(l => l.IdTransportadora != 5).NomeDaTransportadora;
+                var filtro = Telas.Campo<ToolStripDropDownButton>(tela, "btFiltrar").DropDownItems.Cast<ToolStripItem>().Single(i => (string)i.Tag == "NomeDaTransportadora");
+
+                Telas.Responde(() => Telas.Chama(tela, "btFiltrar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(filtro)),
+                    preenche: dialogo => Desmarca(dialogo, outra));
+
+                var linhas = Linhas(tela);
+                var fretes = Fretes(true, true).Where(f => f.IdTransportadora == 5).ToList();
+                Assert.Equal(fretes.Select(f => f.Id).OrderBy(i => i), linhas.Take(linhas.Count - 1).Select(l => l.Id).OrderBy(i => i));
+                Assert.Equal(fretes.Sum(f => f.ValorTotalLiquido), linhas.Last().ValorTotalLiquido);
+            }
+        }
+
+        [Fact]
         public void AutorizaECancelaOPagamentoDeDoisFretes()
         {
             using (var tela = Abre())
@@ -98,6 +118,12 @@ namespace ValnoVia.Tests
         private static List<FretesDeComprasDTO.Item> Linhas(Form tela)
         {
             return Telas.Campo<DataGridView>(tela, "grid").Rows.Cast<DataGridViewRow>().Select(r => (FretesDeComprasDTO.Item)r.DataBoundItem).ToList();
+        }
+
+        private static void Desmarca(Form dialogo, string opcao)
+        {
+            var lista = dialogo.Controls.OfType<CheckedListBox>().Single();
+            lista.SetItemChecked(lista.Items.IndexOf(opcao), false);
         }
 
         private static void Seleciona(Form tela, params int[] ids)

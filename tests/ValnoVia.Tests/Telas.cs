@@ -38,8 +38,9 @@ namespace ValnoVia.Tests
         }
 
         // The base forms show their messages in modal dialogs: a timer answers each dialog that opens on this thread
-        // while acao runs, as the user would (its accept button for OK, else the given answer), and records its type and text.
-        public static List<(string Tipo, string Texto)> Responde(Action acao, DialogResult resposta = DialogResult.OK)
+        // while acao runs, as the user would (filled in by preenche, then its accept button for OK, else the given answer),
+        // and records its type and text.
+        public static List<(string Tipo, string Texto)> Responde(Action acao, DialogResult resposta = DialogResult.OK, Action<Form> preenche = null)
         {
             var dialogos = new List<(string Tipo, string Texto)>();
             var abertos = Application.OpenForms.Cast<Form>().ToList();
@@ -51,6 +52,7 @@ namespace ValnoVia.Tests
                     {
                         abertos.Add(dialogo);
                         dialogos.Add((dialogo.GetType().Name, textoDe(dialogo)));
+                        preenche?.Invoke(dialogo);
                         if (resposta == DialogResult.OK && dialogo.AcceptButton is Button aceitar && dialogo.GetType().Name != "MessageBoxForm")
                             aceitar.PerformClick();
                         else
