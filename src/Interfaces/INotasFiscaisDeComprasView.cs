@@ -12,7 +12,7 @@ namespace ValnoVia.Interfaces
 	/// </summary>
 	public interface INotasFiscaisDeComprasView : IView
   {
-    bool EditaNota(NotaFiscalDeCompraDTO nota, bool modoConsulta);
+    bool EditaNota(NotaFiscalDeCompraDTO nota, bool modoConsulta = false);
     /// <summary>
     /// isEmbutido marks a transport document embedded in the invoice rather than a standalone one.
     /// </summary>
@@ -23,7 +23,7 @@ namespace ValnoVia.Interfaces
     bool EditaLancamentoEmContaAPagar(List<NotaFiscalDeCompraDTO> notas, LancamentoDeContasAPagarDTO lancamento);
     bool ApresentaContasAPagarParaVinculacao(List<NotaFiscalDeCompraDTO> notas);
     bool ApresentaContasAPagarVinculadas(NotaFiscalDeCompraDTO nota);
-    bool EditaFornecedor(ClienteFornecedorDTO fornecedor, bool modoConsulta);
+    bool EditaFornecedor(ClienteFornecedorDTO fornecedor, bool modoConsulta = false);
     string ApresentaMensagemDeUnidadeDeMedidaNaoCadastrada(string mensagem);
     bool EditaFichaDeAplicacaoDeInsumos(FichaDeAplicacaoDeInsumosDTO ficha, List<string> autores);
     bool IncluiAnotacao(AnotacaoDTO anotacao);
@@ -37,7 +37,7 @@ namespace ValnoVia.Interfaces
     /// </summary>
     EmpresaDTO SelecionaDestinatario(List<EmpresaDTO> empresas, DestinatarioDeNotaFiscalDTO destinatario);
     MovimentosDeRebanhoDTO.Movimento SelecionaMovimentoDeRebanho(List<MovimentosDeRebanhoDTO.Movimento> movimentos);
-    bool EditaMovimentoDeRebanho(MovimentoDeRebanhoDTO movimento, bool isModoConsulta);
+    bool EditaMovimentoDeRebanho(MovimentoDeRebanhoDTO movimento, bool isModoConsulta = false);
     /// <summary>
     /// defaultPath is the folder the dialog starts in.
     /// </summary>

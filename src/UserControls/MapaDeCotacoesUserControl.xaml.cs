@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using DataTransfer.DTO;
-using DataTransfer.DTO.RequisicoesDeComprasProxyDTO;
+using static DataTransfer.DTO.RequisicoesDeComprasProxyDTO;
 using GRBase;
 using GRBase.selecao.Views;
 using ValnoVia.Interfaces;

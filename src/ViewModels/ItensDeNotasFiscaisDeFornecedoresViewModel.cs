@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using DataTransfer;
 using DataTransfer.DTO;
 using DataTransfer.Proxy;
 using Domain.selectable;
@@ -14,6 +13,7 @@ using GRBase.viewModel;
 using ValnoVia.Interfaces;
 using Infra.Type;
 using WebserviceClients;
+using Services = WebserviceClients.Services;
 
 namespace ValnoVia.ViewModels {
 	/// <summary>

@@ -10,14 +10,12 @@ using GRBase.viewModel;
 using Infra.Type;
 using Presentation.Infra.Lookup;
 using WebserviceClients;
-using DataTransfer.Util;
+using Services = WebserviceClients.Services;
 using WebserviceClients.Rest;
 using Facilities.Caches;
 using Facilities.classes;
-using DataTransfer.Services;
 using Domain.entity;
 using Domain.selectable;
-using DataTransfer.Cache;
 using Infra.TypeExtension;
 using Constants.VO;
 using System.Text;
@@ -25,10 +23,9 @@ using ValnoVia.Interfaces;
 using System.Text.RegularExpressions;
 using DataTransfer.DTO.Integracao;
 using Constants;
-using Constants.Constants;
+using static Constants.Constants;
 using GRBase.generico;
 using Constants.Enumeracoes;
-using DataTransfer.DTO.Notificacoes;
 
 #endregion
 

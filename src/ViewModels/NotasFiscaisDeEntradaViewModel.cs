@@ -6,7 +6,6 @@ using Domain.selectable;
 using Facilities;
 using Facilities.Caches;
 using Facilities.classes;
-using GRBase.Core.Exception;
 using GRBase.Interfaces;
 using GRBase.viewModel;
 using ValnoVia.Factory;
@@ -24,6 +23,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using WebserviceClients;
+using Services = WebserviceClients.Services;
 using WebserviceClients.Rest;
 
 namespace ValnoVia.ViewModels

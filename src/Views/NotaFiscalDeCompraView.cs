@@ -18,6 +18,7 @@ namespace ValnoVia.Views
 	using System.Windows.Forms;
 	using System.Windows.Interop;
 	using WebserviceClients;
+	using Services = WebserviceClients.Services;
 
 	/// <summary>
 	/// Modal form for entering an incoming purchase invoice. Logic is in

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using ValnoVia.ViewModels;
 using ValnoVia.Views;
-using MaterialDesignThemes.Wpf;
 using Action = System.Action;
 using TextBox = System.Windows.Controls.TextBox;
 

@@ -1,4 +1,4 @@
-using ValnoVia.ViewModels.MapaDeCotacoesViewModel;
+using static ValnoVia.ViewModels.MapaDeCotacoesViewModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;

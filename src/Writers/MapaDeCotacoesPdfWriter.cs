@@ -7,7 +7,7 @@ using iTextSharp.text.pdf;
 using Infra.TypeExtension;
 using Presentation.Infra.Context;
 using DataTransfer.DTO;
-using ValnoVia.ViewModels.MapaDeCotacoesViewModel;
+using static ValnoVia.ViewModels.MapaDeCotacoesViewModel;
 using PdfUtility;
 using ValnoVia.ViewModels;
 

@@ -5,5 +5,6 @@ namespace DataTransfer.Proxy
         public int Id { get; set; }
         public int? IdItemPrincipal { get; set; }
         public string Descricao { get; set; }
+        public string CodigoDeFrota { get; set; }
     }
 }
