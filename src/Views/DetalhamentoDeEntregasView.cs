@@ -55,14 +55,14 @@ namespace ValnoVia.Views
             gridEntregas.ColumnHeadersDefaultCellStyle.BackColor = System.Drawing.Color.WhiteSmoke;
             gridEntregas.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             gridEntregas.Columns.AddRange(new DataGridViewColumn[] {
-                coluna("DataDaNotaFiscal", "Data", "dd/MM/yyyy", DataGridViewContentAlignment.MiddleCenter, 80),
-                coluna("NumeroESerieDaNotaFiscal", "Nota fiscal", null, DataGridViewContentAlignment.MiddleCenter, 80),
-                coluna("NomeDoLocalDeArmazenagem", "Local de armazenagem", null, DataGridViewContentAlignment.MiddleLeft, 0),
-                coluna("Quantidade", "Quantidade", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90),
-                coluna("ValorUnitario", "Valor unitário", "#,##0.00##", DataGridViewContentAlignment.MiddleRight, 90),
-                coluna("Valor", "Valor", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90),
-                coluna("ValorDesconto", "Desconto", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 80),
-                coluna("ValorLiquido", "Valor líquido", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90)});
+                DataGridFacilities.Coluna("DataDaNotaFiscal", "Data", "dd/MM/yyyy", DataGridViewContentAlignment.MiddleCenter, 80),
+                DataGridFacilities.Coluna("NumeroESerieDaNotaFiscal", "Nota fiscal", null, DataGridViewContentAlignment.MiddleCenter, 80),
+                DataGridFacilities.Coluna("NomeDoLocalDeArmazenagem", "Local de armazenagem", null, DataGridViewContentAlignment.MiddleLeft, 0),
+                DataGridFacilities.Coluna("Quantidade", "Quantidade", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90),
+                DataGridFacilities.Coluna("ValorUnitario", "Valor unitário", "#,##0.00##", DataGridViewContentAlignment.MiddleRight, 90),
+                DataGridFacilities.Coluna("Valor", "Valor", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90),
+                DataGridFacilities.Coluna("ValorDesconto", "Desconto", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 80),
+                DataGridFacilities.Coluna("ValorLiquido", "Valor líquido", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90)});
             gridEntregas.Dock = DockStyle.Fill;
             gridEntregas.GridColor = System.Drawing.SystemColors.ControlLight;
             gridEntregas.Name = "gridEntregas";
@@ -86,15 +86,6 @@ namespace ValnoVia.Views
             KeyDown += view_KeyDown;
             ((System.ComponentModel.ISupportInitialize)gridEntregas).EndInit();
             ResumeLayout(false);
-        }
-
-        private static DataGridViewTextBoxColumn coluna(string propriedade, string titulo, string formato, DataGridViewContentAlignment alinhamento, int largura)
-        {
-            var coluna = new DataGridViewTextBoxColumn { DataPropertyName = propriedade, Name = propriedade, HeaderText = titulo, ReadOnly = true, SortMode = DataGridViewColumnSortMode.NotSortable };
-            coluna.DefaultCellStyle.Format = formato;
-            coluna.DefaultCellStyle.Alignment = alinhamento;
-            if (largura > 0) coluna.Width = largura; else coluna.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-            return coluna;
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DataTransfer.DTO;
 using Domain.selectable;
+using Facilities.classes;
 using GRBase.generico;
 using GRBase.generico.Views;
 using ValnoVia.Interfaces;
@@ -194,16 +195,16 @@ namespace ValnoVia.Views
             gridItens.ColumnHeadersDefaultCellStyle.BackColor = Color.WhiteSmoke;
             gridItens.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             gridItens.Columns.AddRange(new DataGridViewColumn[] {
-                coluna("IdItemDeEstoque", "Código", "0000", DataGridViewContentAlignment.MiddleCenter, 60),
-                coluna("NomeDoItem", "Descrição", null, DataGridViewContentAlignment.MiddleLeft, 0),
-                coluna("AbreviaturaDaUnidade", "Unidade", null, DataGridViewContentAlignment.MiddleCenter, 60),
-                coluna("Quantidade", "Quantidade", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
-                coluna("PrecoUnitario", "Preço unitário", "#,##0.00##", DataGridViewContentAlignment.MiddleRight, 85),
-                coluna("ValorBruto", "Valor bruto", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
-                coluna("Desconto", "Desconto", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 75),
-                coluna("ValorDaCompra", "Valor líquido", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
-                coluna("QuantidadeRecebida", "Quantidade recebida", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
-                coluna("SaldoAReceber", "Saldo a receber", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85)});
+                DataGridFacilities.Coluna("IdItemDeEstoque", "Código", "0000", DataGridViewContentAlignment.MiddleCenter, 60),
+                DataGridFacilities.Coluna("NomeDoItem", "Descrição", null, DataGridViewContentAlignment.MiddleLeft, 0),
+                DataGridFacilities.Coluna("AbreviaturaDaUnidade", "Unidade", null, DataGridViewContentAlignment.MiddleCenter, 60),
+                DataGridFacilities.Coluna("Quantidade", "Quantidade", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
+                DataGridFacilities.Coluna("PrecoUnitario", "Preço unitário", "#,##0.00##", DataGridViewContentAlignment.MiddleRight, 85),
+                DataGridFacilities.Coluna("ValorBruto", "Valor bruto", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
+                DataGridFacilities.Coluna("Desconto", "Desconto", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 75),
+                DataGridFacilities.Coluna("ValorDaCompra", "Valor líquido", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
+                DataGridFacilities.Coluna("QuantidadeRecebida", "Quantidade recebida", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85),
+                DataGridFacilities.Coluna("SaldoAReceber", "Saldo a receber", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 85)});
             gridItens.Dock = DockStyle.Fill;
             gridItens.GridColor = SystemColors.ControlLight;
             gridItens.ReadOnly = true;
@@ -256,15 +257,6 @@ namespace ValnoVia.Views
             pnlRodape.PerformLayout();
             ResumeLayout(false);
             PerformLayout();
-        }
-
-        private static DataGridViewTextBoxColumn coluna(string propriedade, string titulo, string formato, DataGridViewContentAlignment alinhamento, int largura)
-        {
-            var coluna = new DataGridViewTextBoxColumn { DataPropertyName = propriedade, Name = propriedade, HeaderText = titulo, ReadOnly = true, SortMode = DataGridViewColumnSortMode.NotSortable };
-            coluna.DefaultCellStyle.Format = formato;
-            coluna.DefaultCellStyle.Alignment = alinhamento;
-            if (largura > 0) coluna.Width = largura; else coluna.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-            return coluna;
         }
     }
 }

@@ -56,7 +56,7 @@ namespace Domain.service
         private void preencheOpcoes(SelectableList lista, PropertyDescriptor propriedade)
         {
             var naoSelecionados = new HashSet<string>(lista.Where(i => !i.IsSelected).Select(i => i.Caption ?? string.Empty));
-            var captions = dados.Select(item => propriedade.GetValue(item)).OrderBy(v => v, Comparer<object>.Create(compara)).Select(v => v?.ToString() ?? string.Empty).Distinct().ToList();
+            var captions = dados.Select(item => propriedade.GetValue(item)).OrderBy(v => v, Comparer<object>.Create(ComparadorDeValores.Compara)).Select(v => v?.ToString() ?? string.Empty).Distinct().ToList();
             lista.Clear();
             lista.AddRange(captions.Select((c, i) => new SelectableItem { Id = i, Caption = c, IsSelected = !naoSelecionados.Contains(c) }));
         }
@@ -69,15 +69,6 @@ namespace Domain.service
         private static string texto(PropertyDescriptor propriedade, T item)
         {
             return propriedade.GetValue(item)?.ToString() ?? string.Empty;
-        }
-
-        private static int compara(object a, object b)
-        {
-            if (a == null) return b == null ? 0 : -1;
-            if (b == null) return 1;
-            if (a is string textoA && b is string textoB) return string.Compare(textoA, textoB, StringComparison.CurrentCultureIgnoreCase);
-            if (a is IComparable comparavel && a.GetType() == b.GetType()) return comparavel.CompareTo(b);
-            return string.Compare(a.ToString(), b.ToString(), StringComparison.CurrentCultureIgnoreCase);
         }
     }
 }

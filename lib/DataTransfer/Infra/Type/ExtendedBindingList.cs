@@ -94,7 +94,7 @@ namespace Infra.Type
         {
             var fixo = linhaFixa();
             var corpo = fixo ? todos.Take(todos.Count - 1).ToList() : todos.ToList();
-            var comparador = Comparer<object>.Create(compara);
+            var comparador = Comparer<object>.Create(ComparadorDeValores.Compara);
             var ordenados = direction == ListSortDirection.Ascending
                 ? corpo.OrderBy(i => prop.GetValue(i), comparador).ToList()
                 : corpo.OrderByDescending(i => prop.GetValue(i), comparador).ToList();
@@ -191,8 +191,12 @@ namespace Infra.Type
             }
             return false;
         }
+    }
 
-        private static int compara(object a, object b)
+    // Orders column values: nulls first, text ignoring case, same-type comparables by their own order, else by text.
+    internal static class ComparadorDeValores
+    {
+        public static int Compara(object a, object b)
         {
             if (a == null) return b == null ? 0 : -1;
             if (b == null) return 1;

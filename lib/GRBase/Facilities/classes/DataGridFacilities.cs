@@ -32,6 +32,16 @@ namespace Facilities.classes
                 grid.Rows[indice].Selected = true;
         }
 
+        // A read-only text column of a code-built grid; width 0 fills the remaining space.
+        public static DataGridViewTextBoxColumn Coluna(string propriedade, string titulo, string formato, DataGridViewContentAlignment alinhamento, int largura)
+        {
+            var coluna = new DataGridViewTextBoxColumn { DataPropertyName = propriedade, Name = propriedade, HeaderText = titulo, ReadOnly = true, SortMode = DataGridViewColumnSortMode.NotSortable };
+            coluna.DefaultCellStyle.Format = formato;
+            coluna.DefaultCellStyle.Alignment = alinhamento;
+            if (largura > 0) coluna.Width = largura; else coluna.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+            return coluna;
+        }
+
         public static int LastRowIndex(this DataGridView grid)
         {
             return grid.Rows.Count - 1;
