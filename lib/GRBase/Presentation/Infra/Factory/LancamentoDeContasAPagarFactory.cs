@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DataTransfer.DTO;
+
+namespace Presentation.Infra.Factory
+{
+    // Builds the payable proposed for purchase invoices: their balance still to integrate, with one
+    // instalment per due date (an invoice without one falls due on its issue date).
+    public class LancamentoDeContasAPagarFactory
+    {
+        public LancamentoDeContasAPagarDTO Cria(IEnumerable<NotaFiscalDeCompraDTO> notas, ValorDeMoedaDTO valorDeMoeda, FaixaDePrazoDePagamentoDTO prazo, string formaDeCobranca, string nomeDoCliente)
+        {
+            var lancamento = Cria(notas, valorDeMoeda, formaDeCobranca);
+            if (!string.IsNullOrEmpty(nomeDoCliente))
+                lancamento.Observacoes = string.IsNullOrEmpty(lancamento.Observacoes) ? $"Cliente: {nomeDoCliente}" : $"{lancamento.Observacoes} - Cliente: {nomeDoCliente}";
+            return lancamento;
+        }
+
+        public LancamentoDeContasAPagarDTO Cria(IEnumerable<NotaFiscalDeCompraDTO> notas, ValorDeMoedaDTO valorDeMoeda, string formaDeCobranca)
+        {
+            var lista = notas.ToList();
+            if (lista.Count == 0) throw new ArgumentException("Nenhuma nota fiscal informada!");
+            var primeira = lista.First();
+            var lancamento = new LancamentoDeContasAPagarDTO
+            {
+                IdFornecedor = primeira.IdFornecedor,
+                NomeDoFornecedor = primeira.NomeDoFornecedor,
+                NomeDaEmpresa = primeira.Empresa?.NomeFantasia ?? primeira.Empresa?.RazaoSocial,
+                FormaDeCobranca = formaDeCobranca,
+                IdMoeda = 1,
+                ValorTotal = lista.Sum(n => n.SaldoAIntegrarComFinanceiro),
+                DataEmissao = primeira.DataDeEmissao,
+                NumeroDocumento = string.Join("/", lista.Select(n => n.NumeroNotaFiscal)),
+                IdUnidadeDeNegocio = primeira.IdUnidadeDeNegocio,
+                NomeDaUnidadeDeNegocio = primeira.NomeDaUnidadeDeNegocio,
+                Tag1 = primeira.Tag1
+            };
+            lancamento.Parcelas = lista
+                .GroupBy(n => (n.DataDeVencimento ?? n.DataDeEmissao).Date)
+                .OrderBy(g => g.Key)
+                .Select((g, i) => new LancamentoDeContasAPagarDTO.ParcelaDTO
+                {
+                    Numero = i + 1,
+                    DataVencimento = g.Key,
+                    ValorPrincipal = g.Sum(n => n.SaldoAIntegrarComFinanceiro),
+                    Valor = g.Sum(n => n.SaldoAIntegrarComFinanceiro)
+                }).ToList();
+            lancamento.NumeroDeParcelas = lancamento.Parcelas.Count;
+            return lancamento;
+        }
+    }
+}
