@@ -9,7 +9,7 @@ namespace Servidor
     public static partial class ComprasAPI
     {
         // The stored order: the ids of the records it points at, plus what OrdemDeCompraDTO carries as is.
-        public class OrdemDeCompra
+        public partial class OrdemDeCompra
         {
             public int IdOrdem { get; set; }
             public string TipoDeOrdem { get; set; }
@@ -35,7 +35,7 @@ namespace Servidor
             public List<ItemDeOrdemDeCompra> Itens { get; set; } = new List<ItemDeOrdemDeCompra>();
         }
 
-        public class ItemDeOrdemDeCompra : OrdemDeCompraDTO.Item
+        public partial class ItemDeOrdemDeCompra : OrdemDeCompraDTO.Item
         {
             public int Id { get; set; }
         }

@@ -7,7 +7,7 @@ using DataTransfer.DTO;
 
 namespace Servidor
 {
-    public class ContaAPagar
+    public partial class ContaAPagar
     {
         public int Id { get; set; }
         public int IdEmpresa { get; set; }

@@ -1,0 +1,17 @@
+// Part of the stand-in for the ERP server: client of the payables, forecasts and payment terms, answered in process by Servidor.FinanceiroAPI.
+using System.Collections.Generic;
+using DataTransfer.DTO;
+using DataTransfer.Proxy;
+using Servidor;
+
+namespace WebserviceClients.Services
+{
+    public static partial class Financeiro
+    {
+        public static Domain.entity.ContaAPagar ConsultaContaAPagar(string sessionId, int idContaAPagar) => Banco.Chama<Domain.entity.ContaAPagar>(() => FinanceiroAPI.ConsultaContaAPagar(idContaAPagar));
+
+        public static List<PrevisaoDeContaAPagarProxy> ListaPrevisoesDeFornecedor(string sessionId, int idFornecedor) => Banco.Chama<List<PrevisaoDeContaAPagarProxy>>(() => FinanceiroAPI.ListaPrevisoesDeFornecedor(idFornecedor));
+
+        public static FaixaDePrazoDePagamentoDTO CalculaPrazoDePagamento(string sessionId, decimal valorTotal, int[] idsDasNotas) => Banco.Chama<FaixaDePrazoDePagamentoDTO>(() => FinanceiroAPI.CalculaPrazoDePagamento(valorTotal));
+    }
+}
