@@ -13,7 +13,7 @@ namespace Facilities.Caches
             contas = Lista<ContaContabilDTO>("ContabilidadeAPI/ContasContabeis");
         }
 
-        private List<ContaContabilDTO> Contas => Carregada(ref contas);
+        public List<ContaContabilDTO> Contas => Carregada(ref contas);
         public int MaiorGrau => Contas.Select(c => c.Grau).DefaultIfEmpty(0).Max();
 
         // The system parameter holds the account Id.

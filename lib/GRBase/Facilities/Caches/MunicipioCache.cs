@@ -13,6 +13,8 @@ namespace Facilities.Caches
             municipios = Lista<Municipio>("AdministracaoAPI/Municipios");
         }
 
+        public List<MunicipioDTO> Municipios => Carregada(ref municipios).ToList<MunicipioDTO>();
+
         public MunicipioDTO Consulta(int id)
         {
             return Carregada(ref municipios).FirstOrDefault(m => m.Id == id);

@@ -102,15 +102,15 @@ namespace GRBase.generico
         public bool EditaPeriodo(PeriodoDTO periodo, int maximoDeDias) => ViewPadrao.EditaPeriodo(this, periodo, maximoDeDias);
         public bool EditaClassificacaoContabil(bool modoConsulta, ClassificacaoContabilDTO classificacao) => throw ViewPadrao.NaoDisponivel("EditaClassificacaoContabil");
         public bool EditaClassificacaoContabil(string titulo, bool modoConsulta, ClassificacaoContabilDTO classificacao) => throw ViewPadrao.NaoDisponivel("EditaClassificacaoContabil");
-        public bool EditaClienteFornecedor(ClienteFornecedorDTO fornecedor, bool modoConsulta) => throw ViewPadrao.NaoDisponivel("EditaClienteFornecedor");
-        public bool EditaUnidadeDeMedida(UnidadeDeMedidaDTO unidade) => throw ViewPadrao.NaoDisponivel("EditaUnidadeDeMedida");
+        public bool EditaClienteFornecedor(ClienteFornecedorDTO fornecedor, bool modoConsulta) => ViewPadrao.EditaClienteFornecedor(this, fornecedor, modoConsulta);
+        public bool EditaUnidadeDeMedida(UnidadeDeMedidaDTO unidade) => ViewPadrao.EditaUnidadeDeMedida(this, unidade);
         public UnidadeDeMedidaDTO SelecionaUnidadeDeMedida(List<UnidadeDeMedidaDTO> unidades) => ViewPadrao.SelecionaUnidadeDeMedida(this, unidades);
-        public ContaContabilDTO SelecionaContaContabil(bool b) => throw ViewPadrao.NaoDisponivel("SelecionaContaContabil");
+        public ContaContabilDTO SelecionaContaContabil(bool b) => ViewPadrao.SelecionaContaContabil(this, b);
         public DateTime? AjustaDataDeVencimento(DateTime vencimento) => ViewPadrao.AjustaDataDeVencimento(this, vencimento);
         public void ApresentaLancamentoContabil(LancamentoContabilDTO lancamento) => ViewPadrao.ApresentaLancamentoContabil(this, lancamento);
         public void ApresentaHistoricoDeTransacoes(string tabela, int idRegistro, string titulo) => ViewPadrao.ApresentaHistoricoDeTransacoes(this, tabela, idRegistro, titulo);
         public void ApresentaDocumentoPdf(string caminhoDoPdf) => ViewPadrao.ApresentaDocumentoPdf(caminhoDoPdf);
-        public void ConsultaDocumentosVinculados(string nomeDoArquivo, string origem, int idOrigem) => throw ViewPadrao.NaoDisponivel("ConsultaDocumentosVinculados");
+        public void ConsultaDocumentosVinculados(string nomeDoArquivo, string origem, int idOrigem) => ViewPadrao.ConsultaDocumentosVinculados(this, nomeDoArquivo, origem, idOrigem);
         public bool EditaArgumentosParaBusca(List<CampoDeBuscaVO> campos, ArgumentosParaBuscaDTO argumentos) => ViewPadrao.EditaArgumentosParaBusca(this, campos, argumentos);
 
         // Sorts the BindingList<T> behind the grid by the grid's last sort, keeping its last linhasFixasNoFim rows at the end.

@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using Constants.VO;
 using DataTransfer.DTO;
 using Domain.selectable;
+using Facilities.Caches;
+using GRBase.cadastro.Views;
 using GRBase.generico.Views;
 using GRBase.selecao;
 using WebserviceClients.Rest;
@@ -146,6 +148,82 @@ namespace GRBase.generico
         internal static Exception NaoDisponivel(string nome)
         {
             return new NotSupportedException(nome + ": tela ainda não disponível");
+        }
+
+        internal static bool EditaClienteFornecedor(Form form, ClienteFornecedorDTO fornecedor, bool modoConsulta)
+        {
+            using (var view = new ClienteFornecedorView(fornecedor, modoConsulta))
+                return view.ShowDialog(Dono(form)) == DialogResult.OK && !modoConsulta;
+        }
+
+        internal static bool EditaUnidadeDeMedida(Form form, UnidadeDeMedidaDTO unidade)
+        {
+            using (var view = new UnidadeDeMedidaView(unidade))
+                return view.ShowDialog(Dono(form)) == DialogResult.OK;
+        }
+
+        // The chart of accounts, filtered as typed (code, classification or name); only analytic accounts (the deepest level)
+        // unless incluiSinteticas.
+        internal static ContaContabilDTO SelecionaContaContabil(Form form, bool incluiSinteticas)
+        {
+            var maiorGrau = Cache.ContaContabilCache.MaiorGrau;
+            var contas = Cache.ContaContabilCache.Contas.Where(c => incluiSinteticas || c.Grau == maiorGrau).OrderBy(c => c.Classificacao).ToList();
+            var tbFiltro = new TextBox { Dock = DockStyle.Top };
+            var grid = Grade(contas, Coluna("CodigoReduzido", "Código", 70, null), Coluna("Classificacao", "Classificação", 110, null), Coluna("Nome", "Nome", 300, null));
+            tbFiltro.TextChanged += (s, e) =>
+            {
+                var texto = tbFiltro.Text.Trim().ToUpper();
+                grid.DataSource = contas.Where(c => texto.Length == 0 || c.CodigoReduzido.ToString() == texto
+                    || (c.Classificacao ?? "").StartsWith(texto) || (c.Nome ?? "").ToUpper().Contains(texto)).ToList();
+            };
+            var painel = new Panel();
+            painel.Controls.Add(grid);
+            painel.Controls.Add(tbFiltro);
+            using (var dialogo = Dialogo("Selecione a conta contábil", 500, 400, painel, d => grid.CurrentRow != null || Recusa(d, "Selecione uma conta!")))
+            {
+                dialogo.FormBorderStyle = FormBorderStyle.Sizable;
+                grid.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) dialogo.DialogResult = DialogResult.OK; };
+                if (dialogo.ShowDialog(Dono(form)) != DialogResult.OK) return null;
+                return grid.CurrentRow?.DataBoundItem as ContaContabilDTO;
+            }
+        }
+
+        // Lists the documents linked to the record; "Abrir" (or a double click) opens the chosen one.
+        internal static void ConsultaDocumentosVinculados(Form form, string nomeDoArquivo, string origem, int idOrigem)
+        {
+            var documentos = DocumentosVinculados.Lista(origem, idOrigem);
+            if (!documentos.Any())
+            {
+                showMessage(form, $"Nenhum documento vinculado a {nomeDoArquivo}.", MessageBoxIcon.Information);
+                return;
+            }
+            var grid = Grade(documentos, Coluna("Nome", "Nome", 260, null), Coluna("Extensao", "Tipo", 50, null), Coluna("ArquivadoEm", "Arquivado em", 110, "dd/MM/yyyy HH:mm"),
+                Coluna("NomeUsuario", "Usuário", 100, null), Coluna("Tamanho", "Tamanho (KB)", 80, "#,##0"));
+            using (var dialogo = Consulta("Documentos vinculados - " + nomeDoArquivo, 640, 300, grid))
+            {
+                void abre()
+                {
+                    if (!(grid.CurrentRow?.DataBoundItem is Servidor.Arquivo documento)) return;
+                    try
+                    {
+                        showWaitCursor();
+                        DocumentosVinculados.Abre(documento.Id);
+                    }
+                    catch (Exception ex)
+                    {
+                        showMessage(dialogo, ex);
+                    }
+                    finally
+                    {
+                        showDefaultCursor();
+                    }
+                }
+                var btAbrir = new Button { Text = "Abrir", Width = 80 };
+                btAbrir.Click += (s, e) => abre();
+                grid.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) abre(); };
+                dialogo.Controls.OfType<FlowLayoutPanel>().First().Controls.Add(btAbrir);
+                dialogo.ShowDialog(Dono(form));
+            }
         }
 
         // The OK/Cancel strip of the code-built dialogs: OK closes with OK only when valida (if any) accepts.
