@@ -8,5 +8,6 @@ namespace DataTransfer.DTO
         public int IdVinculo { get; set; }
         public int IdObjeto { get; set; }
         public int IdUsuario { get; set; }
+        public string Texto { get; set; }
     }
 }

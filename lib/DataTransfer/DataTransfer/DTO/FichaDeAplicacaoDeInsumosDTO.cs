@@ -6,6 +6,7 @@ namespace DataTransfer.DTO
     public class FichaDeAplicacaoDeInsumosDTO
     {
         public List<Aplicacao> Aplicacoes { get; set; }
+        public string Autor { get; set; }
         public DateTime DataAtualizacao { get; set; }
         public DateTime DataDaAplicacao { get; set; }
         public int IdAnoAgricola { get; set; }
