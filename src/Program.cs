@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
 using Facilities.classes;
+using ValnoVia.Scheduled;
 
 namespace ValnoVia
 {
@@ -19,6 +20,8 @@ namespace ValnoVia
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Login.Entra();
+            // DF-e download and "Ciência" every hour (SEFAZ allows one distribution query per hour), starting a minute after sign-in.
+            DownloadDfesScheduledService.Inicializa(TimeSpan.FromMinutes(1), TimeSpan.FromHours(1));
             Application.Run(new FPrincipal());
         }
     }

@@ -22,5 +22,9 @@ namespace DataTransfer.DTO
         public int? NumeroNotaFiscal { get; set; }
         public string SerieNotaFiscal { get; set; }
         public string ArquivoXml { get; set; }
+        // Filled by ResumoNFeBuilder: the CNPJ/CPF that queried the distribution (the summary's company), and whether
+        // the summary comes from an event (it then updates the summary of its access key).
+        public string CnpjCpfDaConsulta { get; set; }
+        public bool IsEvento { get; set; }
     }
 }

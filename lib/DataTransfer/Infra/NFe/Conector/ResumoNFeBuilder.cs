@@ -35,8 +35,9 @@ namespace Infra.NFe.Conector
             var ide = infNFe.Element(ns + "ide");
             var emit = infNFe.Element(ns + "emit");
             var dest = infNFe.Element(ns + "dest");
-            var infProt = xml.Descendants(ns + "infProt").First();
-            int cStat = inteiro(infProt, "cStat");
+            // An NFe without its protocol (an uploaded file) counts as authorized, received when issued.
+            var infProt = xml.Descendants(ns + "infProt").FirstOrDefault();
+            int cStat = infProt == null ? 100 : inteiro(infProt, "cStat");
             var resumo = novo(cnpj, nsu);
             resumo.ChaveDeAcesso = infNFe.Attribute("Id").Value.Substring(3);
             resumo.Cnpj = texto(emit, "CNPJ");
@@ -49,7 +50,7 @@ namespace Infra.NFe.Conector
             resumo.SerieNotaFiscal = texto(ide, "serie");
             resumo.NaturezaDaOperacao = texto(ide, "natOp");
             resumo.Valor = numero(infNFe.Element(ns + "total")?.Element(ns + "ICMSTot"), "vNF");
-            resumo.DataDoRecebimento = data(texto(infProt, "dhRecbto"));
+            resumo.DataDoRecebimento = data(texto(infProt, "dhRecbto") ?? texto(ide, "dhEmi") ?? texto(ide, "dEmi"));
             resumo.SituacaoNFe = cStat == 110 || cStat == 301 || cStat == 302 || cStat == 303 ? SituacaoNFeVO.Denegada.Codigo : SituacaoNFeVO.Autorizada.Codigo;
             resumo.ArquivoXml = documento;
             return resumo;
@@ -72,6 +73,7 @@ namespace Infra.NFe.Conector
         {
             string tpEvento = texto(evento, "tpEvento");
             var resumo = novo(cnpj, nsu);
+            resumo.IsEvento = true;
             resumo.ChaveDeAcesso = texto(evento, "chNFe");
             resumo.DataDoRecebimento = data(texto(evento, "dhRecbto") ?? texto(evento, "dhEvento"));
             if (tpEvento == "110111") resumo.SituacaoNFe = SituacaoNFeVO.Cancelada.Codigo;
@@ -79,7 +81,7 @@ namespace Infra.NFe.Conector
             return resumo;
         }
 
-        private static ResumoNFeDTO novo(string cnpj, string nsu) => new ResumoNFeDTO { CnpjCpfDestinatario = cnpj, Nsu = nsu };
+        private static ResumoNFeDTO novo(string cnpj, string nsu) => new ResumoNFeDTO { CnpjCpfDestinatario = cnpj, CnpjCpfDaConsulta = cnpj, Nsu = nsu };
 
         private static string texto(XElement pai, string nome) => pai?.Element(ns + nome)?.Value;
 
