@@ -49,8 +49,8 @@ namespace ValnoVia.Factory
 
             bool notaEhDeEntrada = nfe.ide.tpNF == nfe200.TNFeInfNFeIdeTpNF.Item0;
 
-            // dEmi in 2.00 is a date only. In 3.10 and 4.00, dhEmi carries a time and is cut to
-            // .Date so the range comparison below works on whole days.
+            // dEmi in 2.00 is a date only. In 3.10 and 4.00, dhEmi carries a time and its offset: the date is
+            // the one written in the document, whatever the machine's time zone.
             DateTime dataDeEmissao = Convert.ToDateTime(nfe.ide.dEmi);
 
             int? qtdeParcelas = nfe.cobr?.dup?.Length;
@@ -521,7 +521,7 @@ namespace ValnoVia.Factory
 
             bool notaEhDeEntrada = nfe.ide.tpNF == nfe310.TNFeInfNFeIdeTpNF.Item0;
 
-            DateTime dataDeEmissao = Convert.ToDateTime(nfe.ide.dhEmi).Date;
+            DateTime dataDeEmissao = DateTimeOffset.Parse(nfe.ide.dhEmi).Date;
 
             int? qtdeParcelas = nfe.cobr?.dup?.Length;
             int quantidadeDeParcelas = qtdeParcelas ?? 0;
@@ -958,7 +958,7 @@ namespace ValnoVia.Factory
 
             bool notaEhDeEntrada = nfe.ide.tpNF == nfe400.TNFeInfNFeIdeTpNF.Item0;
 
-            DateTime dataDeEmissao = Convert.ToDateTime(nfe.ide.dhEmi).Date;
+            DateTime dataDeEmissao = DateTimeOffset.Parse(nfe.ide.dhEmi).Date;
 
             int? qtdeParcelas = nfe.cobr?.dup?.Length;
             int quantidadeDeParcelas = qtdeParcelas ?? 0;

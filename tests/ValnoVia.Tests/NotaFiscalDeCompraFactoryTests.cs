@@ -12,7 +12,7 @@ namespace ValnoVia.Tests
         private static NotaFiscalDeCompraDTO cria(string arquivo)
         {
             Telas.AbreSessao();
-            var nfe = new NFeDeserializer().Deserialize(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dados", arquivo));
+            var nfe = new NFeDeserializer().Deserialize(Path.IsPathRooted(arquivo) ? arquivo : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dados", arquivo));
             return new NotaFiscalDeCompraFactory().Cria(nfe,
                 new EmpresaDTO { Id = 1, Nome = "Fazenda Modelo", RazaoSocial = "FAZENDA MODELO S.A.", CnpjCpf = "11.444.777/0001-61" },
                 new ClienteFornecedorDTO { Id = 7, Nome = "FORNECEDORA EXEMPLO LTDA", CpfCnpj = "11.222.333/0001-81" },
@@ -54,6 +54,18 @@ namespace ValnoVia.Tests
 
             // The items' net total (85.20) exceeds vNF (82.80): the difference becomes the invoice discount.
             Assert.Equal(2.40m, nota.ValorDoDesconto);
+        }
+
+        // Issued late in the evening at -04:00, which is already the next day in UTC and at -03:00.
+        [Fact]
+        public void DataDeEmissaoEADoDocumentoEmQualquerFuso()
+        {
+            var arquivo = Path.GetTempFileName();
+            File.WriteAllText(arquivo, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dados", "nfe400.xml")).Replace("2024-03-15T10:30:00-03:00", "2024-03-15T23:10:00-04:00"));
+
+            var nota = cria(arquivo);
+
+            Assert.Equal(new DateTime(2024, 3, 15), nota.DataDeEmissao);
         }
 
         [Fact]

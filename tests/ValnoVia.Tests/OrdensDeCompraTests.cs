@@ -67,6 +67,38 @@ namespace ValnoVia.Tests
             }
         }
 
+        // Sorted by net value, then filtered by the supplier of order 1 (items 1 and 2, the larger value first in the data):
+        // the remaining rows stay in order, with the totals row last.
+        [Fact]
+        public void FiltroAposOrdenacaoMantemAOrdemEOTotalNoFim()
+        {
+            using (var form = new FRelatorioDeItensDeOrdensDeCompra())
+            {
+                Telas.Clica(form, "FRelatorioDeItensDeOrdensDeCompra_Load");
+                defineFiltros(form, null, null, true, true);
+                Telas.Chama(form, "carregaDados");
+                var grid = Telas.Campo<DataGridView>(form, "grid");
+                var coluna = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.DataPropertyName == "ValorLiquido").Index;
+                Telas.Chama(form, "grid_ColumnHeaderMouseClick", null, new DataGridViewCellMouseEventArgs(coluna, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                var linhas = (IList<ItensDeOrdensDeCompraDTO.Item>)grid.DataSource;
+                var fornecedor = "Fertilizantes Planalto Ltda";
+                var filtro = Telas.Campo<ToolStripDropDownButton>(form, "btFiltrar").DropDownItems.Cast<ToolStripItem>().Single(i => (string)i.Tag == "NomeDoFornecedor");
+
+                Telas.Responde(() => Telas.Chama(form, "btFiltrar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(filtro)), preenche: dialogo =>
+                {
+                    var lista = dialogo.Controls.OfType<CheckedListBox>().Single();
+                    for (var i = 0; i < lista.Items.Count; i++) lista.SetItemChecked(i, (string)lista.Items[i] == fornecedor);
+                });
+
+                linhas = (IList<ItensDeOrdensDeCompraDTO.Item>)grid.DataSource;
+                var itens = linhas.Take(linhas.Count - 1).ToList();
+                Assert.True(linhas.Last().IsTotal);
+                Assert.All(itens, l => Assert.Equal(fornecedor, l.NomeDoFornecedor));
+                Assert.Equal(itens.Select(l => l.ValorLiquido).OrderBy(v => v), itens.Select(l => l.ValorLiquido));
+                Assert.Equal(itens.Sum(l => l.ValorLiquido), linhas.Last().ValorLiquido);
+            }
+        }
+
         [Fact]
         public void DetalhamentoDeEntregasTotalizaNoSumario()
         {

@@ -37,7 +37,10 @@ namespace Domain.service
         public void ApplyFilters()
         {
             var filtros = opcoes.Select(o => new { Propriedade = propriedade(o.Key), Selecionados = new HashSet<string>(o.Value.Where(i => i.IsSelected).Select(i => i.Caption ?? string.Empty)) }).ToList();
-            FilteredData.Replace(dados.Where(item => filtros.All(f => f.Selecionados.Contains(texto(f.Propriedade, item)))).ToList());
+            // Rows the screen added to FilteredData itself (its totals row, a record just included) are not in the
+            // data: they stay, after the filtered rows and in their order, whatever the options.
+            var acrescentadas = FilteredData.Where(item => !dados.Any(d => ReferenceEquals(d, item))).ToList();
+            FilteredData.Replace(dados.Where(item => filtros.All(f => f.Selecionados.Contains(texto(f.Propriedade, item)))).Concat(acrescentadas).ToList());
         }
 
         public bool IsFiltered(string nomeDaPropriedade)
@@ -50,6 +53,7 @@ namespace Domain.service
             this.dados = dados.ToList();
             foreach (var opcao in opcoes)
                 preencheOpcoes(opcao.Value, propriedade(opcao.Key));
+            FilteredData.Clear();
             ApplyFilters();
         }
 
