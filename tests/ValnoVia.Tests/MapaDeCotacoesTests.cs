@@ -72,6 +72,20 @@ namespace ValnoVia.Tests
             Assert.Equal(new[] { "Fertilizante NPK 04-14-08", "Calcário dolomítico" }, doRelatorio.Where(i => i.IdOrdem == ordem.IdOrdem).Select(i => i.NomeDoItem));
             Assert.Null(mapa.Mapa.Fornecedores[0].IdOrdemDeCompra);
 
+            // Altered with one more product: the same order, whose earlier items keep their ids (and so their deliveries).
+            mapa.Cotacoes[1].IsSelecionadoFornecedor2 = true;
+            mapa.AlteraOrdemDeCompra(1);
+            var alterada = RestClient.Get<OrdemDeCompraDTO>("ComprasAPI/OrdensDeCompras/Ordem", ordem.IdOrdem);
+            Assert.Equal(new[] { 1, 2, 3 }, alterada.Itens.Select(i => i.IdItemDeEstoque.Value));
+            var ids = WebserviceClients.Services.Compras.ListaItensDeOrdemDeCompra(null, true, DateTime.Today, true, DateTime.Today, true, false).Itens.Where(i => i.IdOrdem == ordem.IdOrdem).Select(i => i.IdItemDeOrdem).ToList();
+            Assert.Equal(doRelatorio.Where(i => i.IdOrdem == ordem.IdOrdem).Select(i => i.IdItemDeOrdem), new[] { ids[0], ids[2] });
+
+            // The store keeps a supplier with an order in its map, and the map itself.
+            var semOFornecedor = RestClient.Get<MapaDeCotacoesDTO>("ComprasAPI/MapasDeCotacoes/Mapa", id);
+            semOFornecedor.Fornecedores.RemoveAt(1);
+            Assert.Contains("não pode ser retirado", Assert.Throws<Exception>(() => RestClient.Post<int>("ComprasAPI/MapasDeCotacoes/Salva", semOFornecedor)).Message);
+            Assert.Throws<Exception>(() => RestClient.Post("ComprasAPI/MapasDeCotacoes/Exclui", id));
+
             viewModel.RemoveDestaques(mapa);
             Assert.DoesNotContain(mapa.Cotacoes, c => c.IsSelecionadoFornecedor1 || c.IsSelecionadoFornecedor2);
         }
