@@ -6,5 +6,7 @@ namespace DataTransfer.Proxy
         public int? IdItemPrincipal { get; set; }
         public string Descricao { get; set; }
         public string CodigoDeFrota { get; set; }
+        public string UnidadeDeTrabalho { get; set; }
+        public bool ConsomeCombustivel { get; set; }
     }
 }
