@@ -1,5 +1,5 @@
 // Part of the stand-in for the ERP server: what the purchase-invoice editor reads from other modules — weighings,
-// debit notes, outgoing invoices, rural properties, gradings, notes and input-application forms. The "unlinked"
+// debit notes, outgoing invoices, gradings, notes and input-application forms. The "unlinked"
 // lists are computed from the stored purchase invoices.
 using System;
 using System.Collections.Generic;
@@ -46,14 +46,6 @@ namespace Servidor
         public PesoTransportadoDTO.PesoDTO PesoOrigem { get; set; }
         // Filled when the destination's weighing ticket is known.
         public PesoTransportadoDTO.PesoDTO PesoDestino { get; set; }
-    }
-
-    public class ImovelRural
-    {
-        public int Id { get; set; }
-        public int IdEmpresa { get; set; }
-        public string Nome { get; set; }
-        public bool Habilitado { get; set; }
     }
 
     public class Anotacao
@@ -127,17 +119,6 @@ namespace Servidor
             return nota.PesoDestino != null
                 ? new PesoTransportadoDTO { TipoDeSincronizacao = Constants.VO.TipoDeSincronizacaoDePesosVO.TicketDeDestino.Codigo, PesoOrigem = nota.PesoOrigem, PesoDestino = nota.PesoDestino }
                 : new PesoTransportadoDTO { TipoDeSincronizacao = Constants.VO.TipoDeSincronizacaoDePesosVO.TicketDeOrigem.Codigo, PesoOrigem = nota.PesoOrigem };
-        }
-    }
-
-    public static partial class ImobilizadoAPI
-    {
-        public static ImoveisRuraisDTO ListaImoveisHabilitadosParaLancamentos(int idEmpresa)
-        {
-            return new ImoveisRuraisDTO
-            {
-                Itens = Banco.Conjunto<ImovelRural>("ImoveisRurais").Where(i => i.IdEmpresa == idEmpresa && i.Habilitado).OrderBy(i => i.Nome).Select(i => new ImoveisRuraisDTO.Item { Id = i.Id, Nome = i.Nome }).ToList()
-            };
         }
     }
 
