@@ -1,5 +1,5 @@
 // Part of the stand-in for the ERP server: what the purchase-invoice editor reads from other modules — weighings,
-// debit notes, outgoing invoices, rural properties, gradings, notes and input-application forms. The "unlinked"
+// debit notes, outgoing invoices, gradings, notes and input-application forms. The "unlinked"
 // lists are computed from the stored purchase invoices.
 using System;
 using System.Collections.Generic;
