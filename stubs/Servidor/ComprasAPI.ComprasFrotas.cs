@@ -1,5 +1,6 @@
-// Part of the stand-in for the ERP server: the fleet purchases — purchase orders of type "Frotas" (workshop service orders)
-// with their materials, services and the rebates the supplier grants on each.
+// Part of the stand-in for the ERP server: the fleet purchases — the purchase orders whose items point at fleet assets
+// (workshop service orders; the OS number is the order's, as the fleet-order picker gives it), with the gross value
+// and the rebate (the items' discounts) of their materials (stock items) and services.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,48 +10,41 @@ namespace Servidor
 {
     public static partial class ComprasAPI
     {
-        public const string OrdemDeFrotas = "Frotas";
-
         public partial class OrdemDeCompra
         {
-            public string NumeroDaOS { get; set; }
-            public string Situacao { get; set; }
-            public string NumeroDoOrcamento { get; set; }
+            // The customer whose vehicle the service order is for.
             public int? IdCliente { get; set; }
-            public string FormaDeLancamentoDosRebates { get; set; }
         }
 
-        public partial class ItemDeOrdemDeCompra
-        {
-            // "Material" or "Serviço" on fleet orders.
-            public string TipoDoItem { get; set; }
-            public decimal ValorRebate { get; set; }
-        }
+        private static bool IsOrdemDeFrotas(OrdemDeCompra ordem) => ordem.Itens.Any(i => i.IdItemDeImobilizado != null || !string.IsNullOrEmpty(i.CodigoDeFrota));
 
         [Rota("ComprasAPI/ComprasFrotas")]
         public static List<CompraFrotasDTO> ComprasFrotas(DateTime dataInicial, DateTime dataFinal)
         {
-            var clientes = Banco.Conjunto<ClienteFornecedorDTO>("ClientesFornecedores");
-            return OrdensDeCompras.Where(o => o.TipoDeOrdem == OrdemDeFrotas && o.DataDeElaboracao.Date >= dataInicial.Date && o.DataDeElaboracao.Date <= dataFinal.Date)
+            var partes = Banco.Conjunto<ClienteFornecedorDTO>("ClientesFornecedores");
+            var faturados = NotasFiscaisDeCompra.SelectMany(n => (IEnumerable<NotaFiscalDeCompraDTO.ItemDTO>)n.Itens ?? Enumerable.Empty<NotaFiscalDeCompraDTO.ItemDTO>())
+                .Where(i => i.IdItemDeOrdemDeCompra != null).Select(i => i.IdItemDeOrdemDeCompra.Value).ToList();
+            return OrdensDeCompras.Where(o => IsOrdemDeFrotas(o) && o.DataDeElaboracao.Date >= dataInicial.Date && o.DataDeElaboracao.Date <= dataFinal.Date)
                 .OrderBy(o => o.DataDeElaboracao).ThenBy(o => o.IdOrdem)
                 .Select(o =>
                 {
-                    var materiais = o.Itens.Where(i => i.TipoDoItem != "Serviço").ToList();
-                    var servicos = o.Itens.Where(i => i.TipoDoItem == "Serviço").ToList();
+                    var materiais = o.Itens.Where(i => i.IdItemDeEstoque != null).ToList();
+                    var servicos = o.Itens.Where(i => i.IdItemDeEstoque == null).ToList();
+                    var faturadas = o.Itens.Count(i => faturados.Contains(i.Id));
                     return new CompraFrotasDTO
                     {
                         IdOrdemDeCompra = o.IdOrdem,
                         DataDeElaboracao = o.DataDeElaboracao,
-                        NumeroDaOS = o.NumeroDaOS,
-                        Situacao = o.Situacao,
-                        NumeroDoOrcamento = o.NumeroDoOrcamento,
-                        NomeDoCliente = clientes.FirstOrDefault(c => c.Id == o.IdCliente)?.Nome,
+                        NumeroDaOS = o.IdOrdem.ToString(),
+                        Situacao = faturadas == 0 ? "Em aberto" : faturadas < o.Itens.Count ? "Faturada parcialmente" : "Faturada",
+                        NumeroDoOrcamento = o.NumeroDoPedido,
+                        NomeDoCliente = partes.FirstOrDefault(c => c.Id == o.IdCliente)?.Nome,
                         IdFornecedor = o.IdFornecedor,
-                        FormaDeLancamentoDosRebates = o.FormaDeLancamentoDosRebates,
+                        FormaDeLancamentoDosRebates = partes.FirstOrDefault(c => c.Id == o.IdFornecedor)?.FormaDeLancamentoDosRebates.ToString(),
                         ValorBrutoDosMateriais = materiais.Sum(i => i.ValorBruto),
                         ValorBrutoDosServicos = servicos.Sum(i => i.ValorBruto),
-                        ValorRebateDosMateriais = materiais.Sum(i => i.ValorRebate),
-                        ValorRebateDosServicos = servicos.Sum(i => i.ValorRebate)
+                        ValorRebateDosMateriais = materiais.Sum(i => i.Desconto + i.ValorRateioDesconto),
+                        ValorRebateDosServicos = servicos.Sum(i => i.Desconto + i.ValorRateioDesconto)
                     };
                 }).ToList();
         }

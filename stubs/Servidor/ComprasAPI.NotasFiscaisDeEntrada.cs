@@ -192,9 +192,8 @@ namespace Servidor
                 case "CNPJ/CPF do fornecedor": return new[] { nota.CnpjCpfDoFornecedor, nota.CnpjCpfDoFornecedor.FormataCnpjCpf() };
                 case "Chave de acesso": return new[] { nota.ChaveDeAcesso };
                 case "Número da ordem de compra": return itens.Where(i => i.IdOrdemDeCompra != null).Select(i => i.IdOrdemDeCompra.ToString());
-                case "Número da OS":
-                    var idsOrdens = itens.Where(i => i.IdOrdemDeCompra != null).Select(i => i.IdOrdemDeCompra.Value).ToList();
-                    return OrdensDeCompras.Where(o => idsOrdens.Contains(o.IdOrdem)).Select(o => o.NumeroDaOS);
+                // The OS number of a fleet order is the order's number (see ComprasFrotas).
+                case "Número da OS": return itens.Where(i => i.IdOrdemDeCompra != null && OrdensDeCompras.Any(o => o.IdOrdem == i.IdOrdemDeCompra && IsOrdemDeFrotas(o))).Select(i => i.IdOrdemDeCompra.ToString());
                 default: throw new Exception("Campo de busca desconhecido: " + campo);
             }
         }

@@ -35,7 +35,7 @@ namespace Servidor
             public List<ItemDeOrdemDeCompra> Itens { get; set; } = new List<ItemDeOrdemDeCompra>();
         }
 
-        public partial class ItemDeOrdemDeCompra : OrdemDeCompraDTO.Item
+        public class ItemDeOrdemDeCompra : OrdemDeCompraDTO.Item
         {
             public int Id { get; set; }
         }
