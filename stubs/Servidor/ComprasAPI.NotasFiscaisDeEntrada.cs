@@ -365,6 +365,26 @@ namespace Servidor
             }
         }
 
+        // Links invoices of the payable's supplier to an existing payable, each with its balance up to what the payable still has unlinked.
+        public static void VinculaNotasFiscaisDeCompraAContaAPagar(int idContaAPagar, int[] idsDasNotas)
+        {
+            var conta = Banco.Conjunto<ContaAPagar>("ContasAPagar").FirstOrDefault(c => c.Id == idContaAPagar && !c.IsPrevisao) ?? throw new Exception("Conta a pagar não encontrada!");
+            var livre = conta.ValorPrincipal - Integracoes.Where(i => i.TipoDeIntegracao == TipoContaAPagar && i.IdObjeto == conta.Id).Sum(i => i.Valor);
+            foreach (var nota in idsDasNotas.Select(id => NotaArmazenada(id) ?? throw new Exception("Nota fiscal não encontrada!")))
+            {
+                if (nota.IdFornecedor != conta.IdFornecedor || nota.Empresa?.Id != conta.IdEmpresa) throw new Exception($"A nota {nota.NumeroNotaFiscal} é de outro fornecedor ou empresa!");
+                var saldo = nota.ValorLiquido - ValorIntegrado(nota.Id);
+                if (saldo <= 0) throw new Exception($"Nota {nota.NumeroNotaFiscal} já lançada em contas a pagar!");
+                if (livre <= 0) throw new Exception("O valor da conta a pagar já está totalmente vinculado!");
+                var valor = Math.Min(saldo, livre);
+                livre -= valor;
+                SalvaIntegracaoDeNotaFiscalDeFornecedor(new IntegracaoDeNotaFiscalDeFornecedor
+                {
+                    Data = DateTime.Today, IdNotaFiscal = nota.Id, TipoDeIntegracao = TipoContaAPagar, IdObjeto = conta.Id, ValorDoObjeto = conta.ValorPrincipal, Valor = valor
+                });
+            }
+        }
+
         public static void DispensaLancamentoDeNotasFiscaisDeCompraEmContasAPagar(int[] idsDasNotas)
         {
             foreach (var nota in idsDasNotas.Select(NotaArmazenada).Where(n => n != null))

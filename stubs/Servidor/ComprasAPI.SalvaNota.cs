@@ -144,7 +144,7 @@ namespace Servidor
         public static IdentificadorDTO SalvaNota(NotaFiscalDeEntradaIntegracaoRequestDTO pedido)
         {
             var anterior = pedido.IdNota == 0 ? null : ComprasAPI.ConsultaNotaFiscalDeCompra(pedido.IdNota);
-            var nota = anterior ?? new NotaFiscalDeCompraDTO { TipoDeOperacao = "ENTRADA" };
+            var nota = anterior ?? new NotaFiscalDeCompraDTO { TipoDeOperacao = "Entrada" };
             var empresa = Banco.Conjunto<EmpresaDTO>("Empresas").FirstOrDefault(e => e.Id == pedido.IdEmpresa) ?? throw new Exception("Empresa não encontrada!");
             var fornecedor = Banco.Conjunto<ClienteFornecedorDTO>("ClientesFornecedores").FirstOrDefault(f => f.Id == pedido.IdFornecedor) ?? throw new Exception("Fornecedor não encontrado!");
             var anoAgricola = Banco.Conjunto<AnoAgricolaDTO>("AnosAgricolas").FirstOrDefault(a => a.Id == pedido.IdAnoAgricola);

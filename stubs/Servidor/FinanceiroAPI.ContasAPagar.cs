@@ -58,6 +58,27 @@ namespace Servidor
                 previsao.ValorPrincipal = Math.Max(0, previsao.ValorPrincipal - parcela.Valor);
         }
 
+        // The payables of the supplier and company still open, for linking invoices to one (forecasts excluded).
+        public static List<ContaAPagar> ListaContasAPagarEmAbertoDoFornecedor(int idFornecedor, int idEmpresa)
+        {
+            return ContasAPagar.Where(c => !c.IsPrevisao && c.IdFornecedor == idFornecedor && c.IdEmpresa == idEmpresa && c.ValorPago < c.ValorPrincipal).OrderBy(c => c.DataVencimento).ToList();
+        }
+
+        // The payable editor's save: what it sends replaces the stored fields (Id 0 inserts); a paid payable is refused.
+        public static int SalvaContaAPagar(Newtonsoft.Json.Linq.JObject conta)
+        {
+            var id = conta.Value<int?>("Id") ?? 0;
+            var armazenada = id == 0 ? null : ContasAPagar.FirstOrDefault(c => c.Id == id) ?? throw new Exception("Conta a pagar não encontrada!");
+            if (armazenada != null && armazenada.ValorPago > 0) throw new Exception("Não é possível realizar esta operação com títulos pagos!");
+            var registro = Newtonsoft.Json.Linq.JObject.FromObject(armazenada ?? new ContaAPagar());
+            registro.Merge(conta);
+            var nova = registro.ToObject<ContaAPagar>();
+            if (armazenada == null) nova.Id = Banco.NovoId(ContasAPagar, c => c.Id);
+            else ContasAPagar.Remove(armazenada);
+            ContasAPagar.Add(nova);
+            return nova.Id;
+        }
+
         public static List<FaixaDePrazoDePagamento> ListaFaixasDePrazosDePagamento() => FaixasDePrazos.OrderBy(f => f.ValorLimite).ToList();
 
         // The band with the smallest limit that covers the value.

@@ -22,6 +22,9 @@ namespace WebserviceClients.Services
 
         public static void DispensaLancamentoDeNotasFiscaisDeCompraEmContasAPagar(string sessionId, int[] idsDasNotas) => Banco.Chama<object>(() => { ComprasAPI.DispensaLancamentoDeNotasFiscaisDeCompraEmContasAPagar(idsDasNotas); return null; });
 
+        // For the payables screens (FVinculaNFsComContaAPagar): links invoices to an existing payable.
+        public static void VinculaNotasFiscaisDeCompraAContaAPagar(string sessionId, int idContaAPagar, int[] idsDasNotas) => Banco.Chama<object>(() => { ComprasAPI.VinculaNotasFiscaisDeCompraAContaAPagar(idContaAPagar, idsDasNotas); return null; });
+
         public static ConhecimentoDeTransporteDTO ConsultaConhecimentoDeTransporteDaOrigem(string sessionId, string origem, int idOrigem) => Banco.Chama<ConhecimentoDeTransporteDTO>(() => ComprasAPI.ConsultaConhecimentoDeTransporteDaOrigem(origem, idOrigem));
 
         public static List<NotaFiscalDeCompraDTO> LancaNotasFiscaisDeComprasEmContasAPagar(string sessionId, NotaFiscalDeCompraDTO[] notas, LancamentoDeContasAPagarDTO lancamento) => Banco.Chama<List<NotaFiscalDeCompraDTO>>(() => ComprasAPI.LancaNotasFiscaisDeComprasEmContasAPagar(Banco.Copia<List<NotaFiscalDeCompraDTO>>(notas), Banco.Copia<LancamentoDeContasAPagarDTO>(lancamento)));
