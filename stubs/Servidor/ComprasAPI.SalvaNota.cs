@@ -171,9 +171,9 @@ namespace Servidor
             nota.NaturezaDaOperacao = pedido.NaturezaDaOperacao;
             nota.Observacao = pedido.Observacao;
             nota.InformacoesComplementares = pedido.InformacoesComplementares;
-            nota.DataDeEmissao = pedido.DataDeEmissao.ToLocalTime().Date;
-            nota.DataDeEntrada = pedido.DataDeEntrada.ToLocalTime().Date;
-            nota.DataDeVencimento = pedido.DataDeVencimento?.ToLocalTime().Date;
+            nota.DataDeEmissao = DataLocal(pedido.DataDeEmissao);
+            nota.DataDeEntrada = DataLocal(pedido.DataDeEntrada);
+            nota.DataDeVencimento = pedido.DataDeVencimento == null ? (DateTime?)null : DataLocal(pedido.DataDeVencimento.Value);
             nota.ValorTotalDosProdutos = pedido.ValorTotalDosProdutos;
             nota.ValorDoDesconto = pedido.ValorDoDesconto;
             nota.ValorLiquido = pedido.ValorLiquido;
@@ -261,6 +261,9 @@ namespace Servidor
             var salva = ComprasAPI.SalvaNota(nota);
             return new IdentificadorDTO { Id = salva.Id, TimeStamp = salva.TimeStamp };
         }
+
+        // The request's dates are UTC; the invoice keeps the local calendar date.
+        private static DateTime DataLocal(DateTime data) => DateTime.SpecifyKind((data.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(data, DateTimeKind.Utc) : data).ToLocalTime().Date, DateTimeKind.Unspecified);
 
         private static void Tributo(NotaFiscalDeEntradaIntegracaoRequestDTO.TributoDTO tributo, Action<NotaFiscalDeEntradaIntegracaoRequestDTO.TributoDTO> atribui) => atribui(tributo);
     }
