@@ -67,6 +67,42 @@ namespace ValnoVia.Tests
             Assert.ThrowsAny<Exception>(() => RestClient.Post<IdentificadorDTO>("EstoquesAPI/UnidadesDeMedida/Salva", new UnidadeDeMedidaDTO { Abreviatura = "Bag", Multiplo = 1 }));
         }
 
+        // The split is refused while a line lacks what its account requires or the lines don't add up to the total; it is edited
+        // on a copy whose lines come back once confirmed.
+        [Fact]
+        public void ClassificacaoContabilValidaELinhasVoltamNaConfirmacao()
+        {
+            var classificacao = new ClassificacaoContabilDTO
+            {
+                IdEmpresa = 1, Itens = new System.Collections.Generic.List<ClassificacaoContabilDTO.Item> { new ClassificacaoContabilDTO.Item { Valor = 100, IdContaContabil = 30 } }
+            };
+            void completa(GRBase.contabil.ViewModels.ClassificacaoContabilViewModel vm, decimal percentual)
+            {
+                vm.Linhas[0].IdCentroDeCustos = 1;
+                vm.Linhas[0].IdUnidadeDeNegocio = 2;
+                vm.AdicionaLinha();
+                vm.Linhas[1].CodigoDaContaContabil = 402;
+                vm.Linhas[1].IdCentroDeCustos = 1;
+                vm.Linhas[1].IdUnidadeDeNegocio = 2;
+                vm.Linhas[1].Percentual = 40;
+                vm.Linhas[0].Percentual = percentual;
+            }
+            using (var view = new GRBase.contabil.Views.ClassificacaoContabilView("Classificação", false, classificacao.Clona()))
+            {
+                var mensagens = Telas.Responde(() => Assert.False((bool)Telas.Chama(view, "Valida")));
+                Assert.Contains("exige o centro de custos", mensagens.Single().Texto);
+                completa(view.ViewModel, 100);
+                mensagens = Telas.Responde(() => Assert.False((bool)Telas.Chama(view, "Valida")));
+                Assert.Contains("difere do valor total em -40,00", mensagens.Single().Texto);
+            }
+            Assert.Single(classificacao.Itens);
+
+            Telas.Responde(() => Assert.True(new GenericFormModal().EditaClassificacaoContabil(false, classificacao)), DialogResult.OK,
+                dialogo => completa(((GRBase.contabil.Views.ClassificacaoContabilView)dialogo).ViewModel, 60));
+            Assert.Equal(new[] { 60m, 40m }, classificacao.Itens.Select(i => i.Valor));
+            Assert.Equal(new int?[] { 30, 31 }, classificacao.Itens.Select(i => i.IdContaContabil));
+        }
+
         // A saved document is listed with its record (without bytes) and read back whole; the XML export finds the invoice's XML.
         [Fact]
         public void DocumentoSalvoEListadoComSeuRegistro()

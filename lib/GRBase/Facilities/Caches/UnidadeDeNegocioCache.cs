@@ -13,6 +13,7 @@ namespace Facilities.Caches
             unidades = Lista<Unidade>("ContabilidadeAPI/UnidadesDeNegocio");
         }
 
+        public List<UnidadeDeNegocioDTO> Unidades => Carregada(ref unidades).ToList<UnidadeDeNegocioDTO>();
         public List<UnidadeDeNegocioDTO> UnidadesMaes => Carregada(ref unidades).Where(u => u.IdUnidadeMae == null).ToList<UnidadeDeNegocioDTO>();
 
         public UnidadeDeNegocioDTO Consulta(int? id)

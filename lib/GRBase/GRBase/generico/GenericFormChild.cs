@@ -100,8 +100,8 @@ namespace GRBase.generico
         public SelectableItem SelecionaItem(string titulo, int? idItemPadrao, ExtendedSelectableList itens, bool b1 = false, bool b2 = false) => ViewPadrao.SelecionaItem(this, titulo, idItemPadrao, itens);
         public bool SelecionaOpcoesDeAutoFiltro(SelectableList opcoes) => ViewPadrao.SelecionaOpcoesDeAutoFiltro(this, opcoes);
         public bool EditaPeriodo(PeriodoDTO periodo, int maximoDeDias) => ViewPadrao.EditaPeriodo(this, periodo, maximoDeDias);
-        public bool EditaClassificacaoContabil(bool modoConsulta, ClassificacaoContabilDTO classificacao) => throw ViewPadrao.NaoDisponivel("EditaClassificacaoContabil");
-        public bool EditaClassificacaoContabil(string titulo, bool modoConsulta, ClassificacaoContabilDTO classificacao) => throw ViewPadrao.NaoDisponivel("EditaClassificacaoContabil");
+        public bool EditaClassificacaoContabil(bool modoConsulta, ClassificacaoContabilDTO classificacao) => ViewPadrao.EditaClassificacaoContabil(this, null, modoConsulta, classificacao);
+        public bool EditaClassificacaoContabil(string titulo, bool modoConsulta, ClassificacaoContabilDTO classificacao) => ViewPadrao.EditaClassificacaoContabil(this, titulo, modoConsulta, classificacao);
         public bool EditaClienteFornecedor(ClienteFornecedorDTO fornecedor, bool modoConsulta) => ViewPadrao.EditaClienteFornecedor(this, fornecedor, modoConsulta);
         public bool EditaUnidadeDeMedida(UnidadeDeMedidaDTO unidade) => ViewPadrao.EditaUnidadeDeMedida(this, unidade);
         public UnidadeDeMedidaDTO SelecionaUnidadeDeMedida(List<UnidadeDeMedidaDTO> unidades) => ViewPadrao.SelecionaUnidadeDeMedida(this, unidades);

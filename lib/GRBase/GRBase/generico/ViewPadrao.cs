@@ -8,6 +8,7 @@ using DataTransfer.DTO;
 using Domain.selectable;
 using Facilities.Caches;
 using GRBase.cadastro.Views;
+using GRBase.contabil.Views;
 using GRBase.generico.Views;
 using GRBase.selecao;
 using WebserviceClients.Rest;
@@ -145,9 +146,18 @@ namespace GRBase.generico
             }
         }
 
-        internal static Exception NaoDisponivel(string nome)
+        // The split is edited on a copy; the lines come back into classificacao only when the dialog is confirmed.
+        internal static bool EditaClassificacaoContabil(Form form, string titulo, bool modoConsulta, ClassificacaoContabilDTO classificacao)
         {
-            return new NotSupportedException(nome + ": tela ainda não disponível");
+            var copia = classificacao.Clona();
+            using (var view = new ClassificacaoContabilView(titulo ?? "Classificação contábil", modoConsulta, copia))
+            {
+                if (view.ShowDialog(Dono(form)) != DialogResult.OK || modoConsulta) return false;
+                if (classificacao.Itens == null) classificacao.Itens = new List<ClassificacaoContabilDTO.Item>();
+                classificacao.Itens.Clear();
+                classificacao.Itens.AddRange(copia.Itens);
+                return true;
+            }
         }
 
         internal static bool EditaClienteFornecedor(Form form, ClienteFornecedorDTO fornecedor, bool modoConsulta)
