@@ -135,5 +135,23 @@ namespace ValnoVia.Tests
             velho.TimeStamp = antigo;
             Assert.ThrowsAny<Exception>(() => Administracao.SalvaParametroDeSistema(Login.SessionId, velho));
         }
+
+        // The companies filter of the incoming-invoice list: the ids follow the user's checks and are announced as they change.
+        [Fact]
+        public void SelecaoDeEmpresasAcompanhaAsMarcas()
+        {
+            var selecao = new GRBase.UserControls.SelecaoDeEmpresasViewModel { Empresas = Cache.EmpresaCache.Empresas, IdsSelecionados = new System.Collections.Generic.List<int> { 2 } };
+            var avisos = new System.Collections.Generic.List<string>();
+            selecao.PropertyChanged += (s, e) => avisos.Add(e.PropertyName);
+            Assert.Equal(new[] { 2 }, selecao.Itens.Where(i => i.Selecionado).Select(i => i.Id));
+            Assert.Null(selecao.IsTodosSelecionados);
+
+            selecao.Itens.First(i => i.Id == 1).Selecionado = true;
+            Assert.Equal(new[] { 1, 2 }, selecao.IdsSelecionados.OrderBy(i => i));
+            Assert.Contains("IdsSelecionados", avisos);
+
+            selecao.IsTodosSelecionados = true;
+            Assert.Equal(Cache.EmpresaCache.Empresas.Select(e => e.Id).OrderBy(i => i), selecao.IdsSelecionados.OrderBy(i => i));
+        }
     }
 }
