@@ -32,7 +32,7 @@ namespace GRBase.cadastro.Views
             cbMunicipio.DisplayMember = "Descricao";
             cbMunicipio.ValueMember = "Id";
             cbMunicipio.DataSource = Cache.MunicipioCache.Municipios.OrderBy(m => m.Nome)
-                .Select(m => new { m.Id, Descricao = $"{m.Nome} - {m.SiglaDoEstado}" }).ToList();
+                .Select(m => new { m.Id, Descricao = string.IsNullOrEmpty(m.SiglaDoEstado) ? m.Nome : $"{m.Nome} - {m.SiglaDoEstado}" }).ToList();
             cbFormaDeCobranca.Items.AddRange(new[] { "Não especificado" }.Concat(Cache.ClienteFornecedorCache.Fornecedores.Select(f => f.FormaDeCobranca))
                 .Where(f => !string.IsNullOrWhiteSpace(f)).Distinct().OrderBy(f => f).Cast<object>().ToArray());
         }
@@ -78,7 +78,8 @@ namespace GRBase.cadastro.Views
                 return Recusa(rbJuridica.Checked ? "Informe o CNPJ!" : "Informe o CPF!", tbCnpjCpf);
             if (!string.IsNullOrEmpty(digitos) && digitos.Length != (rbJuridica.Checked ? 14 : 11))
                 return Recusa(rbJuridica.Checked ? "CNPJ inválido: informe os 14 dígitos!" : "CPF inválido: informe os 11 dígitos!", tbCnpjCpf);
-            if (cbMunicipio.SelectedValue == null)
+            // Municipality 0 ("Não informado") is what a new supplier starts with.
+            if (cbMunicipio.SelectedValue == null || (int)cbMunicipio.SelectedValue == 0)
                 return Recusa("Informe o município!", cbMunicipio);
             if (!ckFornecedor.Checked && !ckCliente.Checked)
                 return Recusa("Marque ao menos uma categoria: cliente ou fornecedor!", ckFornecedor);
