@@ -8,7 +8,6 @@ using Facilities.classes;
 using GRBase.generico;
 using GRBase.viewModel;
 using Infra.Type;
-using WebserviceClients.Rest;
 
 namespace GRBase.contabil.ViewModels
 {
@@ -122,7 +121,7 @@ namespace GRBase.contabil.ViewModels
             try
             {
                 view.showWaitCursor();
-                var imoveis = RestClient.Get<ImoveisRuraisDTO>("ImobilizadoAPI/ImoveisRurais/HabilitadosParaLancamentos", classificacao.IdEmpresa);
+                var imoveis = WebserviceClients.Services.Imobilizado.ListaImoveisHabilitadosParaLancamentos(Login.SessionId, classificacao.IdEmpresa);
                 view.showDefaultCursor();
                 var opcoes = new ExtendedSelectableListFactory().Create(imoveis?.Itens ?? new List<ImoveisRuraisDTO.Item>(), null);
                 var imovel = view.SelecionaItem("Selecione o imóvel", primeira.Item.IdImovelRural, opcoes);

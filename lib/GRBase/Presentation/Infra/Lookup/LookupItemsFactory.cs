@@ -43,10 +43,13 @@ namespace Presentation.Infra.Lookup
             return itens.Select(i => new LookupItem(i.Id, string.IsNullOrEmpty(i.CodigoDeFrota) ? i.Descricao : $"{i.CodigoDeFrota} - {i.Descricao}")).ToList();
         }
 
-        // The weighings of the reply; the flag is passed as false by the invoice form.
+        // The weighings, captioned as the invoice describes its weighing; with b the balance still to
+        // link is shown too.
         public List<LookupItem> Cria(SumariosDePesagensDTO pesagens, bool b)
         {
-            return new List<LookupItem>();
+            return (pesagens?.Itens ?? new List<SumariosDePesagensDTO.Item>()).Select(p => new LookupItem(p.Id,
+                $"{p.PrefixoDaBalanca}/{p.NumeroDoTicket:000} - {p.DataEHoraDaEmissaoDoTicket:dd/MM/yyyy HH:mm} - {p.PrimeiraPlaca} - {p.PesoLiquido:#,##0} Kg"
+                + (b ? $" (saldo {p.Saldo:#,##0} Kg)" : string.Empty))).ToList();
         }
 
         public List<LookupItem> CriaComNomeFantasia(List<EmpresaDTO> empresas)
