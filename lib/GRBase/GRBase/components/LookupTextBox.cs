@@ -24,6 +24,7 @@ namespace GRBase.components
         private object dataSource;
         private int? selectedId;
         private bool atualizandoTexto;
+        private bool digitado;
 
         public LookupTextBox()
         {
@@ -31,7 +32,8 @@ namespace GRBase.components
             TextBox.TextChanged += textBox_TextChanged;
             TextBox.KeyDown += textBox_KeyDown;
             TextBox.Leave += textBox_Leave;
-            lista.MouseClick += (s, e) => escolheDaLista();
+            lista.MouseClick += (s, e) => { escolheDaLista(); TextBox.Focus(); };
+            lista.Leave += (s, e) => confirmaTexto();
             lista.Format += (s, e) => e.Value = legenda((LookupItem)e.ListItem);
             Controls.Add(TextBox);
             Size = new Size(200, 21);
@@ -64,6 +66,21 @@ namespace GRBase.components
                 selectedId = value;
                 mostraTextoDoSelecionado();
                 SelectedIdChanged?.Invoke(this, EventArgs.Empty);
+                if (value == null) escreveNuloNaFonte();
+            }
+        }
+
+        // Mono's Binding does not write a null back to a nullable property: a cleared choice is
+        // written to the bound source here (where the binding already wrote it, nothing changes).
+        private void escreveNuloNaFonte()
+        {
+            foreach (Binding binding in DataBindings)
+            {
+                if (binding.PropertyName != nameof(SelectedId) || binding.DataSourceUpdateMode == DataSourceUpdateMode.Never) continue;
+                var fonte = binding.BindingManagerBase?.Current;
+                var propriedade = fonte == null ? null : TypeDescriptor.GetProperties(fonte).Find(binding.BindingMemberInfo.BindingField, true);
+                if (propriedade != null && !propriedade.IsReadOnly && Nullable.GetUnderlyingType(propriedade.PropertyType) != null && propriedade.GetValue(fonte) != null)
+                    propriedade.SetValue(fonte, null);
             }
         }
 
@@ -104,6 +121,7 @@ namespace GRBase.components
         private void textBox_TextChanged(object sender, EventArgs e)
         {
             if (atualizandoTexto || !TextBox.Focused) return;
+            digitado = true;
             abreLista(filtra(TextBox.Text));
         }
 
@@ -166,6 +184,7 @@ namespace GRBase.components
 
         private void escolhe(LookupItem item)
         {
+            digitado = false;
             defineTexto(item.Descricao);
             SelectedId = item.Id;
             NextControl?.Focus();
@@ -173,8 +192,18 @@ namespace GRBase.components
 
         private void textBox_Leave(object sender, EventArgs e)
         {
-            if (lista.Focused) return;
+            // A click on the list moves the focus to it: the list then picks the item.
+            if (lista.Visible && lista.RectangleToScreen(lista.ClientRectangle).Contains(MousePosition)) return;
+            confirmaTexto();
+        }
+
+        // On leaving: an empty text clears a nullable choice; a text matching one item picks it;
+        // anything else gives back the chosen item's text.
+        private void confirmaTexto()
+        {
             fechaLista();
+            if (!digitado) return;
+            digitado = false;
             var texto = TextBox.Text.Trim();
             if (texto.Length == 0 && IsNullableId)
             {
@@ -191,6 +220,7 @@ namespace GRBase.components
 
         private void restauraTexto()
         {
+            digitado = false;
             var item = itens.FirstOrDefault(i => i.Id == selectedId);
             defineTexto(item?.Descricao ?? string.Empty);
         }
