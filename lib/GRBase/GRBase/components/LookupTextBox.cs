@@ -20,7 +20,7 @@ namespace GRBase.components
         public event DataSourceNeededHandler DataSourceNeeded;
         public event EventHandler SelectedIdChanged;
 
-        private readonly ListBox lista = new ListBox { Visible = false, IntegralHeight = false, TabStop = false };
+        private readonly ListBox lista = new ListBox { Visible = false, IntegralHeight = false, TabStop = false, FormattingEnabled = true };
         private object dataSource;
         private int? selectedId;
         private bool atualizandoTexto;
