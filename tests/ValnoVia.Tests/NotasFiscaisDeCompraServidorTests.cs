@@ -91,11 +91,13 @@ namespace ValnoVia.Tests
         }
 
         [Fact]
-        public void ExcluirAIntegracaoExcluiAContaEDevolveOSaldo()
+        public void ExcluirAIntegracaoExcluiAContaEDevolveOSaldoEAiANotaPodeSerExcluida()
         {
             var integracao = Compras.ListaIntegracoesDeNotaFiscalDeFornecedor("s", 15).Single();
             Assert.Equal(0m, Compras.ConsultaNotaFiscalDeCompra("s", 15).SaldoAIntegrarComFinanceiro);
             Assert.Equal(5680m, integracao.SaldoAPagar);
+            var lancada = Assert.Throws<Exception>(() => Compras.ExcluiNotaFiscalDeCompra("s", Compras.ConsultaNotaFiscalDeCompra("s", 15), false));
+            Assert.Equal("Nota já lançada em contas a pagar!", lancada.Message);
 
             RestClient.Post("ComprasAPI/NotasFiscaisDeEntrada/ExcluiIntegracao", new ExclusaoDTO { Ids = new List<int> { integracao.Id }, Justificativa = new JustificativaDTO { Texto = "Lançada em duplicidade" } });
 
@@ -104,6 +106,8 @@ namespace ValnoVia.Tests
             Assert.False(nota.IsPossuiIntegracoesComContasAPagar);
             Assert.Empty(Compras.ListaIntegracoesDeNotaFiscalDeFornecedor("s", 15));
             Assert.Null(Financeiro.ConsultaContaAPagar("s", integracao.IdObjeto));
+            Compras.ExcluiNotaFiscalDeCompra("s", nota, false);
+            Assert.Empty(Compras.ListaNotasFiscaisDeCompraIdentificadas("s", new[] { 15 }));
         }
 
         [Fact]
