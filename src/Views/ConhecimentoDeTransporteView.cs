@@ -29,6 +29,7 @@ namespace ValnoVia.Views
             InitializeComponent();
             this.conhecimento = conhecimento;
             viewModel = new ConhecimentoDeTransporteViewModel(this, conhecimento, isEmbutido, modoConsulta);
+            AtualizacaoDeLigacoes.Acompanha(this, viewModel);
             viewModel.PropertyChanged += (s, e) => atualizaEstados();
         }
 
@@ -112,20 +113,10 @@ namespace ValnoVia.Views
             try { acao(); }
             catch (Exception ex) { showMessage(ex); }
             finally { showDefaultCursor(); }
-            foreach (Control controle in todos(this))
-                foreach (Binding binding in controle.DataBindings)
-                    binding.ReadValue();
+            AtualizacaoDeLigacoes.Rele(this);
             atualizaEstados();
         }
 
-        private static System.Collections.Generic.IEnumerable<Control> todos(Control pai)
-        {
-            foreach (Control controle in pai.Controls)
-            {
-                yield return controle;
-                foreach (var filho in todos(controle)) yield return filho;
-            }
-        }
 
         private void classifica()
         {

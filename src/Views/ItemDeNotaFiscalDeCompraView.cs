@@ -34,6 +34,8 @@ namespace ValnoVia.Views
         {
             InitializeComponent();
             viewModel = new ItemDeNotaFiscalDeCompraViewModel(this, nota, item, modoConsulta);
+            AtualizacaoDeLigacoes.Acompanha(this, viewModel);
+            AtualizacaoDeLigacoes.Acompanha(this, viewModel.ClassificacaoViewModel);
             viewModel.PropertyChanged += (s, e) => atualizaEstados();
         }
 
@@ -183,20 +185,10 @@ namespace ValnoVia.Views
             try { acao(); }
             catch (Exception ex) { showMessage(ex); }
             finally { showDefaultCursor(); }
-            foreach (var controle in todos(this))
-                foreach (Binding binding in controle.DataBindings)
-                    binding.ReadValue();
+            AtualizacaoDeLigacoes.Rele(this);
             atualizaEstados();
         }
 
-        private static IEnumerable<Control> todos(Control pai)
-        {
-            foreach (Control controle in pai.Controls)
-            {
-                yield return controle;
-                foreach (var filho in todos(controle)) yield return filho;
-            }
-        }
 
         private void classifica()
         {
