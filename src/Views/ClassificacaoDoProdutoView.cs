@@ -106,6 +106,7 @@ namespace ValnoVia.Views
             var pnlBotoes = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(6) };
             pnlBotoes.Controls.Add(btCancelar);
             pnlBotoes.Controls.Add(btOk);
+            AcceptButton = btOk;
             CancelButton = btCancelar;
             ClientSize = new Size(470, 330);
             Controls.Add(gridItens);

@@ -365,9 +365,9 @@ namespace ValnoVia.Views
 
         private Panel linha(FlowLayoutPanel painel, string rotulo, params Control[] controles)
         {
-            var linha = new Panel { Width = 590, Height = 4, Margin = new Padding(0, 1, 0, 1) };
+            var linha = new Panel { Width = 600, Height = 4, Margin = new Padding(0, 1, 0, 1) };
             linha.Controls.Add(new Label { Text = rotulo, AutoSize = true, Location = new Point(0, 4) });
-            var x = 130;
+            var x = 145;
             foreach (var controle in controles)
             {
                 controle.Location = new Point(x, 0);

@@ -115,7 +115,7 @@ namespace ValnoVia.Tests
         [Fact]
         public void ItemCalculaValorEValorLiquido()
         {
-            var nota = new NotaFiscalDeCompraDTO { IdTipoDeEntrada = TipoDeEntradaVO.Compra.Id, Empresa = new NotaFiscalDeCompraDTO.EmpresaDTO { Id = 1 } };
+            var nota = Nota();
             var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Consumo" };
             using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(nota, item, false)))
             {
@@ -141,7 +141,7 @@ namespace ValnoVia.Tests
         [Fact]
         public void ItemDeEstoqueIncluidoPeloItemDaNota()
         {
-            var nota = new NotaFiscalDeCompraDTO { IdTipoDeEntrada = TipoDeEntradaVO.Compra.Id, Empresa = new NotaFiscalDeCompraDTO.EmpresaDTO { Id = 1 } };
+            var nota = Nota();
             var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Consumo", Especificacoes = "Inoculante turfoso para soja", CodigoNcmDoProduto = "31059090" };
             using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(nota, item, false)))
             {
@@ -157,6 +157,56 @@ namespace ValnoVia.Tests
             Assert.Equal(("31059090", 1), (salvo.CodigoNcm, salvo.IdGrupo.Value));
             Assert.Equal(30, item.ClassificacaoContabil.Itens.Single().IdContaContabil);
         }
+
+        // A lot-controlled item to stock: a new lot is saved by its editor and taken by the line; the picker lists the
+        // item's lots, the new one among them.
+        [Fact]
+        public void LoteIncluidoESelecionadoParaOItem()
+        {
+            var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Estoque", IdItem = 13, NomeDoItemDeEstoque = "Inseticida clorantraniliprole 200 g/L" };
+            using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(Nota(), item, false)))
+            {
+                Telas.Responde(() => Telas.Campo<Button>(tela, "btIncluirLote").PerformClick(), DialogResult.OK, dialogo =>
+                {
+                    Telas.Campo<TextBox>(dialogo, "txNumero").Text = "CL2026-204";
+                    Telas.Campo<GRBase.components.DateTextBox>(dialogo, "tbValidade").TextBox.Text = "31/12/2027";
+                });
+                Assert.Equal("CL2026-204 - Validade 31/12/27", Texto(tela, "txLote"));
+                var lote = Assert.Single(Banco.Conjunto<LoteDeEstoqueDTO>("LotesDeEstoque"), l => l.Numero == "CL2026-204");
+                Assert.Equal((lote.Id, new DateTime(2027, 12, 31)), (item.Lote.Id, item.Lote.DataDeValidade.Value));
+
+                var dialogos = Telas.Responde(() => Telas.Campo<Button>(tela, "btSelecionarLote").PerformClick(), DialogResult.OK,
+                    dialogo => Assert.Equal(new[] { "CL2026-118", "CL2026-204" }, ((IEnumerable<LoteDeEstoqueDTO>)Telas.Campo<DataGridView>(dialogo, "gridLotes").DataSource).Select(l => l.Numero)));
+                Assert.Equal(new[] { "SelecaoDeLoteDeEstoqueView" }, dialogos.Select(d => d.Tipo));
+                Assert.Equal((1, "CL2026-118"), (item.Lote.Id, item.Lote.Numero));
+            }
+        }
+
+        // A new grading of the soy line: the percentages typed in its editor discount the graded quantity by the table's
+        // rules, and a new quantity grades again.
+        [Fact]
+        public void ClassificacaoIncluidaDescontaAQuantidade()
+        {
+            var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Estoque", IdItem = 10, NomeDoItemDeEstoque = "Soja em grãos" };
+            using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(Nota(), item, false)))
+            {
+                Digita(tela, "txQuantidade", "1000");
+                Telas.Responde(() => Telas.Campo<Button>(tela, "btIncluirClassificacao").PerformClick(), DialogResult.OK, dialogo =>
+                {
+                    var grid = Telas.Campo<DataGridView>(dialogo, "gridItens");
+                    grid.Rows[0].Cells["PercentagemDesconto"].Value = 2m;
+                    grid.Rows[1].Cells["PercentagemDesconto"].Value = 1.5m;
+                    Telas.Campo<ComboBox>(dialogo, "cbFazenda").SelectedValue = 1;
+                });
+                Assert.Equal((35m, 965m, 1), (item.QuantidadeDescontos, item.QuantidadeLiquida, item.ClassificacaoDoProduto.IdFazenda));
+                Assert.Equal("35,00", Texto(tela, "txQuantidadeDescontos"));
+
+                Digita(tela, "txQuantidade", "2000");
+                Assert.Equal((70m, 1930m), (item.QuantidadeDescontos, item.QuantidadeLiquida));
+            }
+        }
+
+        private static NotaFiscalDeCompraDTO Nota() => new NotaFiscalDeCompraDTO { IdTipoDeEntrada = TipoDeEntradaVO.Compra.Id, Empresa = new NotaFiscalDeCompraDTO.EmpresaDTO { Id = 1 } };
 
         private static T Abre<T>(T tela) where T : Form
         {
