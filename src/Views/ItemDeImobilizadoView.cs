@@ -52,6 +52,9 @@ namespace ValnoVia.Views
                 bem.ConsomeCombustivel = ckConsomeCombustivel.Checked;
                 bem.FrequenciaDeDepreciacao = cbFrequencia.Text;
                 bem.RelacaoDePosse = cbRelacaoDePosse.Text;
+                // A new asset is worth what it cost: the current and market values follow a changed acquisition value.
+                if (bem.ValorAtual == bem.ValorDeAquisicao) bem.ValorAtual = valor;
+                if (bem.ValorDeMercado == bem.ValorDeAquisicao) bem.ValorDeMercado = valor;
                 bem.ValorDeAquisicao = valor;
                 bem.Id = RestClient.Post<IdentificadorDTO>("ImobilizadoAPI/ItensDeImobilizado/Salva", bem).Id;
                 Fecha(true);

@@ -206,6 +206,28 @@ namespace ValnoVia.Tests
             }
         }
 
+        // "+" beside the asset (destination "Imobilizado"): not part of a set, the asset prefilled from the line is saved
+        // by its editor, with the value typed there, and linked to the line.
+        [Fact]
+        public void BemDoImobilizadoIncluidoPeloItemDaNota()
+        {
+            var nota = Nota();
+            nota.NomeDoFornecedor = "Tratorpeças Máquinas Agrícolas Ltda";
+            var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Imobilizado", Especificacoes = "Pulverizador autopropelido 3000 L", IdUnidade = 2, AbreviaturaDaUnidade = "UN" };
+            using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(nota, item, false)))
+            {
+                Digita(tela, "txQuantidade", "1");
+                var dialogos = Telas.Responde(() => Telas.Campo<Button>(tela, "btIncluirImobilizado").PerformClick(), DialogResult.OK, dialogo =>
+                {
+                    if (dialogo is ItemDeImobilizadoView) Telas.Campo<TextBox>(dialogo, "txValorDeAquisicao").Text = "412.000,00";
+                });
+                Assert.Equal(new[] { "MessageBoxForm", "ItemDeImobilizadoView" }, dialogos.Select(d => d.Tipo));
+            }
+            var bem = Banco.Conjunto<ItemDeImobilizadoDTO>("ItensDeImobilizado").Single(b => b.Id == item.ItemDeImobilizado.Id);
+            Assert.Equal(("Pulverizador autopropelido 3000 L", 1, 2, 412000.00m, "Tratorpeças Máquinas Agrícolas Ltda", null),
+                (bem.Descricao, bem.IdEmpresa, bem.IdUnidadeDeMedida, bem.ValorAtual, bem.Adquirido, bem.IdItemPrincipal));
+        }
+
         private static NotaFiscalDeCompraDTO Nota() => new NotaFiscalDeCompraDTO { IdTipoDeEntrada = TipoDeEntradaVO.Compra.Id, Empresa = new NotaFiscalDeCompraDTO.EmpresaDTO { Id = 1 } };
 
         private static T Abre<T>(T tela) where T : Form
