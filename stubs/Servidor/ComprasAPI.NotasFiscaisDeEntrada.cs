@@ -192,9 +192,8 @@ namespace Servidor
                 case "CNPJ/CPF do fornecedor": return new[] { nota.CnpjCpfDoFornecedor, nota.CnpjCpfDoFornecedor.FormataCnpjCpf() };
                 case "Chave de acesso": return new[] { nota.ChaveDeAcesso };
                 case "Número da ordem de compra": return itens.Where(i => i.IdOrdemDeCompra != null).Select(i => i.IdOrdemDeCompra.ToString());
-                case "Número da OS":
-                    var idsOrdens = itens.Where(i => i.IdOrdemDeCompra != null).Select(i => i.IdOrdemDeCompra.Value).ToList();
-                    return OrdensDeCompras.Where(o => idsOrdens.Contains(o.IdOrdem)).Select(o => o.NumeroDaOS);
+                // The OS number of a fleet order is the order's number (see ComprasFrotas).
+                case "Número da OS": return itens.Where(i => i.IdOrdemDeCompra != null && OrdensDeCompras.Any(o => o.IdOrdem == i.IdOrdemDeCompra && IsOrdemDeFrotas(o))).Select(i => i.IdOrdemDeCompra.ToString());
                 default: throw new Exception("Campo de busca desconhecido: " + campo);
             }
         }
@@ -363,6 +362,26 @@ namespace Servidor
                 Integracoes.Remove(integracao);
                 Banco.Conjunto<ExclusaoRegistrada>("Exclusoes").Add(new ExclusaoRegistrada { Data = DateTime.Now, Tabela = "INTEGRACOES DE NOTAS FISCAIS", IdRegistro = id, Justificativa = exclusao.Justificativa?.Texto });
                 Transacoes.Registra(TabelaDeNotas, integracao.IdNotaFiscal, "Alteração", $"Integração {integracao.TipoDeIntegracao} {integracao.IdObjeto} excluída" + (exclusao.Justificativa?.Texto == null ? "" : ": " + exclusao.Justificativa.Texto));
+            }
+        }
+
+        // Links invoices of the payable's supplier to an existing payable, each with its balance up to what the payable still has unlinked.
+        public static void VinculaNotasFiscaisDeCompraAContaAPagar(int idContaAPagar, int[] idsDasNotas)
+        {
+            var conta = Banco.Conjunto<ContaAPagar>("ContasAPagar").FirstOrDefault(c => c.Id == idContaAPagar && !c.IsPrevisao) ?? throw new Exception("Conta a pagar não encontrada!");
+            var livre = conta.ValorPrincipal - Integracoes.Where(i => i.TipoDeIntegracao == TipoContaAPagar && i.IdObjeto == conta.Id).Sum(i => i.Valor);
+            foreach (var nota in idsDasNotas.Select(id => NotaArmazenada(id) ?? throw new Exception("Nota fiscal não encontrada!")))
+            {
+                if (nota.IdFornecedor != conta.IdFornecedor || nota.Empresa?.Id != conta.IdEmpresa) throw new Exception($"A nota {nota.NumeroNotaFiscal} é de outro fornecedor ou empresa!");
+                var saldo = nota.ValorLiquido - ValorIntegrado(nota.Id);
+                if (saldo <= 0) throw new Exception($"Nota {nota.NumeroNotaFiscal} já lançada em contas a pagar!");
+                if (livre <= 0) throw new Exception("O valor da conta a pagar já está totalmente vinculado!");
+                var valor = Math.Min(saldo, livre);
+                livre -= valor;
+                SalvaIntegracaoDeNotaFiscalDeFornecedor(new IntegracaoDeNotaFiscalDeFornecedor
+                {
+                    Data = DateTime.Today, IdNotaFiscal = nota.Id, TipoDeIntegracao = TipoContaAPagar, IdObjeto = conta.Id, ValorDoObjeto = conta.ValorPrincipal, Valor = valor
+                });
             }
         }
 
