@@ -121,8 +121,7 @@ namespace ValnoVia.Views
         private void classifica()
         {
             if (conhecimento.ClassificacaoContabil == null) return;
-            if (!EditaClassificacaoContabil(viewModel.IsModoConsulta, conhecimento.ClassificacaoContabil)) return;
-            viewModel.ClassificacaoViewModel.Notifica();
+            EdicaoDaClassificacaoContabil.Edita(this, viewModel.ClassificacaoViewModel, viewModel.IsModoConsulta);
         }
 
         private void view_Load(object sender, EventArgs e)

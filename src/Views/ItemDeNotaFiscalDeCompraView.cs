@@ -96,6 +96,9 @@ namespace ValnoVia.Views
             ligaLookup(lookupImobilizado, nameof(viewModel.IdItemDeImobilizado), nameof(viewModel.DescricaoDoItemDeImobilizado));
             cbDestino.DataBindings.Add("SelectedItem", viewModel, nameof(viewModel.Destino), true, DataSourceUpdateMode.OnPropertyChanged);
             cbEspecialidade.DataBindings.Add("SelectedItem", viewModel, nameof(viewModel.Especialidade), true, DataSourceUpdateMode.OnPropertyChanged);
+            // A combo box has no SelectedItemChanged event: the choice is written as soon as the user makes it.
+            cbDestino.SelectionChangeCommitted += (s, e) => cbDestino.DataBindings[0].WriteValue();
+            cbEspecialidade.SelectionChangeCommitted += (s, e) => cbEspecialidade.DataBindings[0].WriteValue();
             liga(txEspecificacoes, nameof(viewModel.Especificacoes), null);
             liga(txMes, nameof(viewModel.MesDeReferencia), "0");
             liga(txAno, nameof(viewModel.AnoDeReferencia), "0");
@@ -192,8 +195,7 @@ namespace ValnoVia.Views
 
         private void classifica()
         {
-            if (!EditaClassificacaoContabil(viewModel.IsModoConsulta, viewModel.ClassificacaoViewModel.Classificacao)) return;
-            viewModel.ClassificacaoViewModel.Notifica();
+            EdicaoDaClassificacaoContabil.Edita(this, viewModel.ClassificacaoViewModel, viewModel.IsModoConsulta);
         }
 
         private void view_Load(object sender, EventArgs e)

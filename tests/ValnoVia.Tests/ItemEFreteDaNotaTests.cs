@@ -136,6 +136,41 @@ namespace ValnoVia.Tests
             }
         }
 
+        // The item's split edited in the classification dialog stays the one its view model works on: the lines follow a
+        // new net value in proportion, and a stock destination keeps only the first line.
+        [Fact]
+        public void ClassificacaoDoItemEditadaNoDialogoSegueOItem()
+        {
+            var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Consumo" };
+            using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(Nota(), item, false)))
+            {
+                Digita(tela, "txQuantidade", "10");
+                Digita(tela, "txValorUnitario", "10,00");
+                var dialogos = Telas.Responde(() => Telas.Campo<Button>(tela, "btClassificar").PerformClick(), DialogResult.OK, dialogo =>
+                {
+                    var classificacao = ((GRBase.contabil.Views.ClassificacaoContabilView)dialogo).ViewModel;
+                    classificacao.AdicionaLinha();
+                    foreach (var (linha, conta, valor) in new[] { (0, 30, 60m), (1, 34, 40m) })
+                    {
+                        classificacao.Linhas[linha].IdContaContabil = conta;
+                        classificacao.Linhas[linha].IdCentroDeCustos = 1;
+                        classificacao.Linhas[linha].IdUnidadeDeNegocio = 2;
+                        classificacao.Linhas[linha].Valor = valor;
+                    }
+                });
+                Assert.Equal(new[] { "ClassificacaoContabilView" }, dialogos.Select(d => d.Tipo));
+                Assert.StartsWith("Fertilizantes e corretivos e mais 1 - 100,00", Texto(tela, "txContabilizacao"));
+
+                Digita(tela, "txValorUnitario", "20,00");
+                Assert.Equal(new[] { (30, 120.00m), (34, 80.00m) }, item.ClassificacaoContabil.Itens.Select(i => (i.IdContaContabil.Value, i.Valor)));
+
+                var destino = Telas.Campo<ComboBox>(tela, "cbDestino");
+                destino.SelectedItem = "Estoque";
+                Telas.Chama(destino, "OnSelectionChangeCommitted", EventArgs.Empty);
+                Assert.Equal(new[] { 200.00m }, item.ClassificacaoContabil.Itens.Select(i => i.Valor));
+            }
+        }
+
         // "+" beside the product opens the stock-item editor, which saves the item; the line then takes it with its unit
         // and its group's accounts.
         [Fact]
