@@ -7,16 +7,10 @@ namespace Servidor
 {
     public static partial class ComprasAPI
     {
+        // Upserts the freight in the freight store (refused when another save came first or its payment is authorized) and
+        // replaces its entry ("FreteDeCompra", Id) when the classified value matches the net value.
         [Rota("ComprasAPI/ConhecimentosDeTransporte/SalvaConhecimento")]
         public static IdentificadorDTO SalvaConhecimento(ConhecimentoDeTransporteDTO conhecimento)
-        {
-            var gravado = GravaConhecimento(conhecimento);
-            return new IdentificadorDTO { Id = gravado.Id, TimeStamp = gravado.TimeStamp };
-        }
-
-        // Upserts the freight in the freight store (refused when another save came first or its payment is
-        // authorized) and replaces its entry ("FreteDeCompra", Id) when the classified value matches the net value.
-        public static ConhecimentoDeTransporteDTO GravaConhecimento(ConhecimentoDeTransporteDTO conhecimento)
         {
             var registro = Banco.Copia<ConhecimentoDeTransporteDTO>(conhecimento);
             var atual = ConhecimentosDeTransporte.FirstOrDefault(c => c.Id == registro.Id && registro.Id != 0);
@@ -36,7 +30,7 @@ namespace Servidor
             contabilizaFrete(registro);
             Transacoes.Registra("CONHECIMENTOS DE TRANSPORTE", registro.Id, atual == null ? "Inclusão" : "Alteração",
                 $"Conhecimento {registro.Numero}/{registro.Serie}, {registro.ValorTotalLiquido:#,##0.00}");
-            return registro;
+            return new IdentificadorDTO { Id = registro.Id, TimeStamp = registro.TimeStamp };
         }
 
         private static void contabilizaFrete(ConhecimentoDeTransporteDTO frete)
