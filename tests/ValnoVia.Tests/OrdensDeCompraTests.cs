@@ -23,9 +23,9 @@ namespace ValnoVia.Tests
         }
 
         // Seed: items 1 (KG, 12 000 of 20 000 received) and 2 (TON, all received) of order 1 (05/10/2026), item 3 (L, all received)
-        // of order 2 (10/11/2026), items 4 (UN) and 5 (L) of order 3 (20/08/2025), nothing received.
+        // of order 2 (10/11/2026), items 4 (UN) and 5 (L) of order 3 (20/08/2025) and the services 6 and 7 (TON) of order 4 (01/09/2026), nothing received.
         [Theory]
-        [InlineData(true, false, null, null, new[] { 1, 4, 5 }, 0)]
+        [InlineData(true, false, null, null, new[] { 1, 4, 5, 6, 7 }, 0)]
         [InlineData(false, true, null, null, new[] { 2, 3 }, 0)]
         [InlineData(true, true, "01/10/2026", "31/12/2026", new[] { 1, 2, 3 }, 0)]
         [InlineData(true, true, "01/11/2026", null, new[] { 3 }, 15000)]
@@ -64,6 +64,38 @@ namespace ValnoVia.Tests
                 var mensagens = Telas.Responde(() => valido = (bool)Telas.Chama(form, "validaFiltros")).Select(d => d.Texto);
                 Assert.Equal(mensagem == null, valido);
                 Assert.Equal(mensagem == null ? new string[0] : new[] { mensagem }, mensagens.Select(m => m.Trim()));
+            }
+        }
+
+        // Sorted by net value, then filtered by the supplier of order 1 (items 1 and 2, the larger value first in the data):
+        // the remaining rows stay in order, with the totals row last.
+        [Fact]
+        public void FiltroAposOrdenacaoMantemAOrdemEOTotalNoFim()
+        {
+            using (var form = new FRelatorioDeItensDeOrdensDeCompra())
+            {
+                Telas.Clica(form, "FRelatorioDeItensDeOrdensDeCompra_Load");
+                defineFiltros(form, null, null, true, true);
+                Telas.Chama(form, "carregaDados");
+                var grid = Telas.Campo<DataGridView>(form, "grid");
+                var coluna = grid.Columns.Cast<DataGridViewColumn>().Single(c => c.DataPropertyName == "ValorLiquido").Index;
+                Telas.Chama(form, "grid_ColumnHeaderMouseClick", null, new DataGridViewCellMouseEventArgs(coluna, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                var linhas = (IList<ItensDeOrdensDeCompraDTO.Item>)grid.DataSource;
+                var fornecedor = "Fertilizantes Planalto Ltda";
+                var filtro = Telas.Campo<ToolStripDropDownButton>(form, "btFiltrar").DropDownItems.Cast<ToolStripItem>().Single(i => (string)i.Tag == "NomeDoFornecedor");
+
+                Telas.Responde(() => Telas.Chama(form, "btFiltrar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(filtro)), preenche: dialogo =>
+                {
+                    var lista = dialogo.Controls.OfType<CheckedListBox>().Single();
+                    for (var i = 0; i < lista.Items.Count; i++) lista.SetItemChecked(i, (string)lista.Items[i] == fornecedor);
+                });
+
+                linhas = (IList<ItensDeOrdensDeCompraDTO.Item>)grid.DataSource;
+                var itens = linhas.Take(linhas.Count - 1).ToList();
+                Assert.True(linhas.Last().IsTotal);
+                Assert.All(itens, l => Assert.Equal(fornecedor, l.NomeDoFornecedor));
+                Assert.Equal(itens.Select(l => l.ValorLiquido).OrderBy(v => v), itens.Select(l => l.ValorLiquido));
+                Assert.Equal(itens.Sum(l => l.ValorLiquido), linhas.Last().ValorLiquido);
             }
         }
 
