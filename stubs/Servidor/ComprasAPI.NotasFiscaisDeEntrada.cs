@@ -61,6 +61,9 @@ namespace Servidor
             var lancamento = ContabilidadeGerencialAPI.ConsultaLancamentoContabilPorOrigem("NotaFiscalDeFornecedor", nota.Id);
             nota.LancamentoContabil = lancamento == null ? new LancamentoContabilDTO() : Banco.Copia<LancamentoContabilDTO>(lancamento);
             nota.ConhecimentoDeTransporte = Banco.Copia<ConhecimentoDeTransporteDTO>(FreteDaNota(nota.Id));
+            // The editor reads the withholdings and referenced invoices of every invoice: one stored without them comes with none.
+            if (nota.Retencoes == null) nota.Retencoes = new NotaFiscalDeCompraDTO.RetencoesDeImpostosDTO { Itens = new List<NotaFiscalDeCompraDTO.RetencaoDTO>() };
+            if (nota.NotasReferenciadas == null) nota.NotasReferenciadas = new List<NotaFiscalDeCompraDTO.NotaReferenciadaDTO>();
             foreach (var item in (IEnumerable<NotaFiscalDeCompraDTO.ItemDTO>)nota.Itens ?? Enumerable.Empty<NotaFiscalDeCompraDTO.ItemDTO>())
                 item.ClassificacaoDoProduto = item.IdClassificacaoDeProduto == null ? null : Banco.Copia<ClassificacaoDeProdutoDTO>(GraosAPI.ConsultaClassificacaoDeProduto(item.IdClassificacaoDeProduto.Value));
             var empresa = Banco.Conjunto<EmpresaDTO>("Empresas").FirstOrDefault(e => e.Id == nota.Empresa?.Id);
