@@ -13,10 +13,10 @@ namespace ValnoVia
         public FSelecionaNotaDeDebito(List<NotaDeDebitoProxy> notasDeDebito, int idEmpresa) : base("Seleção de nota de débito", false)
         {
             Name = "FSelecionaNotaDeDebito";
-            Coluna("Número", "Id", null, DataGridViewContentAlignment.MiddleRight, 70);
-            Coluna("Data", "Data", "dd/MM/yyyy", DataGridViewContentAlignment.MiddleCenter, 80);
-            Coluna("Cliente", "NomeDoCliente", null, DataGridViewContentAlignment.MiddleLeft, 0);
-            Coluna("Valor", "Valor", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90);
+            Coluna("Número", n => n.Id, null, DataGridViewContentAlignment.MiddleRight, 70);
+            Coluna("Data", n => n.Data, "dd/MM/yyyy", DataGridViewContentAlignment.MiddleCenter, 80);
+            Coluna("Cliente", n => n.NomeDoCliente, null, DataGridViewContentAlignment.MiddleLeft, 0);
+            Coluna("Valor", n => n.Valor, "#,##0.00", DataGridViewContentAlignment.MiddleRight, 90);
             Carrega(notasDeDebito);
         }
 

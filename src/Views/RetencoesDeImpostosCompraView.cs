@@ -51,6 +51,7 @@ namespace ValnoVia.Views
             AplicaModoConsulta(this);
             btCancelar.Visible = true;
             btCancelar.Text = "Fechar";
+            AcceptButton = btCancelar;
         }
 
         private decimal valorDaBase => decimal.TryParse(tbBaseDeCalculo.Text, out var valor) ? valor : 0;

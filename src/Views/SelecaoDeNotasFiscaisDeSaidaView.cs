@@ -14,10 +14,10 @@ namespace ValnoVia.Views
         public SelecaoDeNotasFiscaisDeSaidaView(NotasFiscaisDeSaidaDTO notas, List<int> idsSelecionados) : base("Notas fiscais de saída referenciadas", true)
         {
             Name = "SelecaoDeNotasFiscaisDeSaidaView";
-            Coluna("Número", nameof(NotasFiscaisDeSaidaDTO.Nota.NumeroNotaFiscal), "#,##0", DataGridViewContentAlignment.MiddleRight, 80);
-            Coluna("Série", "SerieNotaFiscal", null, DataGridViewContentAlignment.MiddleCenter, 50);
-            Coluna("Emissão", "DataDeEmissao", "dd/MM/yyyy", DataGridViewContentAlignment.MiddleCenter, 80);
-            Coluna("Valor líquido", "ValorLiquido", "#,##0.00", DataGridViewContentAlignment.MiddleRight, 0);
+            Coluna("Número", n => n.NumeroNotaFiscal, "#,##0", DataGridViewContentAlignment.MiddleRight, 80);
+            Coluna("Série", n => n.SerieNotaFiscal, null, DataGridViewContentAlignment.MiddleCenter, 50);
+            Coluna("Emissão", n => n.DataDeEmissao, "dd/MM/yyyy", DataGridViewContentAlignment.MiddleCenter, 80);
+            Coluna("Valor líquido", n => n.ValorLiquido, "#,##0.00", DataGridViewContentAlignment.MiddleRight, 0);
             Carrega(notas.Notas, n => idsSelecionados != null && idsSelecionados.Contains(n.Id));
         }
 

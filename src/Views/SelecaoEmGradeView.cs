@@ -35,29 +35,12 @@ namespace ValnoVia.Views
                 grid.Columns.Add(new DataGridViewCheckBoxColumn { Name = "Selecionado", HeaderText = "", Width = 28, SortMode = DataGridViewColumnSortMode.NotSortable });
         }
 
-        /// <summary>The value of a row's property by name (a dotted path reads nested objects); null when absent.</summary>
-        protected static Func<T, object> Propriedade(string caminho)
-        {
-            return linha =>
-            {
-                object valor = linha;
-                foreach (var nome in caminho.Split('.'))
-                    valor = valor?.GetType().GetProperty(nome)?.GetValue(valor);
-                return valor;
-            };
-        }
-
         protected void Coluna(string titulo, Func<T, object> valor, string formato, DataGridViewContentAlignment alinhamento, int largura)
         {
             var coluna = DataGridFacilities.Coluna(null, titulo, formato, alinhamento, largura);
             coluna.Name = "coluna" + valores.Count;
             grid.Columns.Add(coluna);
             valores.Add(valor);
-        }
-
-        protected void Coluna(string titulo, string propriedade, string formato, DataGridViewContentAlignment alinhamento, int largura)
-        {
-            Coluna(titulo, Propriedade(propriedade), formato, alinhamento, largura);
         }
 
         protected void Carrega(IEnumerable<T> itens, Func<T, bool> marcado = null)

@@ -11,7 +11,7 @@ namespace ValnoVia.Views
 {
     /// <summary>
     /// Links invoice items to the maintenance of a fixed asset: the kind of maintenance, the asset (among the active
-    /// ones), the speciality and the hour-meter reading. The link is edited in place; OK needs an asset.
+    /// ones, with its fleet code and work unit), the speciality and the hour-meter reading. The link is edited in place; OK needs an asset.
     /// </summary>
     public class VinculoDeItemDoImobilizadoView : GenericFormModal
     {
@@ -64,6 +64,7 @@ namespace ValnoVia.Views
             vinculo.IdItemDeImobilizado = idItem;
             vinculo.CodigoDeFrota = bem?.CodigoDeFrota;
             vinculo.Descricao = bem?.Descricao;
+            vinculo.UnidadeDeTrabalho = bem?.UnidadeDeTrabalho;
             vinculo.Especialidade = string.IsNullOrEmpty(cbEspecialidade.SelectedItem as string) ? null : (string)cbEspecialidade.SelectedItem;
             vinculo.LeituraHorimetro = leitura;
             Fecha(true);

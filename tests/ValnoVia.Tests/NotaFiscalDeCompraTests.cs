@@ -189,6 +189,61 @@ namespace ValnoVia.Tests
                 tela.Close();
             }
         }
-    }
 
+        // Sales return from customer 8 under state registration 1: its output invoices of the six months up to the entry
+        // date are 2190 (already referenced, so pre-checked) and 2214; the choice replaces the referenced list.
+        [Fact]
+        public void NotasDeSaidaReferenciadasSubstituemALista()
+        {
+            var nota = NovaNota();
+            nota.IdTipoDeEntrada = 4;
+            nota.IdFornecedor = 8;
+            nota.DataDeEntrada = new DateTime(2026, 12, 10);
+            nota.NotasReferenciadas.Add(new NotaFiscalDeCompraDTO.NotaReferenciadaDTO { IdNotaDeSaidaReferenciada = 3, NumeroNotaDeSaidaReferenciada = 2190 });
+            using (var tela = new NotaFiscalDeCompraView(nota, false))
+            {
+                var marcadas = new List<string>();
+                Telas.Responde(() => Telas.Clica(tela, "btSelecionarNFsReferenciadas_Click"), preenche: d =>
+                {
+                    var linhas = Telas.Campo<DataGridView>(d, "grid").Rows.Cast<DataGridViewRow>().ToList();
+                    marcadas.AddRange(linhas.Where(l => true.Equals(l.Cells[0].Value)).Select(l => (string)l.Cells[1].FormattedValue));
+                    foreach (var linha in linhas) linha.Cells[0].Value = (string)linha.Cells[1].FormattedValue == "2.214";
+                });
+
+                Assert.Equal(new[] { "2.190" }, marcadas);
+                Assert.Equal(new int?[] { 1 }, nota.NotasReferenciadas.Select(n => n.IdNotaDeSaidaReferenciada));
+                Assert.Equal("2214", ViewModel(tela).NumerosDasNotasFiscaisReferenciadas);
+            }
+        }
+
+        [Fact]
+        public void VinculaItemAoImobilizadoENotaANotaDeDebito()
+        {
+            var nota = NovaNota();
+            nota.Itens.Add(Item(250));
+            using (var tela = new NotaFiscalDeCompraView(nota, false))
+            {
+                tela.Show();
+                Telas.Campo<DataGridView>(tela, "gridItens").Rows[0].Selected = true;
+                Telas.Responde(() => Telas.Chama(tela, "lbVincularItemDoImobilizado_LinkClicked", null, null), preenche: d =>
+                {
+                    Telas.Campo<ComboBox>(d, "cbItemDoImobilizado").SelectedValue = 3;
+                    Telas.Campo<ComboBox>(d, "cbEspecialidade").SelectedItem = "Mecânica";
+                    Telas.Campo<TextBox>(d, "tbLeituraHorimetro").Text = "1234,5";
+                });
+                var bem = nota.Itens[0].ItemDeImobilizado;
+                Assert.Equal(("Manutenção corretiva de ativo fixo", 3, "VL-01", "Km", "Mecânica", 1234.5m), (nota.Itens[0].Destino, bem.Id, bem.CodigoDeFrota, bem.UnidadeDeTrabalho, bem.Especialidade, bem.LeituraHorimetro));
+
+                ViewModel(tela).IdTipoDeEntrada = 11;
+                Telas.Responde(() => Telas.Clica(tela, "btSelecionarNotaDeDebito_Click"), preenche: d =>
+                {
+                    var grid = Telas.Campo<DataGridView>(d, "grid");
+                    grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(l => (int)l.Cells[0].Value == 2).Cells[0];
+                });
+                Assert.Equal(2, nota.IdNotaDeDebito);
+                Assert.Equal("2 - João Batista Ferreira", nota.DescricaoDaNotaDeDebito);
+                tela.Close();
+            }
+        }
+    }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace DataTransfer.DTO
@@ -14,6 +15,9 @@ namespace DataTransfer.DTO
         {
             public int Id { get; set; }
             public int NumeroNotaFiscal { get; set; }
+            public string SerieNotaFiscal { get; set; }
+            public DateTime DataDeEmissao { get; set; }
+            public decimal ValorLiquido { get; set; }
         }
     }
 }
