@@ -1819,8 +1819,7 @@ namespace ValnoVia.ViewModels
 				foreach (var item in Nota.Itens)
 				{
 					// Each item's share of the discount is its gross over the products' gross. The
-					// rounding remainder goes to the first item's discount only, and that item's
-					// net is not adjusted by it.
+					// rounding remainder goes to the first item's discount, and its net with it.
 					var participacao = item.Valor / Nota.ValorTotalDosProdutos; // Participação percentual do item
 					var descontoIndividual = decimal.Round(Nota.ValorDoDesconto * participacao, 2);
 					valorRateado += descontoIndividual;
@@ -1831,6 +1830,7 @@ namespace ValnoVia.ViewModels
 				// For example, a discount of 10 over three equal items gives 3.33 each. That
 				// leaves 0.01, which goes to the first item.
 				if (sobraOuFalta != 0) Nota.Itens.First().ValorDesconto += sobraOuFalta; // O sobra/falta cai na conta do primeiro item
+				if (sobraOuFalta != 0) Nota.Itens.First().ValorLiquido -= sobraOuFalta;
 				Nota.Itens.ResetBindings();
 				// The invoice-level discount is zeroed after it is spread so that Calcula does not
 				// subtract it a second time from the invoice net.

@@ -102,6 +102,7 @@ namespace ValnoVia.Tests
                 Assert.Equal(new[] { 96.66m, 96.67m, 96.67m }, nota.Itens.Select(i => i.ValorLiquido));
                 Assert.Equal(0m, vm.ValorDoDesconto);
                 Assert.Equal(290m, nota.Itens.Sum(i => i.ValorLiquido));
+                Assert.Equal(290m, vm.ValorLiquido);
             }
         }
 
