@@ -30,7 +30,23 @@ namespace ValnoVia.ViewModels
         public OrdemDeCompraDTO Ordem { get; }
         public bool IsModoConsulta { get; }
         public BindingList<OrdemDeCompraDTO.Item> Itens { get; }
-        public IEnumerable VerificacoesOrcamentarias { get; } = new List<object>();
+        // Read from the store the first time the budget checks are shown, and again after an item changes.
+        public IEnumerable VerificacoesOrcamentarias
+        {
+            get
+            {
+                try
+                {
+                    return verificacoesOrcamentarias ?? (verificacoesOrcamentarias = RestClient.Post<List<VerificacaoOrcamentariaDTO>>("ComprasAPI/OrdensDeCompras/VerificacoesOrcamentarias", Ordem));
+                }
+                catch (Exception ex)
+                {
+                    view.showMessage(ex);
+                    return new List<VerificacaoOrcamentariaDTO>();
+                }
+            }
+        }
+        private List<VerificacaoOrcamentariaDTO> verificacoesOrcamentarias;
         public string Titulo => string.Format("Ordem de compra {0}", Ordem.IdOrdem);
         public string NomeDaEmpresa => Ordem.Empresa?.RazaoSocial;
         public string NomeDoFornecedor => Ordem.Fornecedor?.Nome;
@@ -59,6 +75,8 @@ namespace ValnoVia.ViewModels
                 Itens[indice] = item;
                 Ordem.Total = Itens.Sum(i => i.ValorDaCompra);
                 notify(nameof(Total));
+                verificacoesOrcamentarias = null;
+                notify(nameof(VerificacoesOrcamentarias));
             }
             catch (Exception ex)
             {

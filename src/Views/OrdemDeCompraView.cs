@@ -18,6 +18,7 @@ namespace ValnoVia.Views
         private ToolStrip toolBar;
         private ToolStripButton btEditarItem;
         private ToolStripButton btImprimir;
+        private ToolStripButton btVerificacoesOrcamentarias;
         private TableLayoutPanel pnlCabecalho;
         private DataGridView gridItens;
         private Panel pnlRodape;
@@ -140,6 +141,17 @@ namespace ValnoVia.Views
             viewModel.Imprime();
         }
 
+        // WPF: its host is created here, when the user asks, so the form still opens where WPF does not load (Mono).
+        private void btVerificacoesOrcamentarias_Click(object sender, EventArgs e)
+        {
+            using (var janela = new GenericFormModal { Text = "Verificações orçamentárias - " + viewModel.Titulo, ClientSize = new Size(760, 260), Font = Font, ShowIcon = false, MinimizeBox = false })
+            {
+                janela.Controls.Add(new System.Windows.Forms.Integration.ElementHost { Dock = DockStyle.Fill, Child = new UserControls.VerificacoesOrcamentariasDeOrdemDeCompraUserControl(viewModel)
+                    { Language = System.Windows.Markup.XmlLanguage.GetLanguage(System.Globalization.CultureInfo.CurrentCulture.IetfLanguageTag) } });
+                janela.ShowDialog(this);
+            }
+        }
+
         private void btOk_Click(object sender, EventArgs e)
         {
             viewModel.Finaliza();
@@ -155,6 +167,7 @@ namespace ValnoVia.Views
             toolBar = new ToolStrip();
             btEditarItem = new ToolStripButton();
             btImprimir = new ToolStripButton();
+            btVerificacoesOrcamentarias = new ToolStripButton();
             pnlCabecalho = new TableLayoutPanel();
             gridItens = new DataGridView();
             pnlRodape = new Panel();
@@ -168,13 +181,15 @@ namespace ValnoVia.Views
             SuspendLayout();
             toolBar.BackColor = Color.LightSteelBlue;
             toolBar.GripStyle = ToolStripGripStyle.Hidden;
-            toolBar.Items.AddRange(new ToolStripItem[] { btEditarItem, btImprimir });
+            toolBar.Items.AddRange(new ToolStripItem[] { btEditarItem, btImprimir, btVerificacoesOrcamentarias });
             toolBar.Padding = new Padding(5, 5, 1, 5);
             toolBar.RenderMode = ToolStripRenderMode.System;
             btEditarItem.Text = "Consultar item";
             btEditarItem.Click += btEditarItem_Click;
             btImprimir.Text = "Imprimir";
             btImprimir.Click += btImprimir_Click;
+            btVerificacoesOrcamentarias.Text = "Verificações orçamentárias";
+            btVerificacoesOrcamentarias.Click += btVerificacoesOrcamentarias_Click;
             pnlCabecalho.ColumnCount = 4;
             pnlCabecalho.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 95F));
             pnlCabecalho.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50F));
