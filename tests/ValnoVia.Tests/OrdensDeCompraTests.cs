@@ -23,12 +23,13 @@ namespace ValnoVia.Tests
         }
 
         // Seed: items 1 (KG, 12 000 of 20 000 received) and 2 (TON, all received) of order 1 (05/10/2026), item 3 (L, all received)
-        // of order 2 (10/11/2026), items 4 (UN) and 5 (L) of order 3 (20/08/2025), nothing received.
+        // of order 2 (10/11/2026), items 4 (UN) and 5 (L) of order 3 (20/08/2025), nothing received, and the fleet orders' items 8, 9
+        // (14/10/2026) and 10, 11 (01/12/2026), nothing received.
         [Theory]
-        [InlineData(true, false, null, null, new[] { 1, 4, 5 }, 0)]
+        [InlineData(true, false, null, null, new[] { 1, 4, 5, 8, 9, 10, 11 }, 0)]
         [InlineData(false, true, null, null, new[] { 2, 3 }, 0)]
-        [InlineData(true, true, "01/10/2026", "31/12/2026", new[] { 1, 2, 3 }, 0)]
-        [InlineData(true, true, "01/11/2026", null, new[] { 3 }, 15000)]
+        [InlineData(true, true, "01/10/2026", "31/12/2026", new[] { 1, 2, 3, 8, 9, 10, 11 }, 0)]
+        [InlineData(true, true, "01/11/2026", null, new[] { 3, 10, 11 }, 0)]
         public void RelatorioFiltraPorSaldoEPeriodo(bool comSaldo, bool totalmenteRecebidas, string inicio, string fim, int[] itensEsperados, int quantidadeTotal)
         {
             using (var form = new FRelatorioDeItensDeOrdensDeCompra())

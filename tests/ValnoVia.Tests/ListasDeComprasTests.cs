@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Facilities.classes;
+using GRBase.generico;
+using Servidor;
+using ValnoVia.ViewModels;
+using ValnoVia.Views;
+using Xunit;
+
+namespace ValnoVia.Tests
+{
+    // The menu's "Compras frotas" screen driven through its own handlers and the period dialog behind IView.EditaPeriodo.
+    public class ListasDeComprasTests
+    {
+        public ListasDeComprasTests()
+        {
+            Banco.Reinicia();
+            Telas.AbreSessao();
+        }
+
+        // Seed: fleet orders 5 (14/10/2026: material 195,60 with 9,78 rebate, service 900,00 with 45,00) and
+        // 6 (01/12/2026, budget ORC-3342: material 860,00 with 86,00, service 1 600,00 with 80,00).
+        [Fact]
+        public void ComprasFrotasDoPeriodoComOsRebatesNoRodape()
+        {
+            using (var tela = Abre(new ComprasFrotasView()))
+            {
+                var vm = Telas.Campo<ComprasFrotasViewModel>(tela, "viewModel");
+                Assert.Empty(MudaPeriodo(tela, "01/10/2026", "15/12/2026"));
+
+                Assert.Equal(new int?[] { 5, 6, null }, vm.Detalhes.Select(d => d.IdOrdemDeCompra));
+                var rodape = Assert.IsType<ComprasFrotasViewModel.Rodape>(vm.Detalhes.Last());
+                Assert.Equal((1055.60m, 95.78m, 9.073513m), (rodape.ValorBrutoDosMateriais, rodape.ValorRebateDosMateriais, rodape.PercentagemRebateDosMateriais));
+                Assert.Equal((2500m, 125m, 5m), (rodape.ValorBrutoDosServicos, rodape.ValorRebateDosServicos, rodape.PercentagemRebateDosServicos));
+                Assert.Equal((3555.60m, 3334.82m, 6.209360m), (rodape.ValorBrutoTotal, rodape.ValorLiquidoTotal, rodape.PercentagemRebateTotal));
+                Assert.Equal("Tratorpeças Máquinas Agrícolas Ltda", vm.Detalhes[0].NomeDoFornecedor);
+                Assert.Equal(new DateTime(2026, 10, 1), Login.GetPreferenciaAsDateTime("ComprasDORNEVODataInicial", DateTime.MinValue));
+
+                Telas.Campo<ToolStripTextBox>(tela, "tbBusca").Text = "ORC-3342";
+                Assert.Equal(new int?[] { 6, null }, vm.Detalhes.Select(d => d.IdOrdemDeCompra));
+                Assert.Equal((860m, 10m, 6.747967m), (rodape.ValorBrutoDosMateriais, rodape.PercentagemRebateDosMateriais, rodape.PercentagemRebateTotal));
+                Assert.Equal(2, Telas.Campo<DataGridView>(tela, "grid").Rows.Count);
+            }
+        }
+
+        // The period dialog refuses a start after the end and a span over the screen's limit (731 days): the period and
+        // the list stay as they were.
+        [Theory]
+        [InlineData("10/12/2026", "01/12/2026", "A data inicial não pode ser superior à data final!")]
+        [InlineData("01/12/2024", "03/12/2026", "O período informado não pode ultrapassar 731 dias!")]
+        public void PeriodoRecusado(string inicio, string fim, string mensagem)
+        {
+            using (var tela = Abre(new ComprasFrotasView()))
+            {
+                var vm = Telas.Campo<ComprasFrotasViewModel>(tela, "viewModel");
+                var periodo = (vm.DataInicial, vm.DataFinal);
+                var linhas = vm.Detalhes.ToList();
+
+                Assert.Equal(new[] { ("MessageBoxForm", mensagem) }, MudaPeriodo(tela, inicio, fim));
+
+                Assert.Equal(periodo, (vm.DataInicial, vm.DataFinal));
+                Assert.Equal(linhas, vm.Detalhes);
+            }
+        }
+
+        internal static T Abre<T>(T tela) where T : Form
+        {
+            tela.Show();
+            Application.DoEvents();
+            return tela;
+        }
+
+        // Clicks the screen's period button and answers the dialog with the dates; a refusal is answered and the dialog
+        // closed. Returns the messages shown.
+        internal static List<(string Tipo, string Texto)> MudaPeriodo(Form tela, string inicio, string fim)
+        {
+            Form periodo = null;
+            var dialogos = Telas.Responde(() => Telas.Clica(tela, "btPeriodo_Click"), preenche: dialogo =>
+            {
+                if (periodo == null)
+                {
+                    periodo = dialogo;
+                    var datas = dialogo.Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<DateTimePicker>()).ToList();
+                    datas[0].Value = DateTime.Parse(inicio);
+                    datas[1].Value = DateTime.Parse(fim);
+                    // OK is clicked after the timer's tick, so that a refusal's message opens where the timer can answer it.
+                    dialogo.BeginInvoke(new Action(((Button)dialogo.AcceptButton).PerformClick));
+                    dialogo.AcceptButton = new Button();
+                }
+                else
+                    periodo?.BeginInvoke(new Action(periodo.Close));
+            });
+            return dialogos.Where(d => d.Tipo != "Form").Select(d => (d.Tipo, d.Texto.Trim())).ToList();
+        }
+    }
+}
