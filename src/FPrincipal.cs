@@ -19,6 +19,7 @@ namespace ValnoVia
             menu.Items.AddRange(new ToolStripItem[] { mnuCompras, mnuJanelas });
             mnuCompras.DropDownItems.Add("054 - Fretes de compras", null, (s, e) => AbreTela(new FListaFretesDeCompras()));
             mnuCompras.DropDownItems.Add("102 - Acompanhamento de ordens de compras", null, (s, e) => AbreTela(new FRelatorioDeItensDeOrdensDeCompra()));
+            mnuCompras.DropDownItems.Add("Itens de notas fiscais de fornecedores", null, (s, e) => AbreTela(new Views.ItensDeNotasFiscaisDeFornecedoresView()));
             mnuCompras.DropDownItems.Add("Compras frotas", null, (s, e) => AbreTela(new Views.ComprasFrotasView()));
             // WPF: its host is created here, on demand, so the rest of the program never loads WPF (it does not run under Mono).
             mnuCompras.DropDownItems.Add("Mapa de cotações", null, (s, e) => AbreTela(new GRBase.generico.GenericFormChild { Text = "Mapa de cotações", Size = new System.Drawing.Size(1200, 700),

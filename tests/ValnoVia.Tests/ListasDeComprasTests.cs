@@ -11,7 +11,7 @@ using Xunit;
 
 namespace ValnoVia.Tests
 {
-    // The menu's "Compras frotas" screen driven through its own handlers and the period dialog behind IView.EditaPeriodo.
+    // The menu's supplier-invoice items and "Compras frotas" screens driven through its own handlers and the period dialog behind IView.EditaPeriodo.
     public class ListasDeComprasTests
     {
         public ListasDeComprasTests()
@@ -42,6 +42,66 @@ namespace ValnoVia.Tests
                 Assert.Equal(new int?[] { 6, null }, vm.Detalhes.Select(d => d.IdOrdemDeCompra));
                 Assert.Equal((860m, 10m, 6.747967m), (rodape.ValorBrutoDosMateriais, rodape.PercentagemRebateDosMateriais, rodape.PercentagemRebateTotal));
                 Assert.Equal(2, Telas.Campo<DataGridView>(tela, "grid").Rows.Count);
+            }
+        }
+
+        // Seed: invoice 11 (entered 21/10/2026: item 21, NPK, 46 200,00 gross, 45 600,00 net; item 22, limestone, 5 400,00),
+        // the others entered in November and December.
+        [Fact]
+        public void ItensDasNotasDoPeriodoComOTotal()
+        {
+            using (var tela = Abre(new ItensDeNotasFiscaisDeFornecedoresView()))
+            {
+                var vm = Telas.Campo<ItensDeNotasFiscaisDeFornecedoresViewModel>(tela, "viewModel");
+                Assert.Empty(MudaPeriodo(tela, "01/10/2026", "31/10/2026"));
+
+                Assert.Equal(new[] { 21, 22, 0 }, vm.Itens.Select(i => i.IdItem));
+                Assert.Same(vm.Total, vm.Itens.Last());
+                Assert.Equal((51600m, 51000m), (vm.Total.ValorBruto, vm.Total.ValorFinalLiquido));
+                Assert.Equal(("Fertilizantes Planalto Ltda", "Calcário dolomítico"), (vm.Itens[1].NomeDoFornecedor, vm.Itens[1].NomeDoItemDeEstoque));
+                Assert.Equal(new DateTime(2026, 10, 31), Login.GetPreferenciaAsDateTime("ItensDeNotasFiscaisDeFornecedoresDataFinal", DateTime.MinValue));
+
+                Telas.Campo<ToolStripTextBox>(tela, "tbBusca").Text = "calcário";
+                Assert.Equal(new[] { 22, 0 }, vm.Itens.Select(i => i.IdItem));
+                Assert.Equal(5400m, vm.Total.ValorFinalLiquido);
+            }
+        }
+
+        // A double click opens the item's invoice in the 041 editor: read-only when it is posted (invoice 15, with its payable)
+        // and the user lacks permission 229; an invoice not posted (12) needs only permission 69, and once saved its rows are
+        // refreshed from it, the totals row still last.
+        [Fact]
+        public void DuploCliqueAbreANotaSomenteLeituraSeLancadaSemPermissao()
+        {
+            Banco.Conjunto<Usuario>("Usuarios").First().Permissoes.Remove(229);
+            using (var tela = Abre(new ItensDeNotasFiscaisDeFornecedoresView()))
+            {
+                var vm = Telas.Campo<ItensDeNotasFiscaisDeFornecedoresViewModel>(tela, "viewModel");
+                MudaPeriodo(tela, "01/11/2026", "30/11/2026");
+                bool? abre(int idNota, bool salva)
+                {
+                    bool? modo = null;
+                    var linha = vm.Itens.ToList().FindIndex(i => i.IdNota == idNota);
+                    var dialogos = Telas.Responde(() => Telas.Chama(tela, "grid_CellDoubleClick", null, new DataGridViewCellEventArgs(0, linha)),
+                        salva ? DialogResult.OK : DialogResult.Cancel, dialogo =>
+                        {
+                            if (modo != null) return;
+                            var editor = Telas.Campo<NotaFiscalDeCompraViewModel>(dialogo, "viewModel");
+                            modo = editor.IsModoConsulta;
+                            if (!salva) return;
+                            editor.Nota.Itens[0].Especificacoes = "Lote 77";
+                            // Saved after the timer's tick, so that the editor's own messages could be answered.
+                            dialogo.BeginInvoke(new Action(() => Telas.Clica(dialogo, "btSalvar_Click")));
+                            dialogo.AcceptButton = new Button();
+                        });
+                    Assert.Equal("NotaFiscalDeCompraView", dialogos.First().Tipo);
+                    return modo;
+                }
+
+                Assert.True(abre(15, false));
+                Assert.False(abre(12, true));
+                Assert.Equal("Lote 77", vm.Itens.Single(i => i.IdNota == 12).Especificacoes);
+                Assert.Equal((7, vm.Total), (vm.Itens.Count, vm.Itens.Last()));
             }
         }
 
