@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using DataTransfer.DTO;
 using GRBase.Interfaces;
 using Servidor;
@@ -47,6 +48,34 @@ namespace ValnoVia.Tests
 
             // The applied filter is the user's preference: the list opens with it next time.
             Assert.Equal(new[] { 14, 15 }, new NotasFiscaisDeEntradaViewModel(new Servicos()).Notas.Select(n => n.Id).OrderBy(i => i));
+        }
+
+        // Incluir opens the editor (041) on a new invoice, filled and saved there as the user does; the list shows it.
+        [Fact]
+        public void InclusaoPeloEditorEntraNaLista()
+        {
+            var viewModel = new NotasFiscaisDeEntradaViewModel(new Servicos());
+            viewModel.EditaNota = (nota, isModoConsulta) =>
+            {
+                using (var tela = new NotaFiscalDeCompraView(nota, isModoConsulta))
+                {
+                    var vm = Telas.Campo<NotaFiscalDeCompraViewModel>(tela, "viewModel");
+                    vm.NumeroNotaFiscal = 5501;
+                    vm.SerieNotaFiscal = "1";
+                    nota.Itens.Add(new NotaFiscalDeCompraDTO.ItemDTO { Especificacoes = "Serviço", Destino = "Consumo", Quantidade = 1, ValorUnitario = 600, Valor = 600, ValorLiquido = 600 });
+                    vm.Calcula();
+                    Telas.Responde(() => Telas.Clica(tela, "btSalvar_Click"), DialogResult.Yes);
+                    return tela.DialogResult == DialogResult.OK;
+                }
+            };
+
+            viewModel.IncluiNota();
+
+            var linha = viewModel.Notas.Single(n => n.NumeroESerie == "5501/1");
+            Assert.True(linha.Id > 0);
+            Assert.Equal(600m, linha.ValorLiquido);
+            viewModel.Atualiza();
+            Assert.Equal(600m, viewModel.Notas.Single(n => n.Id == linha.Id).ValorLiquido);
         }
 
         [Fact]
