@@ -8,7 +8,7 @@ namespace Servidor
 {
     public static partial class FinanceiroAPI
     {
-        // Municipality, supplier account and formatted CNPJ/CPF are filled from the other sets at read time.
+        // Municipality, supplier account and CNPJ/CPF (digits, which the client formats and the list's rows expect) are filled from the other sets at read time.
         [Rota("FinanceiroAPI/ClientesFornecedores")]
         public static List<ClienteFornecedorDTO> ListaClientesFornecedores()
         {
@@ -18,7 +18,7 @@ namespace Servidor
             {
                 c.Municipio = municipios.FirstOrDefault(m => m.Id == c.IdMunicipio);
                 c.ContaContabilFornecedor = contas.FirstOrDefault(k => k.Id == c.IdContaFornecedor);
-                c.CpfCnpj = (c.Juridica ? c.Cnpj : c.Cpf).FormataCnpjCpf() ?? c.CpfCnpj;
+                c.CpfCnpj = (c.Juridica ? c.Cnpj : c.Cpf) ?? c.CpfCnpj.DesformataCnpjCpf();
                 return c;
             }).ToList();
         }

@@ -1,4 +1,4 @@
-// Part of the stand-in for the ERP server: the save of a purchase invoice (both routes) — duplicates, concurrency, items,
+// Part of the stand-in for the ERP server: the save of a purchase invoice (both routes) — required header fields, duplicates, concurrency, items,
 // embedded freight, gradings, supplier equivalences and accounting entries.
 using System;
 using System.Collections.Generic;
@@ -17,6 +17,9 @@ namespace Servidor
         [Rota("ComprasAPI/NotasFiscaisDeEntrada/SalvaNota")]
         public static NotaFiscalDeCompraDTO SalvaNota(NotaFiscalDeCompraDTO nota)
         {
+            var faltando = nota.NumeroNotaFiscal <= 0 ? "o número da nota" : nota.DataDeEmissao == DateTime.MinValue ? "a data de emissão" : nota.DataDeEntrada == DateTime.MinValue ? "a data de entrada"
+                : nota.IdFornecedor == 0 ? "o fornecedor" : nota.Empresa == null ? "o destinatário" : null;
+            if (faltando != null) throw new Exception($"Para esta operação é necessário informar {faltando}!");
             var duplicata = Duplicata(nota.Id, nota.ChaveDeAcesso, nota.IdFornecedor, nota.NumeroNotaFiscal, nota.SerieNotaFiscal);
             if (duplicata != null)
                 throw new Exception(!string.IsNullOrWhiteSpace(nota.ChaveDeAcesso) && duplicata.ChaveDeAcesso == nota.ChaveDeAcesso

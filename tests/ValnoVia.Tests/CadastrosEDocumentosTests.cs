@@ -38,7 +38,7 @@ namespace ValnoVia.Tests
             Cache.ClienteFornecedorCache.Carrega();
             var lido = Cache.ClienteFornecedorCache.ConsultaPeloCnpjCpf("11.222.333/0001-81");
             Assert.Equal(fornecedor.Id, lido.Id);
-            Assert.Equal("11.222.333/0001-81", lido.CpfCnpj);
+            Assert.Equal("11222333000181", lido.CpfCnpj);
             Assert.Equal(20, lido.IdContaFornecedor);
             Assert.Contains(lido, Cache.ClienteFornecedorCache.FornecedoresAtivos);
 

@@ -31,6 +31,8 @@ namespace GRBase.components
             TextBox = new TextBox { Dock = DockStyle.Fill };
             TextBox.TextChanged += textBox_TextChanged;
             TextBox.KeyDown += textBox_KeyDown;
+            // Enter on an open list picks from it: it must not reach the form's accept button first.
+            TextBox.PreviewKeyDown += (s, e) => e.IsInputKey |= e.KeyCode == Keys.Enter && lista.Visible;
             TextBox.Leave += textBox_Leave;
             lista.MouseClick += (s, e) => { escolheDaLista(); TextBox.Focus(); };
             lista.Leave += (s, e) => confirmaTexto();
