@@ -12,13 +12,16 @@ using Xunit;
 namespace ValnoVia.Tests
 {
     // What the user sees on screen "041" while editing: the totals, the lookups' keys and a refused save (company 1, supplier 5).
-    public class TelaDaNotaFiscalDeCompraTests
+    public class TelaDaNotaFiscalDeCompraTests : IDisposable
     {
         public TelaDaNotaFiscalDeCompraTests()
         {
             Telas.AbreSessao();
             Banco.Reinicia();
         }
+
+        // The other screens' tests read the seed as shipped.
+        public void Dispose() => Banco.Reinicia();
 
         private static NotaFiscalDeCompraView Abre()
         {
