@@ -144,7 +144,7 @@ namespace Servidor
         public static IdentificadorDTO SalvaNota(NotaFiscalDeEntradaIntegracaoRequestDTO pedido)
         {
             var anterior = pedido.IdNota == 0 ? null : ComprasAPI.ConsultaNotaFiscalDeCompra(pedido.IdNota);
-            var nota = anterior ?? new NotaFiscalDeCompraDTO { TipoDeOperacao = "ENTRADA" };
+            var nota = anterior ?? new NotaFiscalDeCompraDTO { TipoDeOperacao = "Entrada" };
             var empresa = Banco.Conjunto<EmpresaDTO>("Empresas").FirstOrDefault(e => e.Id == pedido.IdEmpresa) ?? throw new Exception("Empresa não encontrada!");
             var fornecedor = Banco.Conjunto<ClienteFornecedorDTO>("ClientesFornecedores").FirstOrDefault(f => f.Id == pedido.IdFornecedor) ?? throw new Exception("Fornecedor não encontrado!");
             var anoAgricola = Banco.Conjunto<AnoAgricolaDTO>("AnosAgricolas").FirstOrDefault(a => a.Id == pedido.IdAnoAgricola);
@@ -171,9 +171,9 @@ namespace Servidor
             nota.NaturezaDaOperacao = pedido.NaturezaDaOperacao;
             nota.Observacao = pedido.Observacao;
             nota.InformacoesComplementares = pedido.InformacoesComplementares;
-            nota.DataDeEmissao = pedido.DataDeEmissao.ToLocalTime().Date;
-            nota.DataDeEntrada = pedido.DataDeEntrada.ToLocalTime().Date;
-            nota.DataDeVencimento = pedido.DataDeVencimento?.ToLocalTime().Date;
+            nota.DataDeEmissao = DataLocal(pedido.DataDeEmissao);
+            nota.DataDeEntrada = DataLocal(pedido.DataDeEntrada);
+            nota.DataDeVencimento = pedido.DataDeVencimento == null ? (DateTime?)null : DataLocal(pedido.DataDeVencimento.Value);
             nota.ValorTotalDosProdutos = pedido.ValorTotalDosProdutos;
             nota.ValorDoDesconto = pedido.ValorDoDesconto;
             nota.ValorLiquido = pedido.ValorLiquido;
@@ -261,6 +261,9 @@ namespace Servidor
             var salva = ComprasAPI.SalvaNota(nota);
             return new IdentificadorDTO { Id = salva.Id, TimeStamp = salva.TimeStamp };
         }
+
+        // The request's dates are UTC; the invoice keeps the local calendar date.
+        private static DateTime DataLocal(DateTime data) => DateTime.SpecifyKind((data.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(data, DateTimeKind.Utc) : data).ToLocalTime().Date, DateTimeKind.Unspecified);
 
         private static void Tributo(NotaFiscalDeEntradaIntegracaoRequestDTO.TributoDTO tributo, Action<NotaFiscalDeEntradaIntegracaoRequestDTO.TributoDTO> atribui) => atribui(tributo);
     }
