@@ -413,6 +413,7 @@ namespace ValnoVia.Views
                 rotulo("Nº de parcelas:", 12, 244), txNumeroDeParcelas, rotulo("Vencimentos:", 180, 244), cbFrequencia,
                 btGeraVencimentos, btCodigoDeBarras, btRemoveCodigoDeBarras, grid,
                 rotulo("Totais:", 370, 460), txValorPrincipal, txJuros, txValor, btSalvar, btCancelar });
+            AcceptButton = btSalvar;
             CancelButton = btCancelar;
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new Size(762, 532);

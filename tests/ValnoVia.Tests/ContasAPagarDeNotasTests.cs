@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using DataTransfer.DTO;
+using Presentation.Infra.Factory;
+using Servidor;
+using ValnoVia.ViewModels;
+using ValnoVia.Views;
+using WebserviceClients.Services;
+using Xunit;
+
+namespace ValnoVia.Tests
+{
+    // Payables of purchase invoices (issue 10) over the seed: invoice 14 (7.700,00, posted, not in payables), invoice 15
+    // (5.680,00, linked to payable 2).
+    public class ContasAPagarDeNotasTests
+    {
+        public ContasAPagarDeNotasTests()
+        {
+            Telas.AbreSessao();
+            Banco.Reinicia();
+        }
+
+        [Fact]
+        public void NumeroDeParcelasRedivideOTotalEVencimentosSeguemAFrequencia()
+        {
+            var nota = Compras.ConsultaNotaFiscalDeCompra("s", 14);
+            var lancamento = new LancamentoDeContasAPagarFactory().Cria(new[] { nota }, null, "Boleto");
+            using (var view = new LancamentoDeContasAPagarView(new List<NotaFiscalDeCompraDTO> { nota }, lancamento))
+            {
+                Telas.Clica(view, "view_Load");
+                var vm = Telas.Campo<LancamentoDeContasAPagarViewModel>(view, "viewModel");
+
+                Parcelas(view, "3");
+                Telas.Campo<ComboBox>(view, "cbFrequencia").SelectedItem = "Quinzenal";
+                Telas.Clica(view, "btGeraVencimentos_Click");
+
+                var primeiro = new DateTime(2027, 1, 2);
+                Assert.Equal(new[] { (primeiro, 2566.67m), (primeiro.AddDays(15), 2566.67m), (primeiro.AddDays(30), 2566.66m) },
+                    vm.Parcelas.Select(p => (p.DataVencimento, p.ValorPrincipal)));
+                Assert.Equal("7.700,00", Telas.Campo<TextBox>(view, "txValorPrincipal").Text);
+
+                var recusa = Telas.Responde(() => Parcelas(view, "13"));
+                Assert.Equal(("MessageBoxForm", "Número de parcelas superior a 12"), Assert.Single(recusa));
+                Assert.Equal(("3", 3), (Telas.Campo<TextBox>(view, "txNumeroDeParcelas").Text, vm.Parcelas.Count));
+            }
+        }
+
+        [Fact]
+        public void LancaANotaEmTresParcelasESalvaNoFinanceiro()
+        {
+            using (var tela = Abre(14))
+            {
+                var salvar = new List<(string Tipo, string Texto)>();
+                var dialogos = Telas.Responde(() => Telas.Clica(tela, "btLancarEmContasAPagar_Click"), preenche: d =>
+                {
+                    var view = (LancamentoDeContasAPagarView)d;
+                    Parcelas(view, "3");
+                    Telas.Clica(view, "btGeraVencimentos_Click");
+                    // Salvar opens a dialog of its own, answered here; the entry closes itself once saved.
+                    salvar = Telas.Responde(() => Telas.Clica(view, "btSalvar_Click"));
+                    view.AcceptButton = null;
+                });
+
+                // 02/01/2027 is a Saturday: the weekend dialog moves the first instalment to Monday.
+                Assert.Equal(new[] { "LancamentoDeContasAPagarView" }, dialogos.Select(d => d.Tipo));
+                Assert.Equal(new[] { "Form" }, salvar.Select(d => d.Tipo));
+                var linhas = Linhas(tela);
+                Assert.Equal(new[] { "CONTA A PAGAR", "CONTA A PAGAR", "CONTA A PAGAR", "TOTAL" }, linhas.Select(l => l.TipoDeIntegracao));
+                Assert.Equal(7700m, linhas.Last().Valor);
+                Assert.Equal("0,00", Telas.Campo<Label>(tela, "lbSaldoAIntegrar").Text);
+                var contas = linhas.Take(3).Select(l => Financeiro.ConsultaContaAPagar("s", l.IdObjeto)).ToList();
+                Assert.Equal(new[] { (new DateTime(2027, 1, 4), 2566.67m), (new DateTime(2027, 2, 2), 2566.67m), (new DateTime(2027, 3, 2), 2566.66m) },
+                    contas.Select(c => (c.DataVencimento, c.ValorPrincipal)));
+                Assert.Equal(7700m, Compras.ConsultaNotaFiscalDeCompra("s", 14).ValorIntegrado);
+            }
+        }
+
+        [Fact]
+        public void ExcluirOVinculoDevolveOSaldoAIntegrarEZeraOTotal()
+        {
+            using (var tela = Abre(15))
+            {
+                Assert.Equal("0,00", Telas.Campo<Label>(tela, "lbSaldoAIntegrar").Text);
+                var grid = Telas.Campo<DataGridView>(tela, "grid");
+                grid.ClearSelection();
+                grid.Rows[0].Selected = true;
+
+                var dialogos = Telas.Responde(() => Telas.Clica(tela, "btDesvincularContaAPagar_Click"), DialogResult.Yes);
+
+                Assert.Equal(("MessageBoxForm", "Confirma exclusão?"), Assert.Single(dialogos));
+                var total = Assert.Single(Linhas(tela));
+                Assert.Equal(("TOTAL", 0m), (total.TipoDeIntegracao, total.Valor));
+                Assert.Equal("5.680,00", Telas.Campo<Label>(tela, "lbSaldoAIntegrar").Text);
+                Assert.Equal(5680m, Compras.ConsultaNotaFiscalDeCompra("s", 15).SaldoAIntegrarComFinanceiro);
+            }
+        }
+
+        private static void Parcelas(Form view, string numero)
+        {
+            Telas.Campo<TextBox>(view, "txNumeroDeParcelas").Text = numero;
+            Telas.Clica(view, "txNumeroDeParcelas_Validated");
+        }
+
+        private static FIntegraNotaFiscalDeCompra Abre(int idNota)
+        {
+            var tela = new FIntegraNotaFiscalDeCompra(Compras.ConsultaNotaFiscalDeCompra("s", idNota));
+            tela.Show();
+            Application.DoEvents();
+            return tela;
+        }
+
+        private static List<IntegracaoDeNotaFiscalDeFornecedorDTO> Linhas(Form tela)
+        {
+            return Telas.Campo<DataGridView>(tela, "grid").Rows.Cast<DataGridViewRow>().Select(r => (IntegracaoDeNotaFiscalDeFornecedorDTO)r.DataBoundItem).ToList();
+        }
+    }
+}
