@@ -97,6 +97,29 @@ namespace ValnoVia.Tests
             }
         }
 
+        // Invoice 16 (350,00, posted) is linked to payable 4 (350,00, same supplier and company, not linked), which is then edited.
+        [Fact]
+        public void VinculaANotaAContaExistenteEAlteraAConta()
+        {
+            using (var tela = Abre(16))
+            {
+                var vincular = Telas.Responde(() => Telas.Clica(tela, "btVincularContaAPagar_Click"),
+                    preenche: d => Assert.Equal(new object[] { 4 }, Telas.Campo<DataGridView>(d, "grid").Rows.Cast<DataGridViewRow>().Select(r => (object)((Domain.entity.ContaAPagar)r.DataBoundItem).Id)));
+
+                Assert.Equal(new[] { "FVinculaNFsComContaAPagar" }, vincular.Select(d => d.Tipo));
+                var linhas = Linhas(tela);
+                Assert.Equal(new[] { ("CONTA A PAGAR", 4, 350m), ("TOTAL", 0, 350m) }, linhas.Select(l => (l.TipoDeIntegracao, l.IdObjeto, l.Valor)));
+                Assert.Equal("0,00", Telas.Campo<Label>(tela, "lbSaldoAIntegrar").Text);
+
+                var grid = Telas.Campo<DataGridView>(tela, "grid");
+                grid.ClearSelection();
+                grid.Rows[0].Selected = true;
+                Telas.Responde(() => Telas.Clica(tela, "btEditarContaAPagar_Click"), preenche: d => Telas.Campo<TextBox>(d, "txNumeroDocumento").Text = "FAT-1130-A");
+
+                Assert.Equal("FAT-1130-A", Financeiro.ConsultaContaAPagar("s", 4).NumeroDocumento);
+            }
+        }
+
         private static void Parcelas(Form view, string numero)
         {
             Telas.Campo<TextBox>(view, "txNumeroDeParcelas").Text = numero;
