@@ -351,10 +351,10 @@ namespace ValnoVia.Views
             txNomeDaContaDeCredito = texto(204, 142, 300, true);
             btSelecionaContaDeCredito = botao("...", 508, 141, 30, btSelecionaContaDeCredito_Click);
             lbTag1 = rotulo("Tag1", 12, 168);
-            cbTag1 = lista(130, 168, 200);
+            cbTag1 = lista(138, 168, 192);
             cbTag1.SelectionChangeCommitted += cbTag1_SelectionChangeCommitted;
             lbTag2 = rotulo("Tag2", 400, 168);
-            cbTag2 = lista(500, 168, 200);
+            cbTag2 = lista(508, 168, 200);
             cbTag2.SelectionChangeCommitted += cbTag2_SelectionChangeCommitted;
             txObservacoes = texto(130, 194, 620);
             txObservacoes.Multiline = true;

@@ -60,9 +60,9 @@ namespace GRFinanceiro
 
         private void InitializeComponent()
         {
-            txNumeroDocumento = new TextBox { Location = new Point(130, 64), Width = 150 };
-            dtVencimento = new DateTimePicker { Format = DateTimePickerFormat.Short, Location = new Point(130, 90), Width = 110 };
-            txObservacoes = new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Location = new Point(130, 168), Size = new Size(318, 60) };
+            txNumeroDocumento = new TextBox { Location = new Point(145, 64), Width = 150 };
+            dtVencimento = new DateTimePicker { Format = DateTimePickerFormat.Short, Location = new Point(145, 90), Width = 110 };
+            txObservacoes = new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical, Location = new Point(145, 168), Size = new Size(303, 60) };
             btSalvar = new Button { Text = "Salvar", Location = new Point(292, 240), Size = new Size(75, 25) };
             btFechar = new Button { Text = "Fechar", Location = new Point(373, 240), Size = new Size(75, 25), DialogResult = DialogResult.Cancel };
             btSalvar.Click += btSalvar_Click;
@@ -76,7 +76,7 @@ namespace GRFinanceiro
             foreach (var (rotulo, valor, y) in somenteLeitura)
             {
                 Controls.Add(new Label { Text = rotulo, Location = new Point(12, y + 3), AutoSize = true });
-                Controls.Add(new TextBox { Text = valor, ReadOnly = true, Location = new Point(130, y), Width = 150 });
+                Controls.Add(new TextBox { Text = valor, ReadOnly = true, Location = new Point(145, y), Width = 150 });
             }
             Controls.Add(new Label { Text = "Número do documento:", Location = new Point(12, 67), AutoSize = true });
             Controls.Add(new Label { Text = "Vencimento:", Location = new Point(12, 93), AutoSize = true });
