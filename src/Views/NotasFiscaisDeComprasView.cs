@@ -81,20 +81,22 @@ namespace ValnoVia.Views
 
         public bool EditaLancamentoEmContaAPagar(List<NotaFiscalDeCompraDTO> notas, LancamentoDeContasAPagarDTO lancamento)
         {
-            // payables dialogs: issue 10
-            throw new NotImplementedException("Lançamento em contas a pagar (LancamentoDeContasAPagarView)");
+            using (var view = new LancamentoDeContasAPagarView(notas, lancamento))
+                return view.ShowDialog(this) == DialogResult.OK;
         }
 
         public bool ApresentaContasAPagarParaVinculacao(List<NotaFiscalDeCompraDTO> notas)
         {
-            // payables dialogs: issue 10
-            throw new NotImplementedException("Vinculação a contas a pagar (FVinculaNFsComContaAPagar)");
+            using (var view = new FVinculaNFsComContaAPagar(notas))
+                return view.ShowDialog(this) == DialogResult.OK;
         }
 
         public bool ApresentaContasAPagarVinculadas(NotaFiscalDeCompraDTO nota)
         {
-            // payables dialogs: issue 10
-            throw new NotImplementedException("Contas a pagar vinculadas (FIntegraNotaFiscalDeCompra)");
+            // The dialog only closes with Cancel; the invoice is reloaded whatever was done there.
+            using (var view = new FIntegraNotaFiscalDeCompra(nota))
+                view.ShowDialog(this);
+            return true;
         }
 
         /// <summary>

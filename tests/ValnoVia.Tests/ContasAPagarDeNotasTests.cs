@@ -12,8 +12,8 @@ using Xunit;
 
 namespace ValnoVia.Tests
 {
-    // Payables of purchase invoices (issue 10) over the seed: invoice 14 (7.700,00, posted, not in payables), invoice 15
-    // (5.680,00, linked to payable 2).
+    // Payables of purchase invoices (issue 10) over the seed, from the list screen and the linked-payables dialog: invoice 14
+    // (7.700,00, posted, not in payables), invoice 15 (5.680,00, linked to payable 2).
     public class ContasAPagarDeNotasTests
     {
         public ContasAPagarDeNotasTests()
@@ -47,13 +47,15 @@ namespace ValnoVia.Tests
             }
         }
 
+        // From the list screen: invoice 14 launched in three monthly instalments; its linked payables then shown with a zero balance.
         [Fact]
-        public void LancaANotaEmTresParcelasESalvaNoFinanceiro()
+        public void ListaLancaANotaEmTresParcelasEMostraAsContasVinculadas()
         {
-            using (var tela = Abre(14))
+            using (var lista = AbreLista())
             {
+                Seleciona(lista, 14);
                 var salvar = new List<(string Tipo, string Texto)>();
-                var dialogos = Telas.Responde(() => Telas.Clica(tela, "btLancarEmContasAPagar_Click"), preenche: d =>
+                var dialogos = Telas.Responde(() => Telas.Clica(lista, "mnLancarEmContasAPagar_Click"), preenche: d =>
                 {
                     var view = (LancamentoDeContasAPagarView)d;
                     Parcelas(view, "3");
@@ -66,14 +68,16 @@ namespace ValnoVia.Tests
                 // 02/01/2027 is a Saturday: the weekend dialog moves the first instalment to Monday.
                 Assert.Equal(new[] { "LancamentoDeContasAPagarView" }, dialogos.Select(d => d.Tipo));
                 Assert.Equal(new[] { "Form" }, salvar.Select(d => d.Tipo));
-                var linhas = Linhas(tela);
+                Assert.Equal(7700m, Linha(lista, 14).Nota.ValorContasAPagar);
+
+                var linhas = new List<IntegracaoDeNotaFiscalDeFornecedorDTO>();
+                var saldo = "";
+                Telas.Responde(() => Telas.Clica(lista, "mnContasAPagarVinculadas_Click"), preenche: d => { linhas = Linhas(d); saldo = Telas.Campo<Label>(d, "lbSaldoAIntegrar").Text; });
                 Assert.Equal(new[] { "CONTA A PAGAR", "CONTA A PAGAR", "CONTA A PAGAR", "TOTAL" }, linhas.Select(l => l.TipoDeIntegracao));
-                Assert.Equal(7700m, linhas.Last().Valor);
-                Assert.Equal("0,00", Telas.Campo<Label>(tela, "lbSaldoAIntegrar").Text);
+                Assert.Equal((7700m, "0,00"), (linhas.Last().Valor, saldo));
                 var contas = linhas.Take(3).Select(l => Financeiro.ConsultaContaAPagar("s", l.IdObjeto)).ToList();
                 Assert.Equal(new[] { (new DateTime(2027, 1, 4), 2566.67m), (new DateTime(2027, 2, 2), 2566.67m), (new DateTime(2027, 3, 2), 2566.66m) },
                     contas.Select(c => (c.DataVencimento, c.ValorPrincipal)));
-                Assert.Equal(7700m, Compras.ConsultaNotaFiscalDeCompra("s", 14).ValorIntegrado);
             }
         }
 
@@ -97,20 +101,23 @@ namespace ValnoVia.Tests
             }
         }
 
-        // Invoice 16 (350,00, posted) is linked to payable 4 (350,00, same supplier and company, not linked), which is then edited.
+        // From the list screen: invoice 16 (350,00, posted) linked to payable 4 (350,00, same supplier and company, not linked),
+        // which is then edited from the linked-payables dialog.
         [Fact]
-        public void VinculaANotaAContaExistenteEAlteraAConta()
+        public void ListaVinculaANotaAContaExistenteEAContaEAlterada()
         {
-            using (var tela = Abre(16))
+            using (var lista = AbreLista())
             {
-                var vincular = Telas.Responde(() => Telas.Clica(tela, "btVincularContaAPagar_Click"),
-                    preenche: d => Assert.Equal(new object[] { 4 }, Telas.Campo<DataGridView>(d, "grid").Rows.Cast<DataGridViewRow>().Select(r => (object)((Domain.entity.ContaAPagar)r.DataBoundItem).Id)));
+                Seleciona(lista, 16);
+                var vincular = Telas.Responde(() => Telas.Clica(lista, "mnVincularAContaAPagar_Click"),
+                    preenche: d => Assert.Equal(new[] { 4 }, Telas.Campo<DataGridView>(d, "grid").Rows.Cast<DataGridViewRow>().Select(r => ((Domain.entity.ContaAPagar)r.DataBoundItem).Id)));
 
                 Assert.Equal(new[] { "FVinculaNFsComContaAPagar" }, vincular.Select(d => d.Tipo));
-                var linhas = Linhas(tela);
-                Assert.Equal(new[] { ("CONTA A PAGAR", 4, 350m), ("TOTAL", 0, 350m) }, linhas.Select(l => (l.TipoDeIntegracao, l.IdObjeto, l.Valor)));
-                Assert.Equal("0,00", Telas.Campo<Label>(tela, "lbSaldoAIntegrar").Text);
-
+                Assert.Equal(350m, Linha(lista, 16).Nota.ValorContasAPagar);
+            }
+            using (var tela = Abre(16))
+            {
+                Assert.Equal(new[] { ("CONTA A PAGAR", 4, 350m), ("TOTAL", 0, 350m) }, Linhas(tela).Select(l => (l.TipoDeIntegracao, l.IdObjeto, l.Valor)));
                 var grid = Telas.Campo<DataGridView>(tela, "grid");
                 grid.ClearSelection();
                 grid.Rows[0].Selected = true;
@@ -118,6 +125,55 @@ namespace ValnoVia.Tests
 
                 Assert.Equal("FAT-1130-A", Financeiro.ConsultaContaAPagar("s", 4).NumeroDocumento);
             }
+        }
+
+        // From the list screen: invoice 13 has no accounting entry, so it is refused before the entry opens.
+        [Fact]
+        public void ListaRecusaLancarNotaNaoContabilizada()
+        {
+            using (var lista = AbreLista())
+            {
+                Seleciona(lista, 13);
+                var dialogos = Telas.Responde(() => Telas.Clica(lista, "mnLancarEmContasAPagar_Click"));
+
+                Assert.Equal(("MessageBoxForm", "Para esta operação selecione apenas notas já contabilizadas!"), Assert.Single(dialogos));
+                Assert.Empty(Compras.ListaIntegracoesDeNotaFiscalDeFornecedor("s", 13));
+            }
+        }
+
+        // From the list screen: invoice 18 (280,00, posted) is waived against its accounting entry and its row shows it integrated.
+        [Fact]
+        public void ListaDispensaOLancamentoDaNota()
+        {
+            using (var lista = AbreLista())
+            {
+                Seleciona(lista, 18);
+                var dialogos = Telas.Responde(() => Telas.Clica(lista, "mnDispensarLancamento_Click"), DialogResult.Yes);
+
+                Assert.Equal(new[] { "Confirma a dispensa?", "Concluído!" }, dialogos.Select(d => d.Texto));
+                var integracao = Assert.Single(Compras.ListaIntegracoesDeNotaFiscalDeFornecedor("s", 18));
+                Assert.Equal(("LANCAMENTO CONTABIL", 9, 280m), (integracao.TipoDeIntegracao, integracao.IdObjeto, integracao.Valor));
+                Assert.Equal(280m, Linha(lista, 18).Nota.ValorContasAPagar);
+            }
+        }
+
+        private static NotasFiscaisDeComprasView AbreLista()
+        {
+            var lista = new NotasFiscaisDeComprasView();
+            lista.Show();
+            Application.DoEvents();
+            return lista;
+        }
+
+        private static NotasFiscaisDeComprasViewModel.NotaVM Linha(Form lista, int idNota)
+        {
+            return Telas.Campo<DataGridView>(lista, "grid").Rows.Cast<DataGridViewRow>().Select(r => (NotasFiscaisDeComprasViewModel.NotaVM)r.DataBoundItem).Single(n => n.Id == idNota);
+        }
+
+        private static void Seleciona(Form lista, int idNota)
+        {
+            var grid = Telas.Campo<DataGridView>(lista, "grid");
+            grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().Single(r => ((NotasFiscaisDeComprasViewModel.NotaVM)r.DataBoundItem).Id == idNota).Cells[0];
         }
 
         private static void Parcelas(Form view, string numero)
