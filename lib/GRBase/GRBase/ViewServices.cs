@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using GRBase.Interfaces;
@@ -15,12 +17,25 @@ namespace GRBase
 
         public void ShowWaitCursor()
         {
-            Mouse.OverrideCursor = Cursors.Wait;
+            defineCursor(true);
         }
 
         public void ShowDefaultCursor()
         {
-            Mouse.OverrideCursor = null;
+            defineCursor(false);
+        }
+
+        // Without WPF (Mono) the WPF cursor can't be set: the view models that use these services still run.
+        private static void defineCursor(bool espera)
+        {
+            try { defineCursorWpf(espera); }
+            catch (Exception e) when (e is FileNotFoundException || e is TypeLoadException) { }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void defineCursorWpf(bool espera)
+        {
+            Mouse.OverrideCursor = espera ? Cursors.Wait : null;
         }
 
         public void ShowError(Exception ex)

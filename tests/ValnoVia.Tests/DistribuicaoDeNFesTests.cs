@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Constants.VO;
+using DataTransfer.DTO;
+using GRNFe.Conector;
+using Servidor;
+using ValnoVia.Scheduled;
+using ValnoVia.ViewModels;
+using ValnoVia.Views;
+using WebserviceClients.Rest;
+using Xunit;
+
+namespace ValnoVia.Tests
+{
+    // NF-e distribution over the SEFAZ replacement, which serves the sample files of dfes/ (company 1 receives
+    // NSUs 1-4: three NF-es and the cancellation of the third).
+    public class DistribuicaoDeNFesTests
+    {
+        private const string CnpjDaEmpresa1 = "24318675000141";
+
+        public DistribuicaoDeNFesTests()
+        {
+            Telas.AbreSessao();
+            Banco.Reinicia();
+        }
+
+        [Fact]
+        public void RecuperaOsNsusAusentesPelaRecuperacaoDeDocumentos()
+        {
+            // A download whose second document was lost leaves NSU 2 missing.
+            var resumos = new NFeConector().ConsultaDistribuicaoDFes(CnpjDaEmpresa1, 52, 0);
+            Assert.Equal(new[] { "000000000000001", "000000000000002", "000000000000003", "000000000000004" }, resumos.Resumos.Select(r => r.Nsu));
+            resumos.Resumos.RemoveAt(1);
+            RestClient.Post("ComprasAPI/DFes/SalvaResumos", resumos);
+            var ausentes = RestClient.Get<List<string>>("ComprasAPI/DFes/NsusAusentes", 1);
+            Assert.Equal(new[] { "000000000000002" }, ausentes);
+
+            var recuperacao = new RecuperacaoDeDocumentosViewModel(1, ausentes);
+            recuperacao.Recupera();
+
+            Assert.Equal("Concluído", recuperacao.Mensagem);
+            Assert.Equal(1, recuperacao.ContagemDeEventosProcessados);
+            Assert.Equal(0, recuperacao.ContagemDeEventosRecuperados);
+            Assert.Equal(1, recuperacao.ContagemDeNFesRecuperadas);
+            Assert.Empty(RestClient.Get<List<string>>("ComprasAPI/DFes/NsusAusentes", 1));
+            Assert.Equal(3, listaResumos(1).Count);
+
+            // An NSU the service does not have recovers nothing.
+            var semDocumento = new RecuperacaoDeDocumentosViewModel(1, new List<string> { "000000000000099" });
+            semDocumento.Recupera();
+            Assert.Equal("Nenhum documento foi recuperado!", semDocumento.Mensagem);
+        }
+
+        [Fact]
+        public void DownloadAgendadoBaixaManifestaCienciaERetomaDoUltimoNsu()
+        {
+            var pasta = Path.Combine(Path.GetTempPath(), "dfes-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            Sefaz.PastaDeDFes = pasta;
+            try
+            {
+                copiaRecebidaHoje("01-nfe-fertilizantes-planalto.xml", pasta);
+                var tick = executaTick(() => listaResumos(1).Any(r => r.CodigoManifestacao == TipoDeManifestacaoDoDestinatarioVO.Ciencia.Codigo));
+                Assert.True(tick, "o download agendado não manifestou a ciência");
+                Assert.Equal("000000000000001", RestClient.Get<string>("ComprasAPI/DFes/ConsultaUltimoNsu", CnpjDaEmpresa1));
+                Assert.Null(listaResumos(1).Single().NumeroNotaFiscal);
+
+                // An hour later, the next tick brings the full NF-e released by the ciência and the file added meanwhile.
+                copiaRecebidaHoje("02-nfe-cerrado-defensivos.xml", pasta);
+                Assert.False(RestClient.Get<bool>("ComprasAPI/DFes/AutorizaDownload"));
+                Banco.Conjunto<ComprasAPI.AutorizacaoDeDownloadDeDFes>("AutorizacoesDeDownloadDeDFes").ForEach(a => a.Data = a.Data.AddHours(-1));
+                tick = executaTick(() => listaResumos(1).Count(r => r.CodigoManifestacao != 0) == 2);
+                Assert.True(tick, "o segundo download agendado não trouxe o arquivo novo");
+                Assert.Equal("000000000000003", RestClient.Get<string>("ComprasAPI/DFes/ConsultaUltimoNsu", CnpjDaEmpresa1));
+                Assert.Equal(new int?[] { 4521, null }, listaResumos(1).Select(r => r.NumeroNotaFiscal));
+            }
+            finally
+            {
+                Sefaz.PastaDeDFes = null;
+                Directory.Delete(pasta, true);
+            }
+        }
+
+        [Fact]
+        public void JustificativaDeOperacaoNaoRealizadaTemDe15A255Caracteres()
+        {
+            using (var dialogo = new JustificativaDeOperacaoNFeNaoRealizadaView())
+            {
+                dialogo.Show();
+                var caixa = Telas.Campo<TextBox>(dialogo, "txJustificativa");
+                string confirma(string texto)
+                {
+                    caixa.Text = texto;
+                    return Telas.Responde(() => Telas.Clica(dialogo, "btOk_Click")).Select(m => m.Texto).SingleOrDefault();
+                }
+
+                Assert.Contains("pelo menos 15 caracteres", confirma("Sem pedido"));
+                Assert.Equal("10", Telas.Campo<Label>(dialogo, "lbNumeroDeCaracteres").Text);
+                Assert.Contains("no máximo 255 caracteres", confirma(new string('x', 256)));
+                Assert.Equal(DialogResult.None, dialogo.DialogResult);
+                Assert.Null(confirma("  Mercadoria não recebida  "));
+                Assert.Equal(DialogResult.OK, dialogo.DialogResult);
+                Assert.Equal("  Mercadoria não recebida  ", dialogo.Justificativa);
+                Assert.Equal("23", Telas.Campo<Label>(dialogo, "lbNumeroDeCaracteres").Text);
+            }
+        }
+
+        private static List<ResumoNFeDTO> listaResumos(int idEmpresa)
+        {
+            return RestClient.Post<List<ResumoNFeDTO>>("ComprasAPI/DFes/ListaResumos", new FiltroResumosNFesDTO { IdEmpresa = idEmpresa, PeriodoDeRecebimento = new BasicPeriodoDTO() });
+        }
+
+        private static void copiaRecebidaHoje(string arquivo, string pasta)
+        {
+            var xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dfes", arquivo));
+            xml = Regex.Replace(xml, "<dhRecbto>[^<]*</dhRecbto>", "<dhRecbto>" + DateTime.Today.ToString("yyyy-MM-dd") + "T08:00:00-03:00</dhRecbto>");
+            File.WriteAllText(Path.Combine(pasta, arquivo), xml);
+        }
+
+        // One tick of the program's scheduled service, on its timer thread; true once concluido holds.
+        private static bool executaTick(Func<bool> concluido)
+        {
+            DownloadDfesScheduledService.Inicializa(Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
+            DownloadDfesScheduledService.Timer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan);
+            var relogio = Stopwatch.StartNew();
+            while (!concluido())
+            {
+                if (relogio.Elapsed > TimeSpan.FromSeconds(20)) return false;
+                Thread.Sleep(100);
+            }
+            Thread.Sleep(300);
+            return true;
+        }
+    }
+}
