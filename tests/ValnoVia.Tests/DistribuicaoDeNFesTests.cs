@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -8,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Constants.VO;
 using DataTransfer.DTO;
+using Facilities.classes;
 using GRNFe.Conector;
 using Servidor;
 using ValnoVia.Scheduled;
@@ -28,6 +30,55 @@ namespace ValnoVia.Tests
         {
             Telas.AbreSessao();
             Banco.Reinicia();
+        }
+
+        [Fact]
+        public void BaixaADistribuicaoDaEmpresaERetomaDoUltimoNsu()
+        {
+            using (var tela = abreDistribuicao(1))
+            {
+                Assert.Empty(Telas.Responde(() => Telas.Clica(tela, "btBaixarDistribuicao_Click")));
+
+                var resumos = Telas.Campo<DistribuicaoDeNFesViewModel>(tela, "viewModel").Resumos;
+                Assert.Equal(3, resumos.Count);
+                Assert.Equal(new[] { Color.Firebrick, Color.Firebrick, Color.Silver }, resumos.Select(r => r.Cor));
+                Assert.Equal("Cancelada", resumos[2].SituacaoNFe);
+                Assert.Equal("TRATORPECAS MAQUINAS AGRICOLAS LTDA", resumos[2].RazaoSocial);
+                Assert.Equal("000000000000004", RestClient.Get<string>("ComprasAPI/DFes/ConsultaUltimoNsu", CnpjDaEmpresa1));
+
+                // Nothing new; a query within the hour after that is refused, and the last NSU is kept.
+                Assert.Equal(new[] { "Nenhuma NFe encontrada!" }, Telas.Responde(() => Telas.Clica(tela, "btBaixarDistribuicao_Click")).Select(m => m.Texto));
+                Assert.Contains("656 - Rejeição: Consumo Indevido. Último NSU: 000000000000004", Telas.Responde(() => Telas.Clica(tela, "btBaixarDistribuicao_Click")).Single().Texto);
+                Assert.Equal("000000000000004", RestClient.Get<string>("ComprasAPI/DFes/ConsultaUltimoNsu", CnpjDaEmpresa1));
+                Assert.Equal(3, resumos.Count);
+                Assert.Equal(new[] { "Não há documentos a recuperar!" }, Telas.Responde(() => Telas.Clica(tela, "btRecuperarDocumentos_Click")).Select(m => m.Texto));
+            }
+        }
+
+        [Fact]
+        public void ManifestaConfirmacaoEOperacaoNaoRealizadaERecusaANotaCancelada()
+        {
+            using (var tela = abreDistribuicao(1))
+            {
+                Telas.Responde(() => Telas.Clica(tela, "btBaixarDistribuicao_Click"));
+                var resumos = Telas.Campo<DistribuicaoDeNFesViewModel>(tela, "viewModel").Resumos;
+
+                Assert.Equal(new[] { "Nota fiscal cancelada!" }, manifesta(tela, 2, TipoDeManifestacaoDoDestinatarioVO.Confirmacao));
+                var recusa = new NFeConector().TransmiteManifestacaoDoDestinatario(210200, CnpjDaEmpresa1, null, resumos[2].ChaveDeAcesso).Evento.InfEvento;
+                Assert.True(recusa.IsRejeicao);
+                Assert.Equal(650, recusa.CStat);
+
+                // A repeated manifestation is refused by the service for duplicity, and still recorded.
+                Assert.Empty(manifesta(tela, 0, TipoDeManifestacaoDoDestinatarioVO.Confirmacao));
+                Assert.Empty(manifesta(tela, 0, TipoDeManifestacaoDoDestinatarioVO.Confirmacao));
+                Assert.Empty(manifesta(tela, 1, TipoDeManifestacaoDoDestinatarioVO.OperacaoNaoRealizada, dialogo =>
+                {
+                    if (dialogo is JustificativaDeOperacaoNFeNaoRealizadaView) Telas.Campo<TextBox>(dialogo, "txJustificativa").Text = "Mercadoria não recebida";
+                }));
+
+                Assert.Equal(new[] { "Confirmação da operação", "Operação não realizada", "Sem manifestação" }, resumos.Select(r => r.Manifestacao));
+                Assert.Equal(new[] { 210200, 210240, 0 }, listaResumos(1).Select(r => r.CodigoManifestacao));
+            }
         }
 
         [Fact]
@@ -109,6 +160,24 @@ namespace ValnoVia.Tests
                 Assert.Equal("  Mercadoria não recebida  ", dialogo.Justificativa);
                 Assert.Equal("23", Telas.Campo<Label>(dialogo, "lbNumeroDeCaracteres").Text);
             }
+        }
+
+        private static DistribuicaoDeNFesView abreDistribuicao(int idEmpresa)
+        {
+            var tela = new DistribuicaoDeNFesView(null);
+            tela.Show();
+            Telas.Campo<ComboBox>(tela, "cbEmpresa").SelectedValue = idEmpresa;
+            Assert.Empty(Telas.Responde(() => Telas.Clica(tela, "btAplicar_Click")));
+            return tela;
+        }
+
+        // The manifestation's messages (the justification dialog left out).
+        private static List<string> manifesta(DistribuicaoDeNFesView tela, int linha, TipoDeManifestacaoDoDestinatarioVO tipo, Action<Form> preenche = null)
+        {
+            DataGridFacilities.SelectRows(Telas.Campo<DataGridView>(tela, "grid"), new[] { linha });
+            var item = Telas.Campo<ToolStripDropDownButton>(tela, "btManifestar").DropDownItems.Cast<ToolStripItem>().Single(i => (int)i.Tag == tipo.Codigo);
+            return Telas.Responde(() => Telas.Chama(tela, "btManifestar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(item)), preenche: preenche)
+                .Where(m => m.Tipo != nameof(JustificativaDeOperacaoNFeNaoRealizadaView)).Select(m => m.Texto).ToList();
         }
 
         private static List<ResumoNFeDTO> listaResumos(int idEmpresa)
