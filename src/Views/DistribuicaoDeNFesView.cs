@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Interop;
@@ -137,7 +138,19 @@ namespace ValnoVia.Views
             viewModel.EnviaManifestacao(selecionados(), (int)e.ClickedItem.Tag);
         }
 
-        private void btCopiarChave_Click(object sender, EventArgs e) => viewModel.CopiaChaveDeAcesso(selecionados());
+        private void btCopiarChave_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                viewModel.CopiaChaveDeAcesso(selecionados());
+            }
+            // The view model uses the WPF clipboard; where WPF is absent (Mono) the key goes through the WinForms one.
+            catch (Exception x) when (x is FileNotFoundException || x is TypeLoadException)
+            {
+                var indices = selecionados();
+                if (indices.Any()) Clipboard.SetDataObject(viewModel.Resumos[indices.First()].ChaveDeAcesso, true);
+            }
+        }
 
         private void btEnviarXmls_Click(object sender, EventArgs e)
         {
