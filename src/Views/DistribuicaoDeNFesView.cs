@@ -44,7 +44,8 @@ namespace ValnoVia.Views
 
         public bool EditaNota(NotaFiscalDeCompraDTO nota, bool modoConsulta)
         {
-            throw new NotImplementedException("NotaFiscalDeCompraView");
+            using (var view = new NotaFiscalDeCompraView(nota, modoConsulta))
+                return view.ShowDialog(this) == DialogResult.OK;
         }
 
         public string EditaJustificativa()

@@ -34,6 +34,8 @@ namespace ValnoVia.Views
         {
             InitializeComponent();
             viewModel = new ItemDeNotaFiscalDeCompraViewModel(this, nota, item, modoConsulta);
+            AtualizacaoDeLigacoes.Acompanha(this, viewModel);
+            AtualizacaoDeLigacoes.Acompanha(this, viewModel.ClassificacaoViewModel);
             viewModel.PropertyChanged += (s, e) => atualizaEstados();
         }
 
@@ -94,6 +96,9 @@ namespace ValnoVia.Views
             ligaLookup(lookupImobilizado, nameof(viewModel.IdItemDeImobilizado), nameof(viewModel.DescricaoDoItemDeImobilizado));
             cbDestino.DataBindings.Add("SelectedItem", viewModel, nameof(viewModel.Destino), true, DataSourceUpdateMode.OnPropertyChanged);
             cbEspecialidade.DataBindings.Add("SelectedItem", viewModel, nameof(viewModel.Especialidade), true, DataSourceUpdateMode.OnPropertyChanged);
+            // A combo box has no SelectedItemChanged event: the choice is written as soon as the user makes it.
+            cbDestino.SelectionChangeCommitted += (s, e) => cbDestino.DataBindings[0].WriteValue();
+            cbEspecialidade.SelectionChangeCommitted += (s, e) => cbEspecialidade.DataBindings[0].WriteValue();
             liga(txEspecificacoes, nameof(viewModel.Especificacoes), null);
             liga(txMes, nameof(viewModel.MesDeReferencia), "0");
             liga(txAno, nameof(viewModel.AnoDeReferencia), "0");
@@ -183,25 +188,14 @@ namespace ValnoVia.Views
             try { acao(); }
             catch (Exception ex) { showMessage(ex); }
             finally { showDefaultCursor(); }
-            foreach (var controle in todos(this))
-                foreach (Binding binding in controle.DataBindings)
-                    binding.ReadValue();
+            AtualizacaoDeLigacoes.Rele(this);
             atualizaEstados();
         }
 
-        private static IEnumerable<Control> todos(Control pai)
-        {
-            foreach (Control controle in pai.Controls)
-            {
-                yield return controle;
-                foreach (var filho in todos(controle)) yield return filho;
-            }
-        }
 
         private void classifica()
         {
-            if (!EditaClassificacaoContabil(viewModel.IsModoConsulta, viewModel.ClassificacaoViewModel.Classificacao)) return;
-            viewModel.ClassificacaoViewModel.Notifica();
+            EdicaoDaClassificacaoContabil.Edita(this, viewModel.ClassificacaoViewModel, viewModel.IsModoConsulta);
         }
 
         private void view_Load(object sender, EventArgs e)
@@ -373,9 +367,9 @@ namespace ValnoVia.Views
 
         private Panel linha(FlowLayoutPanel painel, string rotulo, params Control[] controles)
         {
-            var linha = new Panel { Width = 590, Height = 4, Margin = new Padding(0, 1, 0, 1) };
+            var linha = new Panel { Width = 600, Height = 4, Margin = new Padding(0, 1, 0, 1) };
             linha.Controls.Add(new Label { Text = rotulo, AutoSize = true, Location = new Point(0, 4) });
-            var x = 130;
+            var x = 145;
             foreach (var controle in controles)
             {
                 controle.Location = new Point(x, 0);
