@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -52,6 +53,39 @@ namespace ValnoVia.Tests
                 Assert.Equal("000000000000004", RestClient.Get<string>("ComprasAPI/DFes/ConsultaUltimoNsu", CnpjDaEmpresa1));
                 Assert.Equal(3, resumos.Count);
                 Assert.Equal(new[] { "Não há documentos a recuperar!" }, Telas.Responde(() => Telas.Clica(tela, "btRecuperarDocumentos_Click")).Select(m => m.Texto));
+            }
+        }
+
+        [Fact]
+        public void ImportaOXmlDoResumoNumaNotaDeCompraPelaListaDeNotas()
+        {
+            using (var lista = new NotasFiscaisDeComprasView())
+            {
+                lista.Show();
+                Application.DoEvents();
+                Telas.Clica(lista, "AbreDistribuicaoDeNFes");
+                using (var tela = Application.OpenForms.OfType<DistribuicaoDeNFesView>().Single())
+                {
+                    seleciona(tela, 1);
+                    Telas.Responde(() => Telas.Clica(tela, "btBaixarDistribuicao_Click"));
+                    var resumos = Telas.Campo<DistribuicaoDeNFesViewModel>(tela, "viewModel").Resumos;
+                    DataGridFacilities.SelectRows(Telas.Campo<DataGridView>(tela, "grid"), new[] { 0 });
+
+                    // Only the summary is known: the ciência is sent and the full XML fetched by its key, then imported
+                    // through the list's 041 editor, where the user gives the entry type and saves.
+                    var dialogos = atende(() => Telas.Clica(tela, "btImportarXml_Click"), dialogo =>
+                    {
+                        if (dialogo is NotaFiscalDeCompraView) Telas.Campo<NotaFiscalDeCompraViewModel>(dialogo, "viewModel").IdTipoDeEntrada = TipoDeEntradaVO.Compra.Id;
+                    });
+
+                    Assert.Equal(new[] { ("NotaFiscalDeCompraView", "041 - Lançamento de nota fiscal de entrada"), ("MessageBoxForm", "Ordem de compra não informada. Continuar assim mesmo?") }, dialogos);
+                    var nota = Assert.Single(Banco.Conjunto<NotaFiscalDeCompraDTO>("NotasFiscaisDeCompra"), n => n.ChaveDeAcesso == resumos[0].ChaveDeAcesso);
+                    Assert.Equal((1, 1, 4521), (nota.Empresa.Id, nota.IdFornecedor, nota.NumeroNotaFiscal));
+                    Telas.Clica(tela, "btAtualizar_Click");
+                    Assert.Equal(nota.DataDeEntrada, resumos[0].DataDeEntrada);
+                    Assert.Equal(Color.Black, resumos[0].Cor);
+                    Assert.Equal("Ciência da operação", resumos[0].Manifestacao);
+                }
             }
         }
 
@@ -166,9 +200,46 @@ namespace ValnoVia.Tests
         {
             var tela = new DistribuicaoDeNFesView(null);
             tela.Show();
+            seleciona(tela, idEmpresa);
+            return tela;
+        }
+
+        private static void seleciona(DistribuicaoDeNFesView tela, int idEmpresa)
+        {
             Telas.Campo<ComboBox>(tela, "cbEmpresa").SelectedValue = idEmpresa;
             Assert.Empty(Telas.Responde(() => Telas.Clica(tela, "btAplicar_Click")));
-            return tela;
+        }
+
+        // Answers the dialogs as a user who accepts: "Sim" to the questions; elsewhere what preenche fills in, then the accept
+        // button (or closing), clicked after the timer's tick so that the questions it asks are answered too.
+        private static List<(string Tipo, string Texto)> atende(Action acao, Action<Form> preenche)
+        {
+            var dialogos = new List<(string, string)>();
+            var abertos = Application.OpenForms.Cast<Form>().ToList();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var dialogo in Application.OpenForms.Cast<Form>().Except(abertos).Where(f => f.Modal).ToList())
+                    {
+                        abertos.Add(dialogo);
+                        var texto = dialogo.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(c => c.FieldType == typeof(string))
+                            .Select(c => (string)c.GetValue(dialogo)).FirstOrDefault(t => !string.IsNullOrEmpty(t) && t != dialogo.Text);
+                        dialogos.Add((dialogo.GetType().Name, texto ?? dialogo.Text));
+                        if (dialogo.GetType().Name == "MessageBoxForm")
+                            dialogo.DialogResult = DialogResult.Yes;
+                        else
+                            dialogo.BeginInvoke((Action)(() =>
+                            {
+                                preenche(dialogo);
+                                if (dialogo.AcceptButton is Button aceitar && aceitar.Visible) aceitar.PerformClick(); else dialogo.Close();
+                            }));
+                    }
+                };
+                timer.Start();
+                acao();
+            }
+            return dialogos;
         }
 
         // The manifestation's messages (the justification dialog left out).
