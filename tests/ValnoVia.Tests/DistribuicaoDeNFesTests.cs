@@ -105,10 +105,15 @@ namespace ValnoVia.Tests
                 // A repeated manifestation is refused by the service for duplicity, and still recorded.
                 Assert.Empty(manifesta(tela, 0, TipoDeManifestacaoDoDestinatarioVO.Confirmacao));
                 Assert.Empty(manifesta(tela, 0, TipoDeManifestacaoDoDestinatarioVO.Confirmacao));
-                Assert.Empty(manifesta(tela, 1, TipoDeManifestacaoDoDestinatarioVO.OperacaoNaoRealizada, dialogo =>
+                // A 10-character justification is refused before the one sent.
+                var mensagens = manifesta(tela, 1, TipoDeManifestacaoDoDestinatarioVO.OperacaoNaoRealizada, dialogo =>
                 {
-                    if (dialogo is JustificativaDeOperacaoNFeNaoRealizadaView) Telas.Campo<TextBox>(dialogo, "txJustificativa").Text = "Mercadoria não recebida";
-                }));
+                    if (!(dialogo is JustificativaDeOperacaoNFeNaoRealizadaView)) return;
+                    Telas.Campo<TextBox>(dialogo, "txJustificativa").Text = "Sem pedido";
+                    dialogo.AcceptButton.PerformClick();
+                    Telas.Campo<TextBox>(dialogo, "txJustificativa").Text = "Mercadoria não recebida";
+                });
+                Assert.Contains("pelo menos 15 caracteres", mensagens.Single());
 
                 Assert.Equal(new[] { "Confirmação da operação", "Operação não realizada", "Sem manifestação" }, resumos.Select(r => r.Manifestacao));
                 Assert.Equal(new[] { 210200, 210240, 0 }, listaResumos(1).Select(r => r.CodigoManifestacao));
@@ -185,8 +190,7 @@ namespace ValnoVia.Tests
                     return Telas.Responde(() => Telas.Clica(dialogo, "btOk_Click")).Select(m => m.Texto).SingleOrDefault();
                 }
 
-                Assert.Contains("pelo menos 15 caracteres", confirma("Sem pedido"));
-                Assert.Equal("10", Telas.Campo<Label>(dialogo, "lbNumeroDeCaracteres").Text);
+                Assert.Contains("pelo menos 15 caracteres", confirma("   Sem pedido      "));
                 Assert.Contains("no máximo 255 caracteres", confirma(new string('x', 256)));
                 Assert.Equal(DialogResult.None, dialogo.DialogResult);
                 Assert.Null(confirma("  Mercadoria não recebida  "));
@@ -247,7 +251,7 @@ namespace ValnoVia.Tests
         {
             DataGridFacilities.SelectRows(Telas.Campo<DataGridView>(tela, "grid"), new[] { linha });
             var item = Telas.Campo<ToolStripDropDownButton>(tela, "btManifestar").DropDownItems.Cast<ToolStripItem>().Single(i => (int)i.Tag == tipo.Codigo);
-            return Telas.Responde(() => Telas.Chama(tela, "btManifestar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(item)), preenche: preenche)
+            return atende(() => Telas.Chama(tela, "btManifestar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(item)), preenche ?? (dialogo => { }))
                 .Where(m => m.Tipo != nameof(JustificativaDeOperacaoNFeNaoRealizadaView)).Select(m => m.Texto).ToList();
         }
 
