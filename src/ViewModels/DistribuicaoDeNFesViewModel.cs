@@ -534,13 +534,8 @@ namespace ValnoVia.ViewModels
 				// confirmation. Cancelling leaves the active filter as it was.
 				CloneObject<SelectableList>.Clone(selectableListClone, ref selectableList);
 				view.showWaitCursor();
-				// The item at the end before filtering is appended after the filtered rows
-				// whatever the filter selects, and its bindings are refreshed.
-				var last = Resumos.Last();
 				filterManager.ApplyFilters();
 				Resumos.Replace(filterManager.FilteredData);
-				Resumos.AddItem(last);
-				last.NotifyAll();
 				// Replace discards the earlier search result, so an active search text is applied
 				// again.
 				if (argumentoBusca != null) { procuraResumos(); }

@@ -56,6 +56,27 @@ namespace ValnoVia.Tests
             }
         }
 
+        // The column filter keeps only the rows whose value is chosen: the cancelled NF-e (the last row) left out.
+        [Fact]
+        public void FiltroDaColunaDeixaForaANotaCancelada()
+        {
+            using (var tela = abreDistribuicao(1))
+            {
+                Telas.Responde(() => Telas.Clica(tela, "btBaixarDistribuicao_Click"));
+                var filtro = Telas.Campo<ToolStripDropDownButton>(tela, "btFiltrar").DropDownItems.Cast<ToolStripItem>().Single(i => (string)i.Tag == "SituacaoNFe");
+
+                Telas.Responde(() => Telas.Chama(tela, "btFiltrar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(filtro)), preenche: dialogo =>
+                {
+                    var lista = dialogo.Controls.OfType<CheckedListBox>().Single();
+                    lista.SetItemChecked(lista.Items.IndexOf("Cancelada"), false);
+                });
+
+                var resumos = Telas.Campo<DistribuicaoDeNFesViewModel>(tela, "viewModel").Resumos;
+                Assert.Equal(2, resumos.Count);
+                Assert.DoesNotContain(resumos, r => r.SituacaoNFe == "Cancelada");
+            }
+        }
+
         [Fact]
         public void ImportaOXmlDoResumoNumaNotaDeCompraPelaListaDeNotas()
         {
