@@ -277,6 +277,7 @@ namespace ValnoVia.Views
         // The NF-e distribution screen (DistribuicaoDeNFesView) opens from here with this screen's VM.
         private void AbreDistribuicaoDeNFes(object sender, EventArgs e)
         {
+            new DistribuicaoDeNFesView(viewModel) { MdiParent = MdiParent }.Show();
         }
 
         private void btAtualizar_Click(object sender, EventArgs e) => viewModel.AtualizaView();
