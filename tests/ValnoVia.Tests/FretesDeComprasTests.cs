@@ -15,6 +15,7 @@ namespace ValnoVia.Tests
         public FretesDeComprasTests()
         {
             Telas.AbreSessao();
+            Servidor.Banco.Reinicia();
         }
 
         [Theory]

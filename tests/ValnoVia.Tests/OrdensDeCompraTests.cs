@@ -20,6 +20,7 @@ namespace ValnoVia.Tests
         public OrdensDeCompraTests()
         {
             Telas.AbreSessao();
+            Servidor.Banco.Reinicia();
         }
 
         // Seed: items 1 (KG, 12 000 of 20 000 received) and 2 (TON, all received) of order 1 (05/10/2026), item 3 (L, all received)
