@@ -107,6 +107,8 @@ namespace ValnoVia
 
         private void InitializeComponent()
         {
+            ClientSize = new Size(620, 394);
+            Font = new Font("Tahoma", 8.25F);
             gridNotas = novaGrade();
             grid = novaGrade();
             btVincular = new Button();
@@ -139,8 +141,6 @@ namespace ValnoVia
             Controls.AddRange(new Control[] { grid, btVincular, btCancelar });
             AcceptButton = btVincular;
             CancelButton = btCancelar;
-            ClientSize = new Size(620, 394);
-            Font = new Font("Tahoma", 8.25F);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;

@@ -180,7 +180,7 @@ namespace ValnoVia.Views
             this.toolBar.GripStyle = ToolStripGripStyle.Hidden;
             this.toolBar.Items.AddRange(new ToolStripItem[] { this.btPeriodo, this.btAtualizar, this.btFiltrar, this.toolStripSeparator1, this.lbBusca, this.tbBusca });
             this.toolBar.Name = "toolBar";
-            this.toolBar.Size = new System.Drawing.Size(1200, 50);
+            this.toolBar.Size = new System.Drawing.Size(1030, 50);
             // 
             // btPeriodo
             // 
@@ -208,6 +208,7 @@ namespace ValnoVia.Views
             this.lbBusca.Name = "lbBusca";
             this.lbBusca.Text = "Procurar:";
             this.tbBusca.Name = "tbBusca";
+            this.tbBusca.TextBox.MinimumSize = new System.Drawing.Size(200, 0); // Mono lays a tool-strip box out at its preferred width, 0 when empty
             this.tbBusca.Size = new System.Drawing.Size(200, 25);
             this.tbBusca.TextChanged += new EventHandler(this.tbBusca_TextChanged);
             // 
@@ -273,7 +274,7 @@ namespace ValnoVia.Views
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(1200, 450);
+            this.ClientSize = new System.Drawing.Size(1030, 450);
             this.Controls.Add(this.grid);
             this.Controls.Add(this.toolBar);
             this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));

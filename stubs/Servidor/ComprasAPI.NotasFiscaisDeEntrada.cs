@@ -323,7 +323,6 @@ namespace Servidor
                     var lancamento = Lancamentos.FirstOrDefault(l => l.Id == i.IdObjeto);
                     if (lancamento != null) linha.ValorDoObjeto = lancamento.Valor ?? 0;
                 }
-                linha.SaldoAPagar = linha.ValorDoObjeto - linha.ValorPago;
                 return linha;
             }).ToList();
         }

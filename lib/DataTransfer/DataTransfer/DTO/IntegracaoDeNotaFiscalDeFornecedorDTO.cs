@@ -12,6 +12,6 @@ namespace DataTransfer.DTO
         public decimal Valor { get; set; }
         public decimal ValorDoObjeto { get; set; }
         public decimal ValorPago { get; set; }
-        public decimal SaldoAPagar { get; set; }
+        public decimal SaldoAPagar => ValorDoObjeto - ValorPago;
     }
 }
