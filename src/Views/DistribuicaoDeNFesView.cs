@@ -280,6 +280,8 @@ namespace ValnoVia.Views
                 DataGridFacilities.Coluna("ChaveDeAcesso", "Chave de acesso", null, DataGridViewContentAlignment.MiddleCenter, 290)});
             foreach (DataGridViewColumn coluna in grid.Columns)
                 coluna.SortMode = DataGridViewColumnSortMode.Programmatic;
+            // The filling column keeps a readable width when the others already exceed the grid's.
+            grid.Columns["RazaoSocial"].MinimumWidth = 200;
             grid.Dock = DockStyle.Fill;
             grid.Name = "grid";
             grid.ReadOnly = true;

@@ -106,7 +106,7 @@ namespace GRBase.cadastro.Views
             registro.Juridica = rbJuridica.Checked;
             registro.Cnpj = registro.Juridica ? digitos : null;
             registro.Cpf = registro.Juridica ? null : digitos;
-            registro.CpfCnpj = digitos.FormataCnpjCpf();
+            registro.CpfCnpj = digitos;
             registro.InscricaoEstadual = tbInscricaoEstadual.Text.Trim();
             registro.InscricaoMunicipal = tbInscricaoMunicipal.Text.Trim();
             registro.Logradouro = tbLogradouro.Text.Trim();
@@ -190,19 +190,19 @@ namespace GRBase.cadastro.Views
             }
             tbNome = (TextBox)Linha("Nome/razão social:", new TextBox { Name = "tbNome", MaxLength = 100 }, 410); y += 28;
             tbNomeFantasia = (TextBox)Linha("Nome fantasia:", new TextBox { Name = "tbNomeFantasia", MaxLength = 100 }, 410); y += 28;
-            var pessoa = new Panel { Size = new Size(200, 24) };
+            var pessoa = new Panel { Size = new Size(150, 24) };
             rbJuridica = new RadioButton { Text = "Jurídica", Location = new Point(0, 2), AutoSize = true, Name = "rbJuridica" };
             rbFisica = new RadioButton { Text = "Física", Location = new Point(90, 2), AutoSize = true, Name = "rbFisica" };
             pessoa.Controls.AddRange(new Control[] { rbJuridica, rbFisica });
-            Linha("Pessoa:", pessoa, 200);
+            Linha("Pessoa:", pessoa, 150);
             tbCnpjCpf = (TextBox)Linha("CNPJ/CPF:", new TextBox { Name = "tbCnpjCpf", MaxLength = 18 }, 150, 390); y += 28;
             tbInscricaoEstadual = (TextBox)Linha("Inscrição estadual:", new TextBox { Name = "tbInscricaoEstadual", MaxLength = 20 }, 150);
             tbInscricaoMunicipal = (TextBox)Linha("Inscrição munic.:", new TextBox { Name = "tbInscricaoMunicipal", MaxLength = 20 }, 150, 390); y += 28;
-            tbLogradouro = (TextBox)Linha("Logradouro:", new TextBox { Name = "tbLogradouro", MaxLength = 100 }, 260);
+            tbLogradouro = (TextBox)Linha("Logradouro:", new TextBox { Name = "tbLogradouro", MaxLength = 100 }, 200);
             tbNumero = (TextBox)Linha("Número:", new TextBox { Name = "tbNumero", MaxLength = 10 }, 90, 450); y += 28;
             tbComplemento = (TextBox)Linha("Complemento:", new TextBox { Name = "tbComplemento", MaxLength = 60 }, 150);
             tbBairro = (TextBox)Linha("Bairro:", new TextBox { Name = "tbBairro", MaxLength = 60 }, 150, 390); y += 28;
-            cbMunicipio = (ComboBox)Linha("Município:", new ComboBox { Name = "cbMunicipio", DropDownStyle = ComboBoxStyle.DropDownList }, 260);
+            cbMunicipio = (ComboBox)Linha("Município:", new ComboBox { Name = "cbMunicipio", DropDownStyle = ComboBoxStyle.DropDownList }, 200);
             tbCep = (TextBox)Linha("CEP:", new TextBox { Name = "tbCep", MaxLength = 9 }, 90, 450); y += 28;
             tbTelefone = (TextBox)Linha("Telefone:", new TextBox { Name = "tbTelefone", MaxLength = 20 }, 150);
             cbFormaDeCobranca = (ComboBox)Linha("Forma de cobrança:", new ComboBox { Name = "cbFormaDeCobranca", DropDownStyle = ComboBoxStyle.DropDown }, 150, 390); y += 36;
