@@ -239,6 +239,8 @@ namespace ValnoVia.Views
         {
             if (e.PropertyName == nameof(viewModel.IsBotoesDoFiltroVisiveis))
                 mostraBotoesDoFiltro();
+            // Mono's bindings don't follow the view model: the filter fields show what CancelaFiltro puts back.
+            AtualizacaoDeLigacoes.Rele(this, viewModel, e.PropertyName);
         }
 
         #region Eventos
@@ -318,6 +320,7 @@ namespace ValnoVia.Views
 
         private void btFiltrar_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
+            btFiltrar.HideDropDown();
             viewModel.FiltraNotas(e.ClickedItem.Tag as string);
         }
 

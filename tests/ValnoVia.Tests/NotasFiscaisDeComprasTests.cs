@@ -61,6 +61,20 @@ namespace ValnoVia.Tests
         }
 
         [Fact]
+        public void CancelarMostraNoPainelOFiltroAplicado()
+        {
+            using (var tela = Abre())
+            {
+                Filtra(tela, true, false, "01/11/2026", "30/11/2026");
+                tela.ValidateChildren();
+                Telas.Clica(tela, "btCancelarFiltro_Click");
+                Assert.Equal((false, true, "", ""), (Telas.Campo<CheckBox>(tela, "cbLancadas").Checked, Telas.Campo<CheckBox>(tela, "cbNaoLancadas").Checked,
+                    Telas.Campo<TextBox>(tela, "tbDataDeEntradaInicial").Text, Telas.Campo<TextBox>(tela, "tbDataDeEntradaFinal").Text));
+                Assert.False(Telas.Campo<Button>(tela, "btAplicarFiltro").Visible);
+            }
+        }
+
+        [Fact]
         public void ImportaONFe400ComFornecedorNovoEUnidadeEquivalenteERecusaASegundaImportacao()
         {
             // The sample's second item in a unit the store lacks: the user adds it and the supplier's equivalence is saved.
