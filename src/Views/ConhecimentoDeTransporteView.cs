@@ -29,7 +29,6 @@ namespace ValnoVia.Views
             InitializeComponent();
             this.conhecimento = conhecimento;
             viewModel = new ConhecimentoDeTransporteViewModel(this, conhecimento, isEmbutido, modoConsulta);
-            AtualizacaoDeLigacoes.Acompanha(this, viewModel);
             viewModel.PropertyChanged += (s, e) => atualizaEstados();
         }
 
@@ -113,7 +112,7 @@ namespace ValnoVia.Views
             try { acao(); }
             catch (Exception ex) { showMessage(ex); }
             finally { showDefaultCursor(); }
-            AtualizacaoDeLigacoes.Rele(this);
+            ReleLigacoes();
             atualizaEstados();
         }
 

@@ -79,17 +79,6 @@ namespace ValnoVia.Views
             btCancelar.DataBindings.Add("Visible", viewModel, nameof(viewModel.IsBotoesDoFiltroVisiveis), false, DataSourceUpdateMode.Never);
             txBusca.DataBindings.Add("Text", viewModel, nameof(viewModel.ArgumentoBusca), false, DataSourceUpdateMode.OnPropertyChanged);
             grid.DataSource = viewModel.Resumos;
-            viewModel.PropertyChanged += viewModel_PropertyChanged;
-        }
-
-        // The bound controls re-read each property the view model notifies (the period widened by a download, the
-        // filter's apply/cancel buttons).
-        private void viewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            foreach (var controle in new Control[] { cbEmpresa, txDataInicial, txDataFinal, btAplicar, btCancelar, txBusca })
-                foreach (Binding binding in controle.DataBindings)
-                    if (string.IsNullOrEmpty(e.PropertyName) || binding.BindingMemberInfo.BindingField == e.PropertyName)
-                        binding.ReadValue();
         }
 
         public override void AtribuiPermissoes()

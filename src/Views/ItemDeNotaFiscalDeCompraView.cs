@@ -34,8 +34,6 @@ namespace ValnoVia.Views
         {
             InitializeComponent();
             viewModel = new ItemDeNotaFiscalDeCompraViewModel(this, nota, item, modoConsulta);
-            AtualizacaoDeLigacoes.Acompanha(this, viewModel);
-            AtualizacaoDeLigacoes.Acompanha(this, viewModel.ClassificacaoViewModel);
             viewModel.PropertyChanged += (s, e) => atualizaEstados();
         }
 
@@ -188,7 +186,7 @@ namespace ValnoVia.Views
             try { acao(); }
             catch (Exception ex) { showMessage(ex); }
             finally { showDefaultCursor(); }
-            AtualizacaoDeLigacoes.Rele(this);
+            ReleLigacoes();
             atualizaEstados();
         }
 

@@ -239,8 +239,6 @@ namespace ValnoVia.Views
         {
             if (e.PropertyName == nameof(viewModel.IsBotoesDoFiltroVisiveis))
                 mostraBotoesDoFiltro();
-            // Mono's bindings don't follow the view model: the filter fields show what CancelaFiltro puts back.
-            AtualizacaoDeLigacoes.Rele(this, viewModel, e.PropertyName);
         }
 
         #region Eventos

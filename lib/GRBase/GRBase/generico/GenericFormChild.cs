@@ -26,12 +26,14 @@ namespace GRBase.generico
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nomeDaPropriedade));
         }
 
-        // Sorting belongs to SortGrid (the header click handlers call it), so the grids' own automatic sorting is turned off.
+        // Sorting belongs to SortGrid (the header click handlers call it), so the grids' own automatic sorting is turned off;
+        // the bindings made on Load follow their sources (ViewPadrao.AcompanhaLigacoes).
         protected override void OnLoad(EventArgs e)
         {
             foreach (var grid in grades(this))
                 ordenacaoProgramatica(grid);
             base.OnLoad(e);
+            ViewPadrao.AcompanhaLigacoes(this);
         }
 
         public void SortGrid<T>(DataGridView grid, string dataPropertyName, int linhasFixasNoFim)

@@ -17,27 +17,14 @@ namespace GRBase.generico
             ShowInTaskbar = false;
         }
 
-        // Mono's WinForms bindings don't follow INotifyPropertyChanged: once the form has loaded (and bound), each binding
-        // on a notifying source is re-read when the source announces its property (all of them for an empty name),
-        // except on the control being typed in.
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            var ligacoes = controles(this).SelectMany(c => c.DataBindings.Cast<Binding>()).Where(b => b.DataSource is INotifyPropertyChanged).ToList();
-            PropertyChangedEventHandler rele = (s, a) =>
-            {
-                foreach (var b in ligacoes)
-                    if (!IsDisposed && b.DataSource == s && (string.IsNullOrEmpty(a.PropertyName) || b.BindingMemberInfo.BindingField == a.PropertyName) && !b.Control.Focused)
-                        b.ReadValue();
-            };
-            foreach (INotifyPropertyChanged origem in ligacoes.Select(b => b.DataSource).Distinct())
-            {
-                origem.PropertyChanged += rele;
-                FormClosed += (s, a) => origem.PropertyChanged -= rele;
-            }
+            ViewPadrao.AcompanhaLigacoes(this);
         }
 
-        private static IEnumerable<Control> controles(Control pai) => pai.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(controles(c)));
+        // Re-reads every binding of the form (after commands whose setters notify nothing).
+        protected void ReleLigacoes() => ViewPadrao.ReleLigacoes(this);
 
         public virtual void AtribuiDataSources() { }
         public virtual void AtribuiDataBindings() { }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -22,6 +23,34 @@ namespace GRBase.generico
         {
             return form.IsMdiChild ? form.MdiParent : form.Visible ? form : null;
         }
+
+        // Mono's WinForms bindings don't follow INotifyPropertyChanged: once the form has loaded (and bound), each binding
+        // on a notifying source is re-read when the source announces its property (all of them for an empty name),
+        // except on the control being typed in; unhooked when the form closes.
+        internal static void AcompanhaLigacoes(Form form)
+        {
+            var ligacoes = ligacoesDe(form).Where(b => b.DataSource is INotifyPropertyChanged).ToList();
+            PropertyChangedEventHandler rele = (s, a) =>
+            {
+                foreach (var b in ligacoes)
+                    if (!form.IsDisposed && b.DataSource == s && (string.IsNullOrEmpty(a.PropertyName) || b.BindingMemberInfo.BindingField == a.PropertyName) && !b.Control.Focused)
+                        b.ReadValue();
+            };
+            foreach (INotifyPropertyChanged origem in ligacoes.Select(b => b.DataSource).Distinct())
+            {
+                origem.PropertyChanged += rele;
+                form.FormClosed += (s, a) => origem.PropertyChanged -= rele;
+            }
+        }
+
+        // Every binding of the form, after commands whose setters notify nothing.
+        internal static void ReleLigacoes(Form form)
+        {
+            foreach (var b in ligacoesDe(form))
+                b.ReadValue();
+        }
+
+        private static IEnumerable<Binding> ligacoesDe(Control pai) => pai.Controls.Cast<Control>().SelectMany(c => c.DataBindings.Cast<Binding>().Concat(ligacoesDe(c)));
 
         internal static void showWaitCursor()
         {
