@@ -7,6 +7,7 @@ using GRBase.components;
 using GRBase.generico;
 using ValnoVia.Interfaces;
 using ValnoVia.ViewModels;
+using static ValnoVia.Views.CamposDeDialogo;
 
 namespace ValnoVia.Views
 {
@@ -220,42 +221,6 @@ namespace ValnoVia.Views
             KeyDown += view_KeyDown;
         }
 
-        private static TextBox texto(int largura, bool somenteLeitura)
-        {
-            return new TextBox { Width = largura, ReadOnly = somenteLeitura };
-        }
-
-        private static NumericTextBox numero(string nome, int decimais, int largura)
-        {
-            return new NumericTextBox { Name = nome, Width = largura, AllowedDecimalPlaces = decimais, TextAlign = HorizontalAlignment.Right };
-        }
-
-        private static Label rotulo(string texto)
-        {
-            return new Label { Text = texto, AutoSize = true, Padding = new Padding(0, 4, 0, 0) };
-        }
-
-        private static Button botao(string texto, EventHandler clique)
-        {
-            var botao = new Button { Text = texto, Width = 32, Height = 22 };
-            botao.Click += clique;
-            return botao;
-        }
-
-        private Panel linha(string rotulo, params Control[] controles)
-        {
-            var linha = new Panel { Width = 540, Height = 4, Margin = new Padding(0, 1, 0, 1) };
-            linha.Controls.Add(new Label { Text = rotulo, AutoSize = true, Location = new Point(0, 4) });
-            var x = 120;
-            foreach (var controle in controles)
-            {
-                controle.Location = new Point(x, 0);
-                linha.Controls.Add(controle);
-                x += (controle is Label ? TextRenderer.MeasureText(((Label)controle).Text, Font ?? Control.DefaultFont).Width + 2 : controle.Width) + 4;
-                linha.Height = Math.Max(linha.Height, controle.Height + 2);
-            }
-            pnlCampos.Controls.Add(linha);
-            return linha;
-        }
+        private Panel linha(string rotulo, params Control[] controles) => CamposDeDialogo.linha(pnlCampos, 540, 120, Font, rotulo, controles);
     }
 }

@@ -8,6 +8,7 @@ using GRBase.components;
 using GRBase.generico;
 using ValnoVia.Interfaces;
 using ValnoVia.ViewModels;
+using static ValnoVia.Views.CamposDeDialogo;
 
 namespace ValnoVia.Views
 {
@@ -336,47 +337,11 @@ namespace ValnoVia.Views
             KeyDown += view_KeyDown;
         }
 
-        private static TextBox texto(int largura, bool somenteLeitura)
-        {
-            return new TextBox { Width = largura, ReadOnly = somenteLeitura };
-        }
-
-        private static NumericTextBox numero(string nome, int decimais, int largura)
-        {
-            return new NumericTextBox { Name = nome, Width = largura, AllowedDecimalPlaces = decimais, TextAlign = HorizontalAlignment.Right };
-        }
-
         private static LookupTextBox lookup(string nome, int largura)
         {
             return new LookupTextBox { Name = nome, Width = largura, IsNullableId = true };
         }
 
-        private static Label rotulo(string texto)
-        {
-            return new Label { Text = texto, AutoSize = true, Padding = new Padding(0, 4, 0, 0) };
-        }
-
-        private static Button botao(string texto, EventHandler clique, int largura = 32)
-        {
-            var botao = new Button { Text = texto, Width = largura, Height = 22 };
-            botao.Click += clique;
-            return botao;
-        }
-
-        private Panel linha(FlowLayoutPanel painel, string rotulo, params Control[] controles)
-        {
-            var linha = new Panel { Width = 600, Height = 4, Margin = new Padding(0, 1, 0, 1) };
-            linha.Controls.Add(new Label { Text = rotulo, AutoSize = true, Location = new Point(0, 4) });
-            var x = 145;
-            foreach (var controle in controles)
-            {
-                controle.Location = new Point(x, 0);
-                linha.Controls.Add(controle);
-                x += (controle is Label texto ? TextRenderer.MeasureText(texto.Text, Font).Width + 2 : controle.Width) + 4;
-                linha.Height = Math.Max(linha.Height, controle.Height + 2);
-            }
-            painel.Controls.Add(linha);
-            return linha;
-        }
+        private Panel linha(FlowLayoutPanel painel, string rotulo, params Control[] controles) => CamposDeDialogo.linha(painel, 600, 145, Font, rotulo, controles);
     }
 }

@@ -9,6 +9,7 @@ using GRBase.generico;
 using GRBase.generico.Views;
 using ValnoVia.Interfaces;
 using ValnoVia.ViewModels;
+using static ValnoVia.Views.CamposDeDialogo;
 
 namespace ValnoVia.Views
 {
@@ -236,32 +237,6 @@ namespace ValnoVia.Views
             KeyDown += view_KeyDown;
         }
 
-        private static TextBox texto(int largura, bool somenteLeitura)
-        {
-            return new TextBox { Width = largura, ReadOnly = somenteLeitura };
-        }
-
-        private static Button botao(string texto, EventHandler clique)
-        {
-            var botao = new Button { Text = texto, Width = 32, Height = 22 };
-            botao.Click += clique;
-            return botao;
-        }
-
-        private Panel linha(string rotulo, params Control[] controles)
-        {
-            var linha = new Panel { Width = 500, Height = 4, Margin = new Padding(0, 1, 0, 1) };
-            linha.Controls.Add(new Label { Text = rotulo, AutoSize = true, Location = new Point(0, 4) });
-            var x = 130;
-            foreach (var controle in controles)
-            {
-                controle.Location = new Point(x, 0);
-                linha.Controls.Add(controle);
-                x += controle.Width + 4;
-                linha.Height = Math.Max(linha.Height, controle.Height + 2);
-            }
-            pnlCampos.Controls.Add(linha);
-            return linha;
-        }
+        private Panel linha(string rotulo, params Control[] controles) => CamposDeDialogo.linha(pnlCampos, 500, 130, Font, rotulo, controles);
     }
 }
