@@ -23,6 +23,8 @@ namespace Chamador
         {
             Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("pt-BR");
             Application.EnableVisualStyles();
+            // As the host program does: an error no screen catches is shown, and the dialog stays open.
+            Application.ThreadException += (s, e) => MessageBox.Show(Form.ActiveForm, e.Exception.Message, Form.ActiveForm?.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             Login.Entra();
 
             var ordemDeServico = RestClient.Get<OrdemDeCompraDTO>("ComprasAPI/OrdensDeCompras/Ordem", 4);

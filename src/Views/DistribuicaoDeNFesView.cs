@@ -179,7 +179,7 @@ namespace ValnoVia.Views
         private void grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
             if (e.RowIndex >= 0 && e.RowIndex < viewModel.Resumos.Count)
-                e.CellStyle.ForeColor = e.CellStyle.SelectionForeColor = viewModel.Resumos[e.RowIndex].Cor;
+                e.CellStyle.ForeColor = viewModel.Resumos[e.RowIndex].Cor;
         }
 
         private void InitializeComponent()

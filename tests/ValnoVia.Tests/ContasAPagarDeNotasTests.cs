@@ -47,7 +47,8 @@ namespace ValnoVia.Tests
             }
         }
 
-        // From the list screen: invoice 14 launched in three monthly instalments; its linked payables then shown with a zero balance.
+        // From the list screen: invoice 14 launched in three monthly instalments, the second backed by forecast 3 (20.000,00), the third
+        // with provisioned interest; its linked payables then shown with a zero balance.
         [Fact]
         public void ListaLancaANotaEmTresParcelasEMostraAsContasVinculadas()
         {
@@ -60,6 +61,12 @@ namespace ValnoVia.Tests
                     var view = (LancamentoDeContasAPagarView)d;
                     Parcelas(view, "3");
                     Telas.Clica(view, "btGeraVencimentos_Click");
+                    Telas.Responde(() => Telas.Chama(view, "grid_CellContentClick", null, new DataGridViewCellEventArgs(Telas.Campo<DataGridViewButtonColumn>(view, "colPrevisao").Index, 1)));
+                    Telas.Campo<DataGridView>(view, "grid").Rows[2].Cells["ValorDosJurosProvisionados"].Value = 25.50m;
+                    Telas.Campo<TextBox>(view, "txContaDeDebito").Text = "421";
+                    Telas.Clica(view, "txContaDeDebito_Validated");
+                    Telas.Campo<TextBox>(view, "txContaDeCredito").Text = "202";
+                    Telas.Clica(view, "txContaDeCredito_Validated");
                     // Salvar opens a dialog of its own, answered here; the entry closes itself once saved.
                     salvar = Telas.Responde(() => Telas.Clica(view, "btSalvar_Click"));
                     view.AcceptButton = null;
@@ -75,9 +82,22 @@ namespace ValnoVia.Tests
                 Telas.Responde(() => Telas.Clica(lista, "mnContasAPagarVinculadas_Click"), preenche: d => { linhas = Linhas(d); saldo = Telas.Campo<Label>(d, "lbSaldoAIntegrar").Text; });
                 Assert.Equal(new[] { "CONTA A PAGAR", "CONTA A PAGAR", "CONTA A PAGAR", "TOTAL" }, linhas.Select(l => l.TipoDeIntegracao));
                 Assert.Equal((7700m, "0,00"), (linhas.Last().Valor, saldo));
-                var contas = linhas.Take(3).Select(l => Financeiro.ConsultaContaAPagar("s", l.IdObjeto)).ToList();
-                Assert.Equal(new[] { (new DateTime(2027, 1, 4), 2566.67m), (new DateTime(2027, 2, 2), 2566.67m), (new DateTime(2027, 3, 2), 2566.66m) },
-                    contas.Select(c => (c.DataVencimento, c.ValorPrincipal)));
+                var contas = linhas.Take(3).Select(l => FinanceiroAPI.ConsultaContaAPagar(l.IdObjeto)).ToList();
+                Assert.Equal(new[] { (new DateTime(2027, 1, 4), 2566.67m, 2566.67m), (new DateTime(2027, 2, 2), 2566.67m, 2566.67m), (new DateTime(2027, 3, 2), 2566.66m, 2592.16m) },
+                    contas.Select(c => (c.DataVencimento, c.ValorPrincipal, c.Valor)));
+                Assert.Equal(17433.33m, Financeiro.ConsultaContaAPagar("s", 3).ValorPrincipal);
+            }
+        }
+
+        // The toolbar's buttons show only their image: its blank placeholder is opaque, so they can be seen.
+        [Fact]
+        public void BotoesSoDeImagemSaoVistos()
+        {
+            using (var tela = Abre(15))
+            {
+                var botoes = Telas.Campo<ToolStrip>(tela, "toolBar").Items.OfType<ToolStripButton>().Where(b => b.DisplayStyle == ToolStripItemDisplayStyle.Image).ToList();
+                Assert.Equal(7, botoes.Count);
+                Assert.All(botoes, b => Assert.Equal((16, 16, System.Drawing.Color.LightGray.ToArgb()), (b.Image.Width, b.Image.Height, ((System.Drawing.Bitmap)b.Image).GetPixel(8, 8).ToArgb())));
             }
         }
 

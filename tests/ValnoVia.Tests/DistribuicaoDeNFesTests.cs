@@ -57,6 +57,20 @@ namespace ValnoVia.Tests
         }
 
         // The column filter keeps only the rows whose value is chosen: the cancelled NF-e (the last row) left out.
+        // A row's text takes its status colour; selected, it keeps the grid's own selection colour, readable on the selection blue.
+        [Fact]
+        public void LinhaSelecionadaUsaACorDeSelecaoDaGrade()
+        {
+            using (var tela = abreDistribuicao(1))
+            {
+                Telas.Responde(() => Telas.Clica(tela, "btBaixarDistribuicao_Click"));
+                var estilo = new DataGridViewCellStyle(Telas.Campo<DataGridView>(tela, "grid").Rows[0].Cells[0].InheritedStyle);
+                var corDeSelecao = estilo.SelectionForeColor;
+                Telas.Chama(tela, "grid_CellFormatting", null, new DataGridViewCellFormattingEventArgs(0, 0, null, typeof(string), estilo));
+                Assert.Equal((Color.Firebrick, corDeSelecao), (estilo.ForeColor, estilo.SelectionForeColor));
+            }
+        }
+
         [Fact]
         public void FiltroDaColunaDeixaForaANotaCancelada()
         {

@@ -136,6 +136,22 @@ namespace ValnoVia.Tests
             }
         }
 
+        // The product picked fills "Especificações" with its name, on screen and in the item that OK keeps.
+        [Fact]
+        public void ItemDeEstoqueEscolhidoDaSuaEspecificacaoAoItem()
+        {
+            var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Consumo" };
+            using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(Nota(), item, false)))
+            {
+                Telas.Campo<GRBase.components.LookupTextBox>(tela, "lookupItemDeEstoque").SelectedId = 7;
+                Assert.Equal("Óleo diesel S10", Texto(tela, "txEspecificacoes"));
+                Digita(tela, "txQuantidade", "100");
+                Digita(tela, "txValorUnitario", "6,00");
+                Telas.Clica(tela, "btOk_Click");
+                Assert.Equal((DialogResult.OK, "Óleo diesel S10"), (tela.DialogResult, item.Especificacoes));
+            }
+        }
+
         // The item's split edited in the classification dialog stays the one its view model works on: the lines follow a
         // new net value in proportion, and a stock destination keeps only the first line.
         [Fact]

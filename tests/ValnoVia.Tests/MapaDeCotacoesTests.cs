@@ -30,6 +30,34 @@ namespace ValnoVia.Tests
             Banco.Reinicia();
         }
 
+        // The menu entry's WPF assemblies don't load under Mono: the error reaches the message loop, the start's handler shows it and
+        // the main window stays open.
+        [Fact]
+        public void EntradaDoMenuSemWpfMostraOErroEOProgramaSegue()
+        {
+            var mostraErro = (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(System.Threading.ThreadExceptionEventHandler),
+                typeof(FPrincipal).Assembly.GetType("ValnoVia.Program").GetMethod("mostraErro", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static));
+            Application.ThreadException += mostraErro;
+            try
+            {
+                using (var principal = new FPrincipal())
+                {
+                    principal.Show();
+                    var entrada = ((ToolStripMenuItem)principal.MainMenuStrip.Items[0]).DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Mapa de cotações");
+                    var erro = Assert.IsType<FileNotFoundException>(Record.Exception(() => entrada.PerformClick()));
+
+                    var dialogos = Telas.Responde(() => Application.OnThreadException(erro));
+
+                    Assert.Equal(("MessageBoxForm", erro.Message), Assert.Single(dialogos));
+                    Assert.Contains(principal, Application.OpenForms.Cast<Form>());
+                }
+            }
+            finally
+            {
+                Application.ThreadException -= mostraErro;
+            }
+        }
+
         [Fact]
         public void MapaNovoESalvoEReaberto()
         {

@@ -120,8 +120,8 @@ namespace ValnoVia.Tests
                 IdFornecedor = 2, IdMoeda = 1, DataEmissao = new DateTime(2026, 12, 3), NumeroDocumento = "30417",
                 Parcelas = new List<LancamentoDeContasAPagarDTO.ParcelaDTO>
                 {
-                    new LancamentoDeContasAPagarDTO.ParcelaDTO { Numero = 1, DataVencimento = new DateTime(2027, 1, 2), ValorPrincipal = 2566.67m, Valor = 2566.67m },
-                    new LancamentoDeContasAPagarDTO.ParcelaDTO { Numero = 2, DataVencimento = new DateTime(2027, 2, 1), ValorPrincipal = 5133.33m, Valor = 5133.33m,
+                    new LancamentoDeContasAPagarDTO.ParcelaDTO { Numero = 1, DataVencimento = new DateTime(2027, 1, 2), ValorPrincipal = 2566.67m },
+                    new LancamentoDeContasAPagarDTO.ParcelaDTO { Numero = 2, DataVencimento = new DateTime(2027, 2, 1), ValorPrincipal = 5133.33m,
                         Previsao = new LancamentoDeContasAPagarDTO.PrevisaoDTO { Id = previsao.Id, FormaDeBaixa = "Atualizar o valor" } }
                 }
             };

@@ -60,6 +60,28 @@ namespace ValnoVia.Tests
             }
         }
 
+        // Supplier auto-filter on "Auto Posto" alone: Planalto, absent from the first reload, stays unticked when the next brings it back.
+        [Fact]
+        public void AutoFiltroGuardaOValorDesmarcadoAtravesDasRecargas()
+        {
+            using (var tela = Abre())
+            {
+                var filtro = Telas.Campo<ToolStripDropDownButton>(tela, "btFiltrar").DropDownItems.Cast<ToolStripItem>().Single(i => (string)i.Tag == "NomeDoFornecedor");
+                Telas.Responde(() => Telas.Chama(tela, "btFiltrar_DropDownItemClicked", null, new ToolStripItemClickedEventArgs(filtro)), preenche: dialogo =>
+                {
+                    var lista = dialogo.Controls.OfType<CheckedListBox>().Single();
+                    foreach (var fornecedor in new[] { "Fertilizantes Planalto Ltda", "Cerrado Defensivos Comércio de Insumos Agrícolas Ltda" })
+                        lista.SetItemChecked(lista.Items.IndexOf(fornecedor), false);
+                });
+                foreach (var inicial in new[] { "10/11/2026", "01/10/2026" })
+                {
+                    Filtra(tela, true, true, inicial, "30/11/2026");
+                    Assert.Empty(Telas.Responde(() => Telas.Clica(tela, "btAplicarFiltro_Click")));
+                    Assert.Equal(new int?[] { 13, 16, 17, 18, null }, Linhas(tela).Select(l => l.Id));
+                }
+            }
+        }
+
         [Fact]
         public void CancelarMostraNoPainelOFiltroAplicado()
         {
@@ -171,6 +193,7 @@ namespace ValnoVia.Tests
             Telas.Campo<CheckBox>(tela, "cbLancadas").Checked = lancadas;
             Telas.Campo<CheckBox>(tela, "cbNaoLancadas").Checked = naoLancadas;
             Telas.Campo<TextBox>(tela, "tbDataDeEntradaInicial").Text = inicial;
+            tela.ValidateChildren(); // the user leaves the field
             Telas.Campo<TextBox>(tela, "tbDataDeEntradaFinal").Text = final;
         }
 

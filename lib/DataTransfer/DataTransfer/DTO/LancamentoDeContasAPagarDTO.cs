@@ -33,7 +33,7 @@ namespace DataTransfer.DTO
             public DateTime DataVencimento { get; set; }
             public decimal ValorPrincipal { get; set; }
             public decimal ValorDosJurosProvisionados { get; set; }
-            public decimal Valor { get; set; }
+            public decimal Valor { get { return ValorPrincipal + ValorDosJurosProvisionados; } }
             public LancamentoDeContasAPagarDTO.PrevisaoDTO Previsao { get; set; }
             public string CodigoDeBarras { get; set; }
         }

@@ -11,6 +11,8 @@ namespace Domain.service
     {
         private List<T> dados = new List<T>();
         private readonly Dictionary<string, SelectableList> opcoes = new Dictionary<string, SelectableList>();
+        // The values the user unticked, per column: they stay unticked over reloads, even while no row holds them.
+        private readonly Dictionary<string, HashSet<string>> desmarcados = new Dictionary<string, HashSet<string>>();
 
         public FilterManager()
         {
@@ -59,7 +61,11 @@ namespace Domain.service
 
         private void preencheOpcoes(SelectableList lista, PropertyDescriptor propriedade)
         {
-            var naoSelecionados = new HashSet<string>(lista.Where(i => !i.IsSelected).Select(i => i.Caption ?? string.Empty));
+            if (!desmarcados.TryGetValue(propriedade.Name, out var naoSelecionados))
+                desmarcados[propriedade.Name] = naoSelecionados = new HashSet<string>();
+            foreach (var item in lista)
+                if (item.IsSelected) naoSelecionados.Remove(item.Caption ?? string.Empty);
+                else naoSelecionados.Add(item.Caption ?? string.Empty);
             var captions = dados.Select(item => propriedade.GetValue(item)).OrderBy(v => v, Comparer<object>.Create(ComparadorDeValores.Compara)).Select(v => v?.ToString() ?? string.Empty).Distinct().ToList();
             lista.Clear();
             lista.AddRange(captions.Select((c, i) => new SelectableItem { Id = i, Caption = c, IsSelected = !naoSelecionados.Contains(c) }));

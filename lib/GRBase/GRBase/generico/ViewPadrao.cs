@@ -24,16 +24,16 @@ namespace GRBase.generico
             return form.IsMdiChild ? form.MdiParent : form.Visible ? form : null;
         }
 
-        // Mono's WinForms bindings don't follow INotifyPropertyChanged: once the form has loaded (and bound), each binding
-        // on a notifying source is re-read when the source announces its property (all of them for an empty name),
-        // except on the control being typed in; unhooked when the form closes.
+        // Mono's WinForms bindings don't follow INotifyPropertyChanged: once the form has loaded (and bound), every binding
+        // to a notifying source is re-read when the source announces any property (as on .NET Framework), except on the
+        // control being typed in; unhooked when the form closes.
         internal static void AcompanhaLigacoes(Form form)
         {
             var ligacoes = ligacoesDe(form).Where(b => b.DataSource is INotifyPropertyChanged).ToList();
             PropertyChangedEventHandler rele = (s, a) =>
             {
                 foreach (var b in ligacoes)
-                    if (!form.IsDisposed && b.DataSource == s && (string.IsNullOrEmpty(a.PropertyName) || b.BindingMemberInfo.BindingField == a.PropertyName) && !b.Control.Focused)
+                    if (!form.IsDisposed && b.DataSource == s && !b.Control.Focused)
                         b.ReadValue();
             };
             foreach (INotifyPropertyChanged origem in ligacoes.Select(b => b.DataSource).Distinct())

@@ -26,8 +26,7 @@ namespace Presentation.Infra.Factory
                     {
                         Numero = i,
                         DataVencimento = lancamento.DataEmissao.Date.AddDays(prazo.PrazoEmDias + (i - 1) * prazo.IntervaloEmDias),
-                        ValorPrincipal = principal,
-                        Valor = principal
+                        ValorPrincipal = principal
                     };
                 }).ToList();
                 lancamento.NumeroDeParcelas = numero;
@@ -65,8 +64,7 @@ namespace Presentation.Infra.Factory
                 {
                     Numero = i + 1,
                     DataVencimento = g.Key,
-                    ValorPrincipal = g.Sum(n => n.SaldoAIntegrarComFinanceiro),
-                    Valor = g.Sum(n => n.SaldoAIntegrarComFinanceiro)
+                    ValorPrincipal = g.Sum(n => n.SaldoAIntegrarComFinanceiro)
                 }).ToList();
             lancamento.NumeroDeParcelas = lancamento.Parcelas.Count;
             return lancamento;
