@@ -202,9 +202,7 @@ namespace ValnoVia.Factory
                         {
                             var icms51 = icms.Item as nfe200.TNFeInfNFeDetImpostoICMSICMS51;
 
-                            // In this version the origin comes from the first character of the CST
-                            // enum's name, not from orig as in the other branches.
-                            itemDto.OrigemMercadoria = icms51.CST.ToString().Left(1);
+                            itemDto.OrigemMercadoria = icms51.orig.ConvertToString();
                             itemDto.CstIcmsOrigem = CstIcmsVO.Diferimento51.Codigo;
                         }
 
@@ -225,6 +223,9 @@ namespace ValnoVia.Factory
                             itemDto.AliquotaIcms = MyString.ConvertToDecimal(icms70.pICMS);
                             itemDto.ValorBcIcms = MyString.ConvertToDecimal(icms70.vBC);
                             itemDto.ValorIcms = MyString.ConvertToDecimal(icms70.vICMS);
+                            itemDto.AliquotaIcmsSt = MyString.ConvertToDecimal(icms70.pICMSST);
+                            itemDto.ValorBcIcmsSt = MyString.ConvertToDecimal(icms70.vBCST);
+                            itemDto.ValorIcmsSt = MyString.ConvertToDecimal(icms70.vICMSST);
                         }
 
                         if (icms.Item.GetType() == typeof(nfe200.TNFeInfNFeDetImpostoICMSICMS90))

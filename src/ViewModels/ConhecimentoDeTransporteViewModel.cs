@@ -546,6 +546,7 @@ namespace ValnoVia.ViewModels
                     conhecimento.Tara = pesos.PesoDestino.Tara;
                     conhecimento.PesoLiquido = pesos.PesoDestino.PesoLiquido;
                     conhecimento.PesoBaseDesconto = FreteCalculator.CalculaPesoBaseDesconto(pesos.PesoOrigem.PesoLiquido, pesos.PesoDestino.PesoLiquido, PercentagemDeToleranciaDescontoFrete);
+                    calculaValorDesconto();
                 }
                 else
                 {
@@ -566,6 +567,7 @@ namespace ValnoVia.ViewModels
                 notify(() => PesoBruto);
                 notify(() => Tara);
                 notify(() => PesoLiquido);
+                notify(() => PesoBaseDesconto);
             }
             finally { view.showDefaultCursor(); }
         }

@@ -329,6 +329,11 @@ public class ItemDeNotaFiscalDeCompraViewModel : VmBase
                     notify(nameof(QuantidadeLiquida));
                 }
             }
+            else
+            {
+                Item.QuantidadeLiquida = Item.Quantidade - Item.QuantidadeDescontos;
+                notify(nameof(QuantidadeLiquida));
+            }
         }
     }
 
@@ -1499,7 +1504,7 @@ public class ItemDeNotaFiscalDeCompraViewModel : VmBase
         if (ClassificacaoViewModel.IsCentroDeCustosVisivel) return;
         if (ItemDeEstoque == null) return;
 
-        ClassificacaoViewModel.IdContaContabil = ItemDeEstoque.Grupo.IdCustoDespesa;
+        ClassificacaoViewModel.IdContaContabil = ItemDeEstoque.Grupo?.IdCustoDespesa;
         ClassificacaoViewModel.Valor = Item.ValorLiquido;
     }
 

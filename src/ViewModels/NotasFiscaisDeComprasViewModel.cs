@@ -781,7 +781,7 @@ namespace ValnoVia.ViewModels
         {
             try
             {
-                indices.Valida(Notas.Count - 1);
+                indices.Valida(Notas.LastIndex - 1);
                 var notasVM = indices.Select(i => Notas[i]).ToList();
                 view.showWaitCursor();
                 var idsDasNotas = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId,
@@ -996,8 +996,8 @@ namespace ValnoVia.ViewModels
                 var nfe = new NFeDeserializer().Deserialize(path);
                 var importada = importaNota(nfe);
                 if (importada == null) return;
-                var stream = File.OpenRead(path);
-                arquivaDocumentoXml(importada, stream);
+                using (var stream = File.OpenRead(path))
+                    arquivaDocumentoXml(importada, stream);
             }
             catch (Exception e)
             {

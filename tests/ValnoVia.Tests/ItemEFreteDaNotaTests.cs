@@ -62,6 +62,22 @@ namespace ValnoVia.Tests
             }
         }
 
+        // Weights imported from sales invoice 2 (destination ticket: 38 500 kg out, 38 400 kg in, tolerance 0,25 %): the
+        // discount base becomes 3,75 kg and the discount, net value and split follow it at the bill's 1,20.
+        [Fact]
+        public void FreteImportaPesosDoTicketDeDestinoERecalculaODesconto()
+        {
+            var frete = Frete();
+            frete.Origem = "Nota Fiscal de Saída";
+            frete.IdOrigem = 2;
+            using (var tela = Abre(new ConhecimentoDeTransporteView(frete, true, false)))
+            {
+                Telas.Campo<Button>(tela, "btImportarPesos").PerformClick();
+                Assert.Equal(("38400", "3,75", "4,50", "3259,50"), (Texto(tela, "txPesoLiquido"), Texto(tela, "txPesoBaseDesconto"), Texto(tela, "txValorDesconto"), Texto(tela, "txValorTotalLiquido")));
+                Assert.Equal(new[] { 1955.70m, 1303.80m }, frete.ClassificacaoContabil.Itens.Select(i => i.Valor));
+            }
+        }
+
         // A standalone freight is saved by its dialog, accounted, and shown by the freight list (054) with its values;
         // linking a carrier's order takes the order's price per tonne.
         [Fact]
@@ -122,6 +138,7 @@ namespace ValnoVia.Tests
                 Digita(tela, "txQuantidade", "1,2346");
                 Digita(tela, "txValorUnitario", "10,00");
                 Assert.Equal("12,35", Texto(tela, "txValor"));
+                Assert.Equal(1.2346m, item.QuantidadeLiquida);
                 foreach (var (campo, valor) in new[] { ("txValorIpi", "10,00"), ("txValorIcmsSt", "5,00"), ("txValorFrete", "20,00"), ("txValorDesconto", "15,00") })
                     Digita(tela, campo, valor);
                 Assert.Equal("32,35", Texto(tela, "txValorLiquido"));
@@ -149,6 +166,25 @@ namespace ValnoVia.Tests
                 Digita(tela, "txValorUnitario", "6,00");
                 Telas.Clica(tela, "btOk_Click");
                 Assert.Equal((DialogResult.OK, "Óleo diesel S10"), (tela.DialogResult, item.Especificacoes));
+            }
+        }
+
+        // A stock item with no group, for consumption: the line opens for it, or takes it from the lookup, with no
+        // expense account.
+        [Fact]
+        public void ItemDeEstoqueSemGrupoParaConsumo()
+        {
+            Banco.Conjunto<ItemDeEstoqueDTO>("ItensDeEstoque").Add(new ItemDeEstoqueDTO { Id = 90, Nome = "Lona plástica 8x50 m", IdUnidade = 2, Ativo = true });
+            Facilities.Caches.Cache.ItemDeEstoqueCache.Carrega();
+            var item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Consumo", IdItem = 90 };
+            using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(Nota(), item, false)))
+                Assert.Null(item.ClassificacaoContabil.Itens.Single().IdContaContabil);
+
+            item = new NotaFiscalDeCompraDTO.ItemDTO { Destino = "Consumo" };
+            using (var tela = Abre(new ItemDeNotaFiscalDeCompraView(Nota(), item, false)))
+            {
+                Telas.Campo<GRBase.components.LookupTextBox>(tela, "lookupItemDeEstoque").SelectedId = 90;
+                Assert.Equal(("Lona plástica 8x50 m", null), (item.NomeDoItemDeEstoque, item.ClassificacaoContabil.Itens.Single().IdContaContabil));
             }
         }
 

@@ -85,5 +85,24 @@ namespace ValnoVia.Tests
             Assert.Equal(7.20m, nota.Itens[0].ValorIcmsSt);
             Assert.Equal(107.20m, nota.Itens[0].ValorLiquido);
         }
+
+        // The 3.10 sample as a 2.00 invoice whose item is taxed under group 51 or 70: the origin is orig's code, and
+        // group 70's substitution tax goes into the item and its net value.
+        [Theory]
+        [InlineData("<ICMS51><orig>2</orig><CST>51</CST></ICMS51>", "2", "51", 0, 0, 100)]
+        [InlineData("<ICMS70><orig>1</orig><CST>70</CST><modBC>3</modBC><pRedBC>10.00</pRedBC><vBC>90.00</vBC><pICMS>18.00</pICMS><vICMS>16.20</vICMS>" +
+                    "<modBCST>4</modBCST><vBCST>140.00</vBCST><pICMSST>18.00</pICMSST><vICMSST>9.00</vICMSST></ICMS70>", "1", "70", 140, 9, 109)]
+        public void ImportaNFe200ComIcms51E70(string icms, string origem, string cst, double baseSt, double valorSt, double valorLiquido)
+        {
+            var arquivo = Path.GetTempFileName();
+            var xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dados", "nfe310.xml")).Replace("versao=\"3.10\"", "versao=\"2.00\"")
+                .Replace("<dhEmi>2016-05-10T09:00:00-03:00</dhEmi>", "<dEmi>2016-05-10</dEmi>");
+            File.WriteAllText(arquivo, System.Text.RegularExpressions.Regex.Replace(xml, "<ICMS10>.*</ICMS10>", icms));
+
+            var item = Assert.Single(cria(arquivo).Itens);
+
+            Assert.Equal((origem, cst), (item.OrigemMercadoria, item.CstIcmsOrigem));
+            Assert.Equal(((decimal)baseSt, (decimal)valorSt, (decimal)valorLiquido), (item.ValorBcIcmsSt, item.ValorIcmsSt, item.ValorLiquido));
+        }
     }
 }

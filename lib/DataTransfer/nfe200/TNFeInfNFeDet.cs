@@ -73,13 +73,13 @@ namespace nfe200
     public class TNFeInfNFeDetImpostoICMSICMS40 { public Torig orig; public TNFeInfNFeDetImpostoICMSICMS40CST CST; }
 
     [XmlType(Namespace = NFeDeserializer.Ns)]
-    public class TNFeInfNFeDetImpostoICMSICMS51 { public TNFeInfNFeDetImpostoICMSICMS51CST CST; }
+    public class TNFeInfNFeDetImpostoICMSICMS51 { public Torig orig; public TNFeInfNFeDetImpostoICMSICMS51CST CST; }
 
     [XmlType(Namespace = NFeDeserializer.Ns)]
     public class TNFeInfNFeDetImpostoICMSICMS60 { public Torig orig; }
 
     [XmlType(Namespace = NFeDeserializer.Ns)]
-    public class TNFeInfNFeDetImpostoICMSICMS70 { public Torig orig; public string vBC, pICMS, vICMS; }
+    public class TNFeInfNFeDetImpostoICMSICMS70 { public Torig orig; public string vBC, pICMS, vICMS, vBCST, pICMSST, vICMSST; }
 
     [XmlType(Namespace = NFeDeserializer.Ns)]
     public class TNFeInfNFeDetImpostoICMSICMS90 { public Torig orig; public string vBC, pICMS, vICMS, vBCST, pICMSST, vICMSST; }
