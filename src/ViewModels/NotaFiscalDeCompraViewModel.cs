@@ -208,11 +208,11 @@ namespace ValnoVia.ViewModels
 			set
 			{
 				if (Equals(IdPesagem, value)) return;
-				// The cached weighing is cleared first so that Pesagem fetches the new id. If the
-				// id is set to null, Pesagem is null and building the description throws.
+				// The cached weighing is cleared first so that Pesagem fetches the new id. With no
+				// weighing (id cleared or lookup failed) the description is cleared.
 				pesagem = null;
 				Nota.IdPesagem = value;
-				Nota.DescricaoDaPesagem = $"{Pesagem.PrefixoDaBalanca}/{Pesagem.NumeroDoTicket:000} - " +
+				Nota.DescricaoDaPesagem = Pesagem == null ? null : $"{Pesagem.PrefixoDaBalanca}/{Pesagem.NumeroDoTicket:000} - " +
 				                          $"{Pesagem.DataEHoraDaEmissaoDoTicket:dd/MM/yyyy HH:mm} - {Pesagem.PrimeiraPlaca} - {Pesagem.PesoLiquido:#,##0} Kg";
 				NotifyPropertyChanged(nameof(DescricaoDaPesagem));
 				NotifyPropertyChanged(nameof(IdPesagem));
@@ -1243,10 +1243,11 @@ namespace ValnoVia.ViewModels
 				var cuponsSelecionados = view.SelecionaNotasFiscaisDeEntrada(cupons, idsCuponsSelecionados);
 				if (cuponsSelecionados == null) return;
 				if (Nota.CuponsFiscaisAcobertados == null) Nota.CuponsFiscaisAcobertados = new List<NotaFiscalDeCompraDTO.CupomFiscalAcobertadoDTO>();
+				Nota.CuponsFiscaisAcobertados.RemoveAll(c => cuponsSelecionados.All(s => s.Id != c.Id));
 				foreach (var cupomSelecionado in cuponsSelecionados)
 				{
 					// Coupons already linked are skipped, so selecting again only adds new ones.
-					// Coupons deselected in the dialog are not removed here.
+					// Coupons deselected in the dialog were removed above.
 					if (Nota.CuponsFiscaisAcobertados.Any(c => c.Id == cupomSelecionado.Id)) continue;
 					var cupom = new NotaFiscalDeCompraDTO.CupomFiscalAcobertadoDTO {
 						Id = cupomSelecionado.Id,
@@ -1718,6 +1719,7 @@ namespace ValnoVia.ViewModels
 				if (!view.EditaClienteFornecedor(fornecedor, false)) return;
 				Fornecedores.AddItem(new LookupItem(fornecedor.Id, fornecedor.Nome + " - " + fornecedor.CpfCnpjFormatado));
 				Cache.ClienteFornecedorCache.Adiciona(fornecedor);
+				NotifyPropertyChanged(nameof(Fornecedores));
 				IdFornecedor = fornecedor.Id;
 			}
 			catch (Exception ex)
@@ -1860,7 +1862,7 @@ namespace ValnoVia.ViewModels
 		public void Calcula()
 		{
 			Nota.ValorTotalDosProdutos = Nota.Itens.Sum(i => i.Valor);
-			ValorLiquidoDosItens = Nota.Itens.Sum(i => i.ValorLiquido);
+			ValorLiquidoDosItens = Nota.Itens.Sum(i => i.Valor + i.ValorIpi + i.ValorIcmsSt + i.ValorFrete + i.ValorSeguro + i.ValorOutrasDespesas - i.ValorDesconto);
 			ValorLiquido = ValorLiquidoDosItens - ValorDoDesconto - ValorTotalDasRetencoes;
 			foreach (var item in Nota.Itens)
 			{
@@ -2028,10 +2030,9 @@ namespace ValnoVia.ViewModels
 				var valorTotalDoFrete = passaFrete ? itemDeNota.ValorRateioFrete : 0;
 				var valorUnitarioFinalLiquido = quantidadeEquivalente > 0 ? decimal.Round((itemDeNota.ValorFinalLiquido - valorTotalDoFrete)/quantidadeEquivalente, 6) : 0;
 				var valorUnitarioMedioDaOrdemDeCompra = decimal.Round(itemDeNota.ValorUnitarioMedioDaOrdemDeCompra, 6);
-				// The limit parameter is compared against the absolute unit price difference, not
-				// against a percentage. Only prices above the order's count; cheaper prices never
-				// trigger the check.
-				if (valorUnitarioFinalLiquido - valorUnitarioMedioDaOrdemDeCompra > percentualLimiteDePrecoParaCompra)
+				// The limit parameter is a percentage of the order's unit price. Only prices above
+				// the order's count; cheaper prices never trigger the check.
+				if (valorUnitarioFinalLiquido - valorUnitarioMedioDaOrdemDeCompra > valorUnitarioMedioDaOrdemDeCompra * percentualLimiteDePrecoParaCompra / 100)
 					sb.AppendLine($"{itemDeNota.Especificacoes}: Ordem R$ {itemDeNota.ValorUnitarioMedioDaOrdemDeCompra:#,##0.00####}/{unidadeDeMedidaDaOrdemDeCompra.Abreviatura}. Nota R$ {valorUnitarioFinalLiquido:#,##0.00####}/{unidadeDeMedidaDaOrdemDeCompra.Abreviatura}");
 			}
 			if (sb.Length == 0) return true;
@@ -2205,7 +2206,8 @@ namespace ValnoVia.ViewModels
 				}
 				var idImovelRural = ObtemImovelRural();
 				// Only the first classification line of each item gets the property. The dialog
-				// runs before the loop, and cancelling it sets null on every selected item.
+				// runs before the loop, and cancelling it leaves the items as they are.
+				if (idImovelRural == null) return;
 				foreach (var i in indices) Nota.Itens[i].ClassificacaoContabil.Itens[0].IdImovelRural = idImovelRural;
 			}
 			catch (ArgumentOutOfRangeException)
@@ -2230,7 +2232,7 @@ namespace ValnoVia.ViewModels
 				foreach (var itemDeOrdem in itensDeOrdemDeCompra)
 				{
 					// A duplicate order item aborts the rest of the batch. Items added before it
-					// stay on the note, and the total is not recalculated.
+					// stay on the note, and the catch below recalculates the totals with them.
 					if (Nota.Itens.Any(i => i.IdItemDeOrdemDeCompra == itemDeOrdem.Id)) throw new Exception("Item(ns) já consta(m) na nota!");
 					var itemDeEstoque = Cache.ItemDeEstoqueCache.Consulta(itemDeOrdem.IdItemDeEstoque);
 					var unidadeDeMedida = Cache.UnidadeDeMedidaCache.Consulta(itemDeOrdem.IdUnidadeDeMedida);
@@ -2281,6 +2283,7 @@ namespace ValnoVia.ViewModels
 			}
 			catch (Exception ex)
 			{
+				Calcula();
 				view.showMessage(ex);
 			}
 		}
@@ -2529,8 +2532,8 @@ namespace ValnoVia.ViewModels
 				item.IdImovelRural = itemDeNota.ClassificacaoContabil.Itens.FirstOrDefault()?.IdImovelRural;
 				if (conta != null && conta.ExigeCentroDeCustos)
 				{
-					item.IdCentroDeCustos = itemDeNota.ClassificacaoContabil.Itens.FirstOrDefault().IdCentroDeCustos;
-					item.IdUnidadeDeNegocio = itemDeNota.ClassificacaoContabil.Itens.FirstOrDefault().IdUnidadeDeNegocio;
+					item.IdCentroDeCustos = itemDeNota.ClassificacaoContabil.Itens.FirstOrDefault()?.IdCentroDeCustos;
+					item.IdUnidadeDeNegocio = itemDeNota.ClassificacaoContabil.Itens.FirstOrDefault()?.IdUnidadeDeNegocio;
 				}
 			}
 			var conhecimentoDeTransporte = new ConhecimentoDeTransporteDTO {

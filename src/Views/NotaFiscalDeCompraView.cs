@@ -329,7 +329,10 @@ namespace ValnoVia.Views
 
 			ItemDeNotaFiscalDeCompraView view = new ItemDeNotaFiscalDeCompraView(viewModel.Nota, item, modoConsulta);
 
-			return view.ShowDialog() == DialogResult.OK;
+			var confirmado = view.ShowDialog() == DialogResult.OK;
+			view.Dispose();
+
+			return confirmado;
 		}
 
 		/// <summary>
@@ -338,7 +341,9 @@ namespace ValnoVia.Views
 		public bool EditaConhecimentoDeTransporte(ConhecimentoDeTransporteDTO conhecimento, bool modoConsulta)
 		{
 			ConhecimentoDeTransporteView view = new ConhecimentoDeTransporteView(conhecimento, true, modoConsulta);
-			return view.ShowDialog() == DialogResult.OK;
+			var confirmado = view.ShowDialog() == DialogResult.OK;
+			view.Dispose();
+			return confirmado;
 		}
 
 		/// <summary>
@@ -406,7 +411,10 @@ namespace ValnoVia.Views
 			RetencoesDeImpostosCompraView view =
 				new RetencoesDeImpostosCompraView(retencoes, provavelValorDaBaseDeCalculo, modoConsulta);
 
-			return view.ShowDialog() == DialogResult.OK;
+			var confirmado = view.ShowDialog() == DialogResult.OK;
+			view.Dispose();
+
+			return confirmado;
 		}
 
 		/// <summary>
@@ -712,6 +720,7 @@ namespace ValnoVia.Views
 			FListaNotasDeFornecedorVM vm = new FListaNotasDeFornecedorVM(this.notasSemelhantes);
 			FListaNotasDeFornecedor view = new FListaNotasDeFornecedor(vm);
 			view.ShowDialog();
+			view.Dispose();
 		}
 
 		private void tbNumeroDaNota_Leave(object sender, EventArgs e)
@@ -877,6 +886,10 @@ namespace ValnoVia.Views
 
 				case "IsIdOrdemDeCompraVisivel":
 					this.gridItens.Columns["IdOrdemDeCompra"].Visible = this.viewModel.IsIdOrdemDeCompraVisivel;
+					break;
+
+				case "Fornecedores":
+					this.lookupFornecedor.DataSource = this.viewModel.Fornecedores;
 					break;
 			}
 		}
@@ -2492,7 +2505,7 @@ namespace ValnoVia.Views
 			// tbValorDoDesconto
 			// 
 			this.tbValorDoDesconto.AllowedDecimalPlaces = 2;
-			this.tbValorDoDesconto.AllowGroupSeparator = false;
+			this.tbValorDoDesconto.AllowGroupSeparator = true;
 			this.tbValorDoDesconto.AllowNegative = false;
 			this.tbValorDoDesconto.AllowSpace = false;
 			this.tbValorDoDesconto.CustomFormat = null;

@@ -4,6 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Constants;
 using DataTransfer.DTO;
+using DataTransfer.Factory;
+using Facilities.classes;
 using Infra.Type;
 using Servidor;
 using ValnoVia.ViewModels;
@@ -79,6 +81,22 @@ namespace ValnoVia.Tests
                 Assert.Equal(new[] { 3.59m, 3.21m, 3.20m }, nota.Itens.Select(i => i.ValorRateioFrete));
                 Assert.Equal(new[] { 115.59m, 103.21m, 103.20m }, nota.Itens.Select(i => i.ValorFinalLiquido));
                 Assert.Equal(10m, nota.Itens.Sum(i => i.ValorRateioFrete));
+            }
+        }
+
+        // A discount as large as the items zeroes the invoice and the items' nets; a smaller one counts the items again.
+        [Fact]
+        public void DescontoMenorDepoisDeZerarANotaRecontaOsItens()
+        {
+            var nota = NovaNota();
+            nota.Itens.Add(Item(100));
+            using (var tela = new NotaFiscalDeCompraView(nota, false))
+            {
+                var vm = ViewModel(tela);
+                vm.ValorDoDesconto = 100m;
+                Assert.Equal(0m, vm.ValorLiquido);
+                vm.ValorDoDesconto = 40m;
+                Assert.Equal((100m, 60m, 100m), (vm.ValorLiquidoDosItens, vm.ValorLiquido, nota.Itens[0].ValorLiquido));
             }
         }
 
@@ -191,6 +209,53 @@ namespace ValnoVia.Tests
             }
         }
 
+        // "Importar OC" of supplier 9's order 4 (transport, then spreading of limestone): the spreading first, then both checked.
+        // The spreading already on the note stops the batch after the transport, which stays and counts in the totals.
+        [Fact]
+        public void ImportarOrdemComItemJaNaNotaContaOsItensImportados()
+        {
+            var nota = NovaNota();
+            nota.IdFornecedor = 9;
+            using (var tela = new NotaFiscalDeCompraView(nota, false))
+            {
+                var vm = ViewModel(tela);
+                List<(string Tipo, string Texto)> importa(bool todas) => Telas.Responde(() => Telas.Chama(tela, "btImportarOrdemDeCompra_LinkClicked", null, null), preenche: d =>
+                {
+                    if (!(d is SelecaoDeItensDeOrdensDeComprasView)) return;
+                    var linhas = Telas.Campo<DataGridView>(d, "grid").Rows.Cast<DataGridViewRow>().ToList();
+                    foreach (var linha in linhas) linha.Cells[0].Value = todas || linha == linhas.Last();
+                });
+                importa(false);
+                Assert.Equal("Item(ns) já consta(m) na nota!", importa(true).Last().Texto);
+
+                Assert.Equal(new[] { 7, 6 }, nota.Itens.Select(i => i.IdItemDeOrdemDeCompra.Value));
+                Assert.Equal(nota.Itens.Sum(i => i.ValorLiquido), vm.ValorLiquidoDosItens);
+                Assert.Equal(vm.ValorLiquidoDosItens, vm.ValorLiquido);
+            }
+        }
+
+        // Order 1's item at 3,80/KG with 2 000 of freight not bought on an order: 4,05/KG is 6.6 % over the order's price,
+        // past the 5 % limit, so the save asks first.
+        [Fact]
+        public void SalvarComPrecoAcimaDoLimitePercentualDaOrdemPedeConfirmacao()
+        {
+            var nota = NovaNota();
+            nota.NumeroNotaFiscal = 99124;
+            using (var tela = new NotaFiscalDeCompraView(nota, false))
+            {
+                var vm = ViewModel(tela);
+                Telas.Responde(() => Telas.Chama(tela, "btImportarOrdemDeCompra_LinkClicked", null, null),
+                    preenche: d => Telas.Campo<DataGridView>(d, "grid").Rows[0].Cells[0].Value = true);
+                vm.Nota.ConhecimentoDeTransporte = new ConhecimentoDeTransporteDTO { ValorTotalLiquido = 2000m };
+                vm.Calcula();
+
+                var dialogos = Telas.Responde(() => Telas.Clica(tela, "btSalvar_Click"), DialogResult.No);
+
+                Assert.StartsWith("Há diferenças de preços em relação à ordem de compra", dialogos.Single().Texto);
+                Assert.Equal(0, nota.Id);
+            }
+        }
+
         // Sales return from customer 8 under state registration 1: its output invoices of the six months up to the entry
         // date are 2190 (already referenced, so pre-checked) and 2214; the choice replaces the referenced list.
         [Fact]
@@ -244,6 +309,27 @@ namespace ValnoVia.Tests
                 Assert.Equal(2, nota.IdNotaDeDebito);
                 Assert.Equal("2 - João Batista Ferreira", nota.DescricaoDaNotaDeDebito);
                 tela.Close();
+            }
+        }
+
+        // New freight on a note whose first item (consumption) lost its debit lines to an automatic-debit type, the last
+        // freight account asking for a cost centre: the freight document opens.
+        [Fact]
+        public void NovoFreteComPrimeiroItemSemClassificacaoAbreOConhecimento()
+        {
+            var nota = NovaNota();
+            var item = Item(250);
+            item.ClassificacaoContabil = new ClassificacaoContabilFactory().Cria(1);
+            nota.Itens.Add(item);
+            using (var tela = new NotaFiscalDeCompraView(nota, false))
+            {
+                ViewModel(tela).IdTipoDeEntrada = 7;
+                Assert.Empty(item.ClassificacaoContabil.Itens);
+                Login.SetPreferencia("FreteDeCompraIdContaContabil", 35);
+
+                var dialogos = Telas.Responde(() => Telas.Clica(tela, "btAlterarFrete_Click"), DialogResult.Cancel);
+
+                Assert.Equal(new[] { "ConhecimentoDeTransporteView" }, dialogos.Select(d => d.Tipo));
             }
         }
     }

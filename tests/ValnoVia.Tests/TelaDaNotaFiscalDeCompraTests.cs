@@ -72,6 +72,23 @@ namespace ValnoVia.Tests
             }
         }
 
+        // The weighing picked on its lookup shows its ticket; cleared, the invoice is left without one.
+        [Fact]
+        public void PesagemEscolhidaELimpaNaTela()
+        {
+            using (var tela = Abre())
+            {
+                var lookup = Telas.Campo<GRBase.components.LookupTextBox>(tela, "lookupPesagem");
+                var nota = Telas.Campo<NotaFiscalDeCompraViewModel>(tela, "viewModel").Nota;
+                lookup.SelectedId = 1;
+                Assert.Equal((1, "BM/5121 - 08/12/2026 09:42 - NKR-4521 - 37.200 Kg"), (nota.IdPesagem, nota.DescricaoDaPesagem));
+
+                Assert.Empty(Telas.Responde(() => lookup.SelectedId = null));
+                Assert.Equal((null, ""), (nota.IdPesagem, lookup.TextBox.Text));
+                tela.Close();
+            }
+        }
+
         // An entry date cleared on screen: the save is refused with the store's message and the form stays open.
         [Fact]
         public void SalvarSemDataDeEntradaMostraAMensagemEMantemATela()
