@@ -20,6 +20,8 @@ namespace ValnoVia.Scheduled
     {
         public static Timer Timer { get; private set; }
 
+        private static int emExecucao;
+
         public static bool IsDownloadDeDistribuicoesHabilitado => Login.PodeAcessar(1000);
 
         public static bool IsManifestarCienciaHabilitado => Login.PodeAcessar(1002);
@@ -37,6 +39,12 @@ namespace ValnoVia.Scheduled
 
         private static void execute(object stateInfo)
         {
+            // A tick that comes while the previous one is still running is skipped.
+            if (Interlocked.Exchange(ref emExecucao, 1) == 1)
+            {
+                return;
+            }
+
             try
             {
                 // The server decides whether any company may download in this tick; when it says
@@ -71,6 +79,10 @@ namespace ValnoVia.Scheduled
             catch (Exception)
             {
                 // Nothing to do
+            }
+            finally
+            {
+                Interlocked.Exchange(ref emExecucao, 0);
             }
         }
 

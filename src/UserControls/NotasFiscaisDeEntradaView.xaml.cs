@@ -107,13 +107,14 @@ namespace ValnoVia.UserControls
         /// </summary>
         public bool EditaFornecedor(ClienteFornecedorDTO fornecedor, bool modoConsulta)
         {
-            Form view = new ClienteFornecedorView(fornecedor, false);
-
-            view.ShowDialog();
-
-            if (view.DialogResult != System.Windows.Forms.DialogResult.OK)
+            using (Form view = new ClienteFornecedorView(fornecedor, false))
             {
-                return false;
+                view.ShowDialog();
+
+                if (view.DialogResult != System.Windows.Forms.DialogResult.OK)
+                {
+                    return false;
+                }
             }
 
             // Only a confirmed supplier is added to the shared cache, so a cancelled edit leaves
@@ -125,20 +126,22 @@ namespace ValnoVia.UserControls
 
         public bool EditaUnidadeDeMedida(UnidadeDeMedidaDTO unidade)
         {
-            Form view = new UnidadeDeMedidaView(unidade);
+            using (Form view = new UnidadeDeMedidaView(unidade))
+            {
+                view.ShowDialog();
 
-            view.ShowDialog();
-
-            return view.DialogResult == System.Windows.Forms.DialogResult.OK;
+                return view.DialogResult == System.Windows.Forms.DialogResult.OK;
+            }
         }
 
         public EmpresaDTO SelecionaDestinatario(List<EmpresaDTO> empresas, DestinatarioDeNotaFiscalDTO destinatario)
         {
-            var view = new SelecaoDeDestinatarioDeNotaFiscalView(empresas, destinatario);
+            using (var view = new SelecaoDeDestinatarioDeNotaFiscalView(empresas, destinatario))
+            {
+                view.ShowDialog();
 
-            view.ShowDialog();
-
-            return view.DialogResult != System.Windows.Forms.DialogResult.OK ? null : view.DestinatarioSelecionado;
+                return view.DialogResult != System.Windows.Forms.DialogResult.OK ? null : view.DestinatarioSelecionado;
+            }
         }
 
 
@@ -177,17 +180,18 @@ namespace ValnoVia.UserControls
 
             // The third argument is the default button, so pressing Enter chooses to add the unit
             // to the register.
-            Form view = new FMensagem(
+            using (Form view = new FMensagem(
                     mensagem,
                     buttons,
                     btnIncluirUnidade
-            );
+            ))
+            {
+                view.ShowDialog();
 
-            view.ShowDialog();
-
-            return view.DialogResult == System.Windows.Forms.DialogResult.OK ? viewModel.IncluirNoCadastro :
-                    view.DialogResult == System.Windows.Forms.DialogResult.No ? viewModel.UtilizarOutraJaCadastrada :
-                    viewModel.Cancelar;
+                return view.DialogResult == System.Windows.Forms.DialogResult.OK ? viewModel.IncluirNoCadastro :
+                        view.DialogResult == System.Windows.Forms.DialogResult.No ? viewModel.UtilizarOutraJaCadastrada :
+                        viewModel.Cancelar;
+            }
         }
 
         /// <summary>
@@ -195,29 +199,32 @@ namespace ValnoVia.UserControls
         /// </summary>
         public SelectableItem SelecionaItem(string titulo, ExtendedSelectableList opcoes)
         {
-            var view = new SelecionaItemView(titulo, opcoes);
+            using (var view = new SelecionaItemView(titulo, opcoes))
+            {
+                view.ShowDialog();
 
-            view.ShowDialog();
-
-            return view.DialogResult == System.Windows.Forms.DialogResult.OK ? view.ItemSelecionado : null;
+                return view.DialogResult == System.Windows.Forms.DialogResult.OK ? view.ItemSelecionado : null;
+            }
         }
 
         public SelectableItem SelecionaItemComDefault(string titulo, ExtendedSelectableList opcoes, int idItemDefault)
         {
-            var view = new SelecionaItemView(titulo, opcoes, idItemDefault);
+            using (var view = new SelecionaItemView(titulo, opcoes, idItemDefault))
+            {
+                view.ShowDialog();
 
-            view.ShowDialog();
-
-            return view.DialogResult == System.Windows.Forms.DialogResult.OK ? view.ItemSelecionado : null;
+                return view.DialogResult == System.Windows.Forms.DialogResult.OK ? view.ItemSelecionado : null;
+            }
         }
 
         public PastaProxy SelecionaPasta(string titulo, IEnumerable<PastaProxy> pastas, int idPasta)
         {
-            var view = new SelecionaPastaView(titulo, pastas, idPasta);
+            using (var view = new SelecionaPastaView(titulo, pastas, idPasta))
+            {
+                view.ShowDialog();
 
-            view.ShowDialog();
-
-            return view.DialogResult == System.Windows.Forms.DialogResult.OK ? view.PastaSelecionada : null;
+                return view.DialogResult == System.Windows.Forms.DialogResult.OK ? view.PastaSelecionada : null;
+            }
         }
 
         /// <summary>
@@ -279,14 +286,14 @@ namespace ValnoVia.UserControls
                 viewServices.ShowWaitCursor();
 
                 ExcelUtility.WpfXlsViewer.View(gridNotas, Context.NomeDoAplicativo, "Notas Fiscais de Entrada");
-
-                // This reset is skipped when the export throws; the PDF path resets the cursor in
-                // finally.
-                viewServices.ShowDefaultCursor();
             }
             catch (System.Exception ex)
             {
                 viewServices.ShowError(ex);
+            }
+            finally
+            {
+                viewServices.ShowDefaultCursor();
             }
         }
 

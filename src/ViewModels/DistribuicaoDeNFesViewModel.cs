@@ -335,10 +335,10 @@ namespace ValnoVia.ViewModels
 				{
 					// When the query fails, the last NSU is read from the exception text and
 					// stored, so the next download starts from it. If the text has no "Último NSU:
-					// n" part, null is stored.
+					// n" part, the stored NSU is kept.
 					var ultimoNSU = Regex.Match(x.Message, @"Último NSU:\s*(\d+)");
 					textoUltimoNSU = ultimoNSU.Success ? ultimoNSU.Groups[1].Value : null;
-					RestClient.Post("ComprasAPI/DFes/SalvaUltimoNsu", new List<string> { empresa.CnpjCpf.DesformataCnpjCpf(), textoUltimoNSU });
+					if (textoUltimoNSU != null) { RestClient.Post("ComprasAPI/DFes/SalvaUltimoNsu", new List<string> { empresa.CnpjCpf.DesformataCnpjCpf(), textoUltimoNSU }); }
 					view.showMessage(x);
 					return;
 				}

@@ -624,6 +624,10 @@ namespace ValnoVia.ViewModels
 
                 IsToolBarHabilitada = true;
                 IsGridDeNotasHabilitado = true;
+                notify(nameof(DataInicial));
+                notify(nameof(DataFinal));
+                notify(nameof(IdsEmpresasSelecionadas));
+                notify(nameof(IdsFornecedoresSelecionados));
                 notify(nameof(NomesDasEmpresasSelecionadas));
                 notify(nameof(NomesDosFornecedoresSelecionados));
             }
@@ -859,7 +863,7 @@ namespace ValnoVia.ViewModels
                     return;
 
                 // The stream opened here is passed to arquivaDocumento, which reads it into memory
-                // and closes it.
+                // and closes it on every path.
                 var stream = File.OpenRead(nomeDoArquivo);
                 arquivaDocumento(nota, stream);
             }
@@ -1194,7 +1198,7 @@ namespace ValnoVia.ViewModels
                 var razaoSocialNoCadasto = fornecedor.Nome == null ? string.Empty : fornecedor.Nome.ToUpper();
                 // A blank name in the note is neither reported as a difference nor copied over;
                 // the address fields below, in contrast, are compared even when empty.
-                if (!string.IsNullOrWhiteSpace(emitente.Nome) && razaoSocialNoCadasto != emitente.Nome)
+                if (!string.IsNullOrWhiteSpace(emitente.Nome) && razaoSocialNoCadasto != emitente.Nome.ToUpper())
                 {
                     sb.AppendLine();
                     sb.AppendLine($"Razão social no cadastro: {razaoSocialNoCadasto} na nota: {emitente.Nome}");
@@ -1202,7 +1206,7 @@ namespace ValnoVia.ViewModels
 
                 // Nome fantasia
                 var nomeFantasiaNoCadasto = fornecedor.NomeFantasia == null ? string.Empty : fornecedor.NomeFantasia.ToUpper();
-                if (!string.IsNullOrWhiteSpace(emitente.NomeFantasia) && nomeFantasiaNoCadasto != emitente.NomeFantasia)
+                if (!string.IsNullOrWhiteSpace(emitente.NomeFantasia) && nomeFantasiaNoCadasto != emitente.NomeFantasia.ToUpper())
                 {
                     sb.AppendLine();
                     sb.AppendLine($"Nome fantasia no cadastro: {nomeFantasiaNoCadasto} na nota: {emitente.NomeFantasia}");
@@ -1499,8 +1503,6 @@ namespace ValnoVia.ViewModels
                 novoArquivo.IdOrigem = nota.Id;
 
                 // A single Read call fills the buffer here and its return value is not checked.
-                // The stream is closed only on this path; an exception thrown earlier in this
-                // method, or an early return from either picker above, leaves it open.
                 stream.Read(novoArquivo.Dados, 0, Convert.ToInt32(stream.Length));
                 stream.Close();
                 stream.Dispose();
@@ -1513,6 +1515,7 @@ namespace ValnoVia.ViewModels
             }
             finally
             {
+                stream.Dispose();
                 view.ShowDefaultCursor();
             }
         }

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -211,6 +212,48 @@ namespace ValnoVia.Tests
                 Directory.Delete(pasta, true);
             }
         }
+
+        // A tick that outlasts the period: the timer's next tick, an hour later, runs nothing while the first one downloads.
+        [Fact]
+        public void TickDuranteOTickAnteriorNaoBaixaNemManifestaDeNovo()
+        {
+            var pasta = Path.Combine(Path.GetTempPath(), "dfes-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            Sefaz.PastaDeDFes = pasta;
+            // The folder's first file is a pipe: the first tick's download waits on it until the test opens and closes it.
+            var pausa = Path.Combine(pasta, "00-pausa.xml");
+            mkfifo(pausa, 0x1B6);
+            copiaRecebidaHoje("01-nfe-fertilizantes-planalto.xml", pasta);
+            var autorizacoes = Banco.Conjunto<ComprasAPI.AutorizacaoDeDownloadDeDFes>("AutorizacoesDeDownloadDeDFes");
+            var execute = typeof(DownloadDfesScheduledService).GetMethod("execute", BindingFlags.Static | BindingFlags.NonPublic);
+            var primeiro = new Thread(() => execute.Invoke(null, new object[] { null }));
+            var segundo = new Thread(() => execute.Invoke(null, new object[] { null }));
+            try
+            {
+                primeiro.Start();
+                var escrita = System.Threading.Tasks.Task.Run(() => open(pausa, 1));
+                Assert.True(escrita.Wait(TimeSpan.FromSeconds(20)), "o primeiro tick não chegou ao download");
+                autorizacoes.ForEach(a => a.Data = a.Data.AddHours(-1));
+                segundo.Start();
+                var semEspera = segundo.Join(TimeSpan.FromSeconds(10));
+                close(escrita.Result);
+                Assert.True(semEspera, "o segundo tick esperou pelo primeiro para baixar de novo");
+                Assert.True(primeiro.Join(TimeSpan.FromSeconds(20)));
+                Assert.Equal(TipoDeManifestacaoDoDestinatarioVO.Ciencia.Codigo, listaResumos(1).Single().CodigoManifestacao);
+                Assert.True(RestClient.Get<bool>("ComprasAPI/DFes/AutorizaDownload"));
+            }
+            finally
+            {
+                primeiro.Join(TimeSpan.FromSeconds(20));
+                if (segundo.IsAlive) segundo.Join(TimeSpan.FromSeconds(20));
+                Sefaz.PastaDeDFes = null;
+                Directory.Delete(pasta, true);
+            }
+        }
+
+        [DllImport("libc")] private static extern int mkfifo(string caminho, int modo);
+        [DllImport("libc")] private static extern int open(string caminho, int modo);
+        [DllImport("libc")] private static extern int close(int arquivo);
 
         [Fact]
         public void JustificativaDeOperacaoNaoRealizadaTemDe15A255Caracteres()

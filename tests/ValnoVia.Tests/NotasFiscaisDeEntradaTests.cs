@@ -34,11 +34,14 @@ namespace ValnoVia.Tests
             Assert.Equal(new[] { 14, 15 }, viewModel.Notas.Select(n => n.Id).OrderBy(i => i));
             Assert.True(viewModel.IsGridDeNotasHabilitado);
 
-            // A choice not applied is dropped by Cancelar: the applied filter comes back and lists the same invoices.
+            // A choice not applied is dropped by Cancelar: the applied filter comes back, shown in the bound fields, and lists the same invoices.
             var nomeDaEmpresa = viewModel.NomesDasEmpresasSelecionadas;
             viewModel.IdsEmpresasSelecionadas = new List<int> { 1 };
             viewModel.DataInicial = "01/12/2026";
+            var notificadas = new List<string>();
+            viewModel.PropertyChanged += (s, e) => notificadas.Add(e.PropertyName);
             viewModel.CancelaFiltros();
+            Assert.Subset(new HashSet<string>(notificadas), new HashSet<string> { "DataInicial", "DataFinal", "IdsEmpresasSelecionadas", "IdsFornecedoresSelecionados" });
             Assert.Equal(new[] { 2 }, viewModel.IdsEmpresasSelecionadas);
             Assert.Equal(nomeDaEmpresa, viewModel.NomesDasEmpresasSelecionadas);
             Assert.Equal(DateTime.Today.AddMonths(-6).ToString("dd/MM/yyyy"), viewModel.DataInicial);
