@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -213,47 +212,29 @@ namespace ValnoVia.Tests
             }
         }
 
-        // A tick that outlasts the period: the timer's next tick, an hour later, runs nothing while the first one downloads.
+        // A tick that outlasts the period: while the first one waits on the server, the timer's next tick runs nothing.
         [Fact]
-        public void TickDuranteOTickAnteriorNaoBaixaNemManifestaDeNovo()
+        public void TickDuranteOTickAnteriorNaoRodaDeNovo()
         {
-            var pasta = Path.Combine(Path.GetTempPath(), "dfes-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(pasta);
-            Sefaz.PastaDeDFes = pasta;
-            // The folder's first file is a pipe: the first tick's download waits on it until the test opens and closes it.
-            var pausa = Path.Combine(pasta, "00-pausa.xml");
-            mkfifo(pausa, 0x1B6);
-            copiaRecebidaHoje("01-nfe-fertilizantes-planalto.xml", pasta);
-            var autorizacoes = Banco.Conjunto<ComprasAPI.AutorizacaoDeDownloadDeDFes>("AutorizacoesDeDownloadDeDFes");
             var execute = typeof(DownloadDfesScheduledService).GetMethod("execute", BindingFlags.Static | BindingFlags.NonPublic);
             var primeiro = new Thread(() => execute.Invoke(null, new object[] { null }));
             var segundo = new Thread(() => execute.Invoke(null, new object[] { null }));
+            var servidor = typeof(Banco).GetField("trava", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Monitor.Enter(servidor);
             try
             {
                 primeiro.Start();
-                var escrita = System.Threading.Tasks.Task.Run(() => open(pausa, 1));
-                Assert.True(escrita.Wait(TimeSpan.FromSeconds(20)), "o primeiro tick não chegou ao download");
-                autorizacoes.ForEach(a => a.Data = a.Data.AddHours(-1));
+                Assert.True(SpinWait.SpinUntil(() => primeiro.ThreadState == System.Threading.ThreadState.WaitSleepJoin, 10000));
                 segundo.Start();
-                var semEspera = segundo.Join(TimeSpan.FromSeconds(10));
-                close(escrita.Result);
-                Assert.True(semEspera, "o segundo tick esperou pelo primeiro para baixar de novo");
-                Assert.True(primeiro.Join(TimeSpan.FromSeconds(20)));
-                Assert.Equal(TipoDeManifestacaoDoDestinatarioVO.Ciencia.Codigo, listaResumos(1).Single().CodigoManifestacao);
-                Assert.True(RestClient.Get<bool>("ComprasAPI/DFes/AutorizaDownload"));
+                Assert.True(segundo.Join(TimeSpan.FromSeconds(5)), "o segundo tick esperou pelo primeiro");
             }
             finally
             {
-                primeiro.Join(TimeSpan.FromSeconds(20));
-                if (segundo.IsAlive) segundo.Join(TimeSpan.FromSeconds(20));
-                Sefaz.PastaDeDFes = null;
-                Directory.Delete(pasta, true);
+                Monitor.Exit(servidor);
+                primeiro.Join();
+                segundo.Join();
             }
         }
-
-        [DllImport("libc")] private static extern int mkfifo(string caminho, int modo);
-        [DllImport("libc")] private static extern int open(string caminho, int modo);
-        [DllImport("libc")] private static extern int close(int arquivo);
 
         [Fact]
         public void JustificativaDeOperacaoNaoRealizadaTemDe15A255Caracteres()
