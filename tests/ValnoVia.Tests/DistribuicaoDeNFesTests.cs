@@ -212,6 +212,30 @@ namespace ValnoVia.Tests
             }
         }
 
+        // A tick that outlasts the period: while the first one waits on the server, the timer's next tick runs nothing.
+        [Fact]
+        public void TickDuranteOTickAnteriorNaoRodaDeNovo()
+        {
+            var execute = typeof(DownloadDfesScheduledService).GetMethod("execute", BindingFlags.Static | BindingFlags.NonPublic);
+            var primeiro = new Thread(() => execute.Invoke(null, new object[] { null }));
+            var segundo = new Thread(() => execute.Invoke(null, new object[] { null }));
+            var servidor = typeof(Banco).GetField("trava", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Monitor.Enter(servidor);
+            try
+            {
+                primeiro.Start();
+                Assert.True(SpinWait.SpinUntil(() => primeiro.ThreadState == System.Threading.ThreadState.WaitSleepJoin, 10000));
+                segundo.Start();
+                Assert.True(segundo.Join(TimeSpan.FromSeconds(5)), "o segundo tick esperou pelo primeiro");
+            }
+            finally
+            {
+                Monitor.Exit(servidor);
+                primeiro.Join();
+                segundo.Join();
+            }
+        }
+
         [Fact]
         public void JustificativaDeOperacaoNaoRealizadaTemDe15A255Caracteres()
         {
