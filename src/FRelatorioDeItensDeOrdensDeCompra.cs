@@ -13,6 +13,7 @@ using WebserviceClients.Rest;
 namespace ValnoVia {
     public partial class FRelatorioDeItensDeOrdensDeCompra : GenericFormChild {
         private FilterManager<DataTransfer.DTO.ItensDeOrdensDeCompraDTO.Item> filterManager;
+        private System.Drawing.Font fonteDoTotal;
 
         public FRelatorioDeItensDeOrdensDeCompra() {
             InitializeComponent();
@@ -145,19 +146,20 @@ namespace ValnoVia {
 
         private void mnExportarParaPdf_Click(object sender, EventArgs e) {
             try {
-                var configura = new FConfiguraImpressao();
-                if (configura.ShowDialog() != DialogResult.OK) return;
+                using (var configura = new FConfiguraImpressao()) {
+                    if (configura.ShowDialog() != DialogResult.OK) return;
 
-                showWaitCursor();
-                int papel = configura.cbPapel.SelectedIndex;
-                // The flag is true when the chosen orientation text is "Paisagem", and it is
-                // passed to PdfBuilder in that position.
-                bool retrato = configura.cbOrientacao.Text == "Paisagem";
+                    showWaitCursor();
+                    int papel = configura.cbPapel.SelectedIndex;
+                    // The flag is true when the chosen orientation text is "Paisagem", and it is
+                    // passed to PdfBuilder in that position.
+                    bool retrato = configura.cbOrientacao.Text == "Paisagem";
 
-                var conteudo = PdfBuilder.Build(papel, grid, Text, DescricaoDosFiltros(), Presentation.Infra.Context.Context.NomeDoAplicativo, retrato, false);
-                var filePath = FileWriter.Write(conteudo);
+                    var conteudo = PdfBuilder.Build(papel, grid, Text, DescricaoDosFiltros(), Presentation.Infra.Context.Context.NomeDoAplicativo, retrato, false);
+                    var filePath = FileWriter.Write(conteudo);
 
-                PdfViewer.View(filePath);
+                    PdfViewer.View(filePath);
+                }
             } catch (Exception ex) {
                 showMessage(ex);
             } finally {
@@ -184,8 +186,8 @@ namespace ValnoVia {
         private void grid_CellPainting(object sender, DataGridViewCellPaintingEventArgs e) {
             if (e.RowIndex < 0) return;
             if (!((DataTransfer.DTO.ItensDeOrdensDeCompraDTO.Item)grid.Rows[e.RowIndex].DataBoundItem).IsTotal) return;
-            // The totals row is drawn in bold with the grid's default font name and size.
-            e.CellStyle.Font = new System.Drawing.Font(grid.DefaultCellStyle.Font.Name, grid.DefaultCellStyle.Font.Size, System.Drawing.FontStyle.Bold);
+            // The totals row is drawn in bold with the grid's default font name and size, one font for every paint.
+            e.CellStyle.Font = fonteDoTotal ?? (fonteDoTotal = new System.Drawing.Font(grid.DefaultCellStyle.Font.Name, grid.DefaultCellStyle.Font.Size, System.Drawing.FontStyle.Bold));
         }
 
         private void grid_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e) {
@@ -204,6 +206,7 @@ namespace ValnoVia {
             var editableOptions = CloneObject<Domain.selectable.SelectableList>.Clone(originalOptions);
             var form = new FSelecionaOpcoes(editableOptions);
             form.ShowDialog();
+            form.Dispose();
             if (form.DialogResult != DialogResult.OK) return;
             CloneObject<Domain.selectable.SelectableList>.Clone(editableOptions, ref originalOptions);
             filterManager.ApplyFilters();
@@ -215,8 +218,9 @@ namespace ValnoVia {
         }
 
         private void btSelecionarColunas_Click(object sender, EventArgs e) {
-            var form = new FSelecionaColunas(this.GetType().Name, grid.Columns);
-            if (form.ShowDialog() != DialogResult.OK) return;
+            using (var form = new FSelecionaColunas(this.GetType().Name, grid.Columns)) {
+                if (form.ShowDialog() != DialogResult.OK) return;
+            }
             grid.Refresh();
         }
 
@@ -227,9 +231,10 @@ namespace ValnoVia {
 
         private void btConsultarOrdem_Click(object sender, EventArgs e) {
             try {
-                // With no selected row, nothing is fetched or opened.
+                // With no selected row, or the totals row selected, nothing is fetched or opened.
                 if (grid.SelectedRows.Count == 0) return;
                 var linha = (DataTransfer.DTO.ItensDeOrdensDeCompraDTO.Item)grid.SelectedRows[0].DataBoundItem;
+                if (linha.IsTotal) return;
 
                 showWaitCursor();
                 var ordemDeCompra = RestClient.Get<DataTransfer.DTO.OrdemDeCompraDTO>("ComprasAPI/OrdensDeCompras/Ordem", linha.IdOrdem);
@@ -238,6 +243,7 @@ namespace ValnoVia {
                 var view = new ValnoVia.Views.OrdemDeCompraView(ordemDeCompra, true);
                 view.Owner = this;
                 view.ShowDialog();
+                view.Dispose();
             } catch (Exception ex) {
                 showMessage(ex);
             } finally {
@@ -252,6 +258,7 @@ namespace ValnoVia {
             if (!linha.IdItemDeOrdem.HasValue) return;
             var view = new ValnoVia.Views.DetalhamentoDeEntregasView(linha.IdItemDeOrdem.Value, linha.NomeDoItem);
             view.ShowDialog();
+            view.Dispose();
         }
 
         #endregion

@@ -87,9 +87,9 @@ namespace ValnoVia.UserControls
                     break;
                 }
 
-                // Throws if no presenter matched, for example while the selected tab's content is
+                // Null if no presenter matched, for example while the selected tab's content is
                 // not yet in the visual tree.
-                return contentPresenter.FindChild<DataGrid>();
+                return contentPresenter?.FindChild<DataGrid>();
             }
         }
 

@@ -38,7 +38,7 @@ namespace ValnoVia.ViewModels
 		public bool IsPrioridadeVisivel => !IsCustomizacaoDORNEVO;
 		public bool IsValorUnitarioMedioVisivel => !IsCustomizacaoDORNEVO;
 		public bool IsValorNaoReembolsavelVisivel => IsCustomizacaoDORNEVO;
-		public bool IsImobilizadoVisivel => !IsCustomizacaoDORNEVO && item.Destino == "Manutenção preventiva de ativo fixo" || item.Destino == "Manutenção corretiva de ativo fixo";
+		public bool IsImobilizadoVisivel => !IsCustomizacaoDORNEVO && (item.Destino == "Manutenção preventiva de ativo fixo" || item.Destino == "Manutenção corretiva de ativo fixo");
 		
 		public bool IsVinculadaARequisicao => item.Origens?.Any() == true;
 		
@@ -95,6 +95,8 @@ namespace ValnoVia.ViewModels
 					item.IdItemDeImobilizado = null;
 					item.CodigoDeFrota = null;
 					item.DescricaoDeItemDeImobilizado = null;
+					notify(nameof(CodigoDeFrota));
+					notify(nameof(DescricaoDeItemDeImobilizado));
 				}
 
 				
@@ -384,6 +386,7 @@ namespace ValnoVia.ViewModels
 				item.CodigoDeFrota = itemDeImobilizado.CodigoDeFrota;
 				item.DescricaoDeItemDeImobilizado = itemDeImobilizado.Descricao;
 
+				notify(nameof(CodigoDeFrota));
 				notify(nameof(DescricaoDeItemDeImobilizado));
 			}
 			catch (Exception ex)
@@ -468,6 +471,7 @@ namespace ValnoVia.ViewModels
 				item.NomeDoItem = $"{item.NomeDaOperacaoAgricola} - {item.NomeDaCultura}";
 
 				notify(nameof(NomeDaOperacaoAgricola));
+				notify(nameof(NomeDoItem));
 			}
 			catch (Exception ex)
 			{
@@ -493,6 +497,7 @@ namespace ValnoVia.ViewModels
 				item.NomeDoItem = $"{item.NomeDaOperacaoAgricola} - {item.NomeDaCultura}";
 
 				notify(nameof(NomeDaCultura));
+				notify(nameof(NomeDoItem));
 			}
 			catch (Exception ex)
 			{
@@ -508,7 +513,7 @@ namespace ValnoVia.ViewModels
 		{
 			// Gross value rounded to cents. For example, 3 × 33.3333 gives 99.9999, which rounds
 			// to 100.00.
-			item.ValorBruto = Decimal.Round(item.Quantidade * item.PrecoUnitario!.Value, 2);
+			item.ValorBruto = Decimal.Round(item.Quantidade * (item.PrecoUnitario ?? 0), 2);
 			notify(nameof(ValorBruto));
 		}
 
@@ -555,7 +560,7 @@ namespace ValnoVia.ViewModels
 				mensagem.AppendLine("Quantidade não informada!");
 			if (item.IdUnidadeDeMedida == 0)
 				mensagem.AppendLine("Unidade de medida não informada!");
-			if (item.PrecoUnitario <= 0)
+			if ((item.PrecoUnitario ?? 0) <= 0)
 				mensagem.AppendLine("Preço unitário não informado!");
 
 			if (mensagem.Length > 0)

@@ -53,10 +53,9 @@ namespace ValnoVia.Writers
             // Leaves an empty row between the title and the general data.
             rowIndex++;
 
-            escreveDadosGeraisDoMapa();
-            // The styles must exist before the header and quotation rows use them. The general
-            // data rows run first and use estiloDosFiltros before it is assigned.
+            // The styles must exist before the general data, header and quotation rows use them.
             criaEstilos();
+            escreveDadosGeraisDoMapa();
             escreveCabecalhoDasCotacoes();
             escreveCotacoes();
 

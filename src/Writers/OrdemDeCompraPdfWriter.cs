@@ -240,7 +240,7 @@ namespace ValnoVia.Writers
 			document.Add(new iTextSharp.text.Paragraph("Endereço de entrega: ", PdfUtility.BasicPdfWriter.ARIAL_8_BOLD));
 			document.Add(new iTextSharp.text.Paragraph(ordem.EnderecoDeEntrega.Logradouro + " " +ordem.EnderecoDeEntrega.Complemento, PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL));
 			document.Add(new iTextSharp.text.Paragraph(ordem.EnderecoDeEntrega.Bairro, PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL));
-			document.Add(new iTextSharp.text.Paragraph(string.IsNullOrEmpty(ordem.EnderecoDeEntrega.Cep) || ordem.EnderecoDeEntrega.Cep.Trim().Length == 0 ? string.Empty : ordem.EnderecoDeEntrega.Cep.OnlyNumbers().Format("#####-###") +
+			document.Add(new iTextSharp.text.Paragraph((string.IsNullOrEmpty(ordem.EnderecoDeEntrega.Cep) || ordem.EnderecoDeEntrega.Cep.Trim().Length == 0 ? string.Empty : ordem.EnderecoDeEntrega.Cep.OnlyNumbers().Format("#####-###")) +
 									   (string.IsNullOrEmpty(ordem.EnderecoDeEntrega.Cidade) || ordem.EnderecoDeEntrega.Cidade.Trim().Length == 0 ? string.Empty : " - " + ordem.EnderecoDeEntrega.Cidade) +
 									   (string.IsNullOrEmpty(ordem.EnderecoDeEntrega.Estado) || ordem.EnderecoDeEntrega.Estado.Trim().Length == 0 ? string.Empty : " - " + ordem.EnderecoDeEntrega.Estado), PdfUtility.BasicPdfWriter.HELVETICA_8_NORMAL));
 
@@ -258,7 +258,7 @@ namespace ValnoVia.Writers
 			document.Add(new iTextSharp.text.Paragraph("Endereço de cobrança: ", PdfUtility.BasicPdfWriter.ARIAL_8_BOLD));
 			document.Add(new iTextSharp.text.Paragraph(ordem.EnderecoDeCobranca.Logradouro + " " + ordem.EnderecoDeCobranca.Complemento, PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL));
 			document.Add(new iTextSharp.text.Paragraph(ordem.EnderecoDeCobranca.Bairro, PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL));
-			document.Add(new iTextSharp.text.Paragraph(string.IsNullOrEmpty(ordem.EnderecoDeCobranca.Cep) || ordem.EnderecoDeCobranca.Cep.Trim().Length == 0 ? string.Empty : ordem.EnderecoDeCobranca.Cep.OnlyNumbers().Format("#####-###") +
+			document.Add(new iTextSharp.text.Paragraph((string.IsNullOrEmpty(ordem.EnderecoDeCobranca.Cep) || ordem.EnderecoDeCobranca.Cep.Trim().Length == 0 ? string.Empty : ordem.EnderecoDeCobranca.Cep.OnlyNumbers().Format("#####-###")) +
 									   (string.IsNullOrEmpty(ordem.EnderecoDeCobranca.Cidade) || ordem.EnderecoDeCobranca.Cidade.Trim().Length == 0 ? string.Empty : " - " + ordem.EnderecoDeCobranca.Cidade) +
 									   (string.IsNullOrEmpty(ordem.EnderecoDeCobranca.Estado) || ordem.EnderecoDeCobranca.Estado.Trim().Length == 0 ? string.Empty : " - " + ordem.EnderecoDeCobranca.Estado), PdfUtility.BasicPdfWriter.HELVETICA_8_NORMAL));
 		}

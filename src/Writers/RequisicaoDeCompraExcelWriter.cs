@@ -67,9 +67,8 @@ namespace ValnoVia.Writers
         }
 
         /// <summary>
-        /// Data starts at column 1, so column 0 stays blank. Column 6 is only written when
-        /// references are present, which leaves column 5 empty if only alternative references
-        /// exist.
+        /// Data starts at column 1, so column 0 stays blank. The alternative references take
+        /// column 6 after the references, or column 5 when there are none.
         /// </summary>
         private void writeColumnHeaders(List<ICellStyle> styles, int rowIndex, bool isContemReferencias, bool isContemReferenciasAlternativas)
         {
@@ -84,7 +83,7 @@ namespace ValnoVia.Writers
             }
             if (isContemReferenciasAlternativas)
             {
-                WriteCellValue("Ref.Alternativa", row, 6, styles[5]);
+                WriteCellValue("Ref.Alternativa", row, isContemReferencias ? 6 : 5, styles[5]);
             }
         }
 
@@ -106,7 +105,7 @@ namespace ValnoVia.Writers
                 }
                 if (requisicao.IsContemReferenciasAlternativas)
                 {
-                    WriteCellValue(item.ReferenciaAlternativa, row, 6, styles[5]);
+                    WriteCellValue(item.ReferenciaAlternativa, row, requisicao.IsContemReferencias ? 6 : 5, styles[5]);
                 }
                 rowIndex++;
             }

@@ -265,9 +265,9 @@ namespace ValnoVia.Writers
                 return null;
             }
 
-            var ms = new MemoryStream(byteArrayIn);
-            var logoTipoImagem = System.Drawing.Image.FromStream(ms);
-            return Image.GetInstance(byteArrayIn);
+            using (var ms = new MemoryStream(byteArrayIn))
+            using (var logoTipoImagem = System.Drawing.Image.FromStream(ms))
+                return Image.GetInstance(byteArrayIn);
         }
     }
 }

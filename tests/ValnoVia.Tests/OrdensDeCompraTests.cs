@@ -139,6 +139,24 @@ namespace ValnoVia.Tests
             }
         }
 
+        // A new line: the quantity comes before any price, and the line is not saved without one.
+        [Fact]
+        public void ItemNovoSemPrecoCalculaERecusaSalvar()
+        {
+            var ordem = RestClient.Get<OrdemDeCompraDTO>("ComprasAPI/OrdensDeCompras/Ordem", 3);
+            var item = new OrdemDeCompraDTO.Item { NomeDoItem = "Filtro de óleo", Destino = "Consumo", IdUnidadeDeMedida = 1, AbreviaturaDaUnidade = "UN" };
+            using (var view = new ItemDeOrdemDeCompraView(ordem, item, false))
+            {
+                var viewModel = new ItemDeOrdemDeCompraViewModel(view, ordem, item, false);
+                viewModel.Quantidade = 4;
+                Assert.Equal(0m, viewModel.ValorBruto);
+                var mensagens = Telas.Responde(() => viewModel.Salva()).Select(d => d.Texto.Trim());
+                Assert.Equal(new[] { "Preço unitário não informado!" }, mensagens);
+                viewModel.PrecoUnitario = 2.5m;
+                Assert.Equal(10.00m, viewModel.ValorBruto);
+            }
+        }
+
         [Fact]
         public void PdfDaOrdemTrazNumeroEItens()
         {
@@ -151,6 +169,21 @@ namespace ValnoVia.Tests
             Assert.Contains("Fertilizante NPK 04-14-08", conteudo);
             Assert.Contains("Calcário dolomítico", conteudo);
             Assert.Contains("(85.000,00)", conteudo);
+        }
+
+        // Delivery and billing addresses without a postal code still print their city and state.
+        [Fact]
+        public void PdfDaOrdemSemCepTrazCidadeEEstado()
+        {
+            var ordem = RestClient.Get<OrdemDeCompraDTO>("ComprasAPI/OrdensDeCompras/Ordem", 1);
+            ordem.EnderecoDeEntrega.Cep = "";
+            ordem.EnderecoDeCobranca.Cep = "";
+            ordem.EnderecoDeCobranca.Cidade = "Montividiu";
+            var moeda = RestClient.Get<MoedaDTO>("ComprasAPI/OrdensDeCompras/Moeda", 1);
+            var leitor = new PdfReader(OrdemDeCompraPdfWriter.Write(ordem, moeda, Cache.EmpresaCache.Consulta(ordem.Empresa.Id)).ToArray());
+            var conteudo = string.Concat(Enumerable.Range(1, leitor.NumberOfPages).Select(p => Encoding.GetEncoding(28591).GetString(leitor.GetPageContent(p))));
+            Assert.Contains("( - Rio Verde - GO)", conteudo);
+            Assert.Contains("( - Montividiu - GO)", conteudo);
         }
 
         private static void defineFiltros(FRelatorioDeItensDeOrdensDeCompra form, string inicio, string fim, bool comSaldo, bool totalmenteRecebidas)
