@@ -329,6 +329,10 @@ namespace ValnoVia
             {
                 this.showMessage(ex);
             }
+            finally
+            {
+                this.showDefaultCursor();
+            }
         }
 
         private void btCancelarAutorizacao_Click(object sender, EventArgs e)

@@ -224,7 +224,7 @@ namespace ValnoVia.ViewModels
                     periodo.DataFinal);
 
                 // If the service returns null, this loop throws and the error is shown. Detalhes
-                // is already cleared by then and change events stay off.
+                // is already cleared by then; change events are switched back on in finally.
                 foreach (var dto in consultaDto)
                 {
                     var fornecedor = Cache.ClienteFornecedorCache.Consulta(dto.IdFornecedor);
@@ -243,9 +243,6 @@ namespace ValnoVia.ViewModels
                 // A search that was active before the reload is applied again.
                 if (!string.IsNullOrEmpty(textoBusca))
                     Detalhes.Search(textoBusca);
-
-                Detalhes.RaiseListChangedEvents = true;
-                Detalhes.ResetBindings();
             }
             catch (Exception ex)
             {
@@ -253,6 +250,8 @@ namespace ValnoVia.ViewModels
             }
             finally
             {
+                Detalhes.RaiseListChangedEvents = true;
+                Detalhes.ResetBindings();
                 view.showDefaultCursor();
             }
         }

@@ -28,9 +28,10 @@ namespace ValnoVia.ViewModels
             this.NomeDoItemDeEstoque = nomeDoItemDeEstoque;
 
             recuperaEntregas();
-            // If recuperaEntregas fails, entregas stays null, and carregaEntregas then throws and
-            // shows a second message.
-            carregaEntregas();
+            // If recuperaEntregas fails, entregas stays null and its message is the only one
+            // shown: the list stays empty.
+            if (entregas != null)
+                carregaEntregas();
         }
 
         private void recuperaEntregas()

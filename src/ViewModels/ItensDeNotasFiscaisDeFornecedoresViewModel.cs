@@ -159,10 +159,10 @@ namespace ValnoVia.ViewModels {
 				// removing the last entry, which at this point is a real item.
 				Total = null;
 				calculaTotais();
-				PropertyChanged += propertyChanged;
 			} catch (Exception e) {
 				view.showMessage(e);
 			} finally {
+				PropertyChanged += propertyChanged;
 				view.showDefaultCursor();
 			}
 		}
@@ -180,8 +180,9 @@ namespace ValnoVia.ViewModels {
 				}
 				CloneObject<SelectableList>.Clone(clone, ref options);
 				filterManager.ApplyFilters();
-				Itens.Replace(filterManager.FilteredData.ToList());
+				// The search is cleared while the totals row is still last, before Replace drops it.
 				TextoParaBusca = string.Empty;
+				Itens.Replace(filterManager.FilteredData.ToList());
 				Total = null;
 				calculaTotais();
 			} catch (Exception e) {
@@ -230,6 +231,9 @@ namespace ValnoVia.ViewModels {
 			}
 			catch (Exception e) {
 				view.showMessage(e);
+			}
+			finally {
+				view.showDefaultCursor();
 			}
 		}
 

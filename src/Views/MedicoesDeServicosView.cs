@@ -226,7 +226,7 @@ namespace ValnoVia.Views
             this.gridMedicoes.ShowEditingIcon = false;
             this.gridMedicoes.Size = new System.Drawing.Size(984, 362);
             this.gridMedicoes.TabIndex = 0;
-            this.gridMedicoes.CellContentDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.gridMedicoes_CellDoubleClick);
+            this.gridMedicoes.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.gridMedicoes_CellDoubleClick);
             this.gridMedicoes.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.gridMedicoes_CellPainting);
             // 
             // Id

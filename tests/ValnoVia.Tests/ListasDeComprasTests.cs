@@ -64,6 +64,15 @@ namespace ValnoVia.Tests
                 Telas.Campo<ToolStripTextBox>(tela, "tbBusca").Text = "calcário";
                 Assert.Equal(new[] { 22, 0 }, vm.Itens.Select(i => i.IdItem));
                 Assert.Equal(5400m, vm.Total.ValorFinalLiquido);
+
+                // The column filter, applied while the search is still active, clears the search itself.
+                Telas.Responde(() => vm.FiltraItens("NomeDoItemDeEstoque"), preenche: dialogo =>
+                {
+                    var lista = dialogo.Controls.OfType<CheckedListBox>().Single();
+                    lista.SetItemChecked(lista.Items.IndexOf("Calcário dolomítico"), false);
+                });
+                Assert.Equal(new[] { 21, 0 }, vm.Itens.Select(i => i.IdItem));
+                Assert.Equal((45600m, vm.Total), (vm.Total.ValorFinalLiquido, vm.Itens.Last()));
             }
         }
 
