@@ -428,10 +428,10 @@ namespace ValnoVia.ViewModels
                         switch (p.Previsao.FormaDeBaixa)
                         {
                             // The forecast cache is updated locally to match the option chosen on
-                            // each instalment. The amount subtracted is the instalment value,
-                            // which includes any provisioned interest. Forecast types with other
+                            // each instalment. The amount subtracted is the instalment's principal,
+                            // without any provisioned interest. Forecast types with other
                             // options are left alone.
-                            case "Atualizar o valor": PrevisoesDeFornecedorSingleton.SubtraiValorDePrevisao(p.Previsao.Id, p.Valor); break;
+                            case "Atualizar o valor": PrevisoesDeFornecedorSingleton.SubtraiValorDePrevisao(p.Previsao.Id, p.ValorPrincipal); break;
                             case "Excluir": PrevisoesDeFornecedorSingleton.ExcluiPrevisao(p.Previsao.Id); break;
                         }
                     }

@@ -55,7 +55,7 @@ namespace Servidor
             if (parcela.Previsao.FormaDeBaixa == "Excluir")
                 ContasAPagar.Remove(previsao);
             else
-                previsao.ValorPrincipal = Math.Max(0, previsao.ValorPrincipal - parcela.Valor);
+                previsao.ValorPrincipal = Math.Max(0, previsao.ValorPrincipal - parcela.ValorPrincipal);
         }
 
         // The payables of the supplier and company still open, for linking invoices to one (forecasts excluded).
