@@ -2242,7 +2242,7 @@ namespace ValnoVia.ViewModels
 						IdItem = itemDeEstoque?.Id,
 						NomeDoItemDeEstoque = itemDeEstoque?.Nome,
 						IdContaEstoque = itemDeEstoque?.Grupo?.IdContaContabil,
-						IdContaCustoDespesa = itemDeEstoque?.Grupo.IdCustoDespesa,
+						IdContaCustoDespesa = itemDeEstoque?.Grupo?.IdCustoDespesa,
 						IdNota = Nota.Id,
 						IdMoedaDaOrdemDeCompra = itemDeOrdem.IdMoeda,
 						IdUnidadeDeMedidaDaOrdemDeCompra = itemDeOrdem.IdUnidadeDeMedida,
@@ -2333,8 +2333,8 @@ namespace ValnoVia.ViewModels
 					IdCliente = ordem.IdCliente,
 					IdItem = itemDeEstoque.Id,
 					NomeDoItemDeEstoque = itemDeEstoque.Nome,
-					IdContaEstoque = itemDeEstoque.Grupo.IdContaContabil,
-					IdContaCustoDespesa = itemDeEstoque.Grupo.IdCustoDespesa,
+					IdContaEstoque = itemDeEstoque.Grupo?.IdContaContabil,
+					IdContaCustoDespesa = itemDeEstoque.Grupo?.IdCustoDespesa,
 					IdNota = Nota.Id,
 					IdMoedaDaOrdemDeCompra = 1,
 					IdUnidade = itemDeEstoque.Unidade.Id,
@@ -2449,7 +2449,7 @@ namespace ValnoVia.ViewModels
 				var itemDeEstoque = Cache.ItemDeEstoqueCache.Consulta(item.IdItem);
 				if (itemDeEstoque == null) return;
 				if (!item.ClassificacaoContabil.Itens.Any()) item.ClassificacaoContabil.Itens.Add(new ClassificacaoContabilDTO.Item());
-				item.ClassificacaoContabil.Itens.First().IdContaContabil = itemDeEstoque.Grupo.IdCustoDespesa;
+				item.ClassificacaoContabil.Itens.First().IdContaContabil = itemDeEstoque.Grupo?.IdCustoDespesa;
 				item.ClassificacaoContabil.Itens.First().Valor = item.ValorLiquido;
 			}
 		}

@@ -234,6 +234,34 @@ namespace ValnoVia.Tests
             }
         }
 
+        // Order 3's oil filter (supplier 4, company 2, for consumption) whose stock item has no group: it comes into the note
+        // with no expense account.
+        [Fact]
+        public void ImportarOrdemComItemDeEstoqueSemGrupo()
+        {
+            var filtro = Facilities.Caches.Cache.ItemDeEstoqueCache.Consulta(9);
+            var grupo = filtro.Grupo;
+            filtro.Grupo = null;
+            var nota = NovaNota();
+            nota.IdFornecedor = 4;
+            nota.Empresa.Id = 2;
+            try
+            {
+                using (var tela = new NotaFiscalDeCompraView(nota, false))
+                {
+                    var dialogos = Telas.Responde(() => Telas.Chama(tela, "btImportarOrdemDeCompra_LinkClicked", null, null),
+                        preenche: d => Telas.Campo<DataGridView>(d, "grid").Rows[0].Cells[0].Value = true);
+                    Assert.Equal(new[] { "SelecaoDeItensDeOrdensDeComprasView" }, dialogos.Select(d => d.Tipo));
+                    var item = Assert.Single(nota.Itens);
+                    Assert.Equal((4, (int?)null, (int?)null), (item.IdItemDeOrdemDeCompra.Value, item.IdContaCustoDespesa, item.ClassificacaoContabil.Itens.Single().IdContaContabil));
+                }
+            }
+            finally
+            {
+                filtro.Grupo = grupo;
+            }
+        }
+
         // Order 1's item at 3,80/KG with 2 000 of freight not bought on an order: 4,05/KG is 6.6 % over the order's price,
         // past the 5 % limit, so the save asks first.
         [Fact]
