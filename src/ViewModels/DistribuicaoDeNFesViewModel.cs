@@ -1,14 +1,11 @@
 using Constants.VO;
 using DataTransfer.DTO;
 using Domain.service;
-using Facilities;
 using Facilities.Caches;
 using Facilities.classes;
-using GRBase.generico;
 using GRBase.viewModel;
 using ValnoVia.Interfaces;
 using GRNFe.Conector;
-using Infra;
 using Infra.NFe.Conector;
 using Infra.Type;
 using Infra.TypeExtension;

@@ -1,15 +1,12 @@
-using Constants;
 using DataTransfer.DTO;
 using DataTransfer.Proxy;
 using Domain.Compras;
 using Domain.selectable;
-using Facilities;
 using Facilities.Caches;
 using Facilities.classes;
 using GRBase.Interfaces;
 using GRBase.viewModel;
 using ValnoVia.Factory;
-using Infra;
 using Infra.NFe;
 using Infra.Type;
 using Infra.TypeExtension;
@@ -22,7 +19,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
-using WebserviceClients;
 using Services = WebserviceClients.Services;
 using WebserviceClients.Rest;
 

@@ -3,7 +3,6 @@ using Infra.NFe.Conector;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using DataTransfer.DTO;
 using GRBase;
 using GRBase.Interfaces;

@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using ValnoVia.ViewModels;
-using ValnoVia.Views;
 using Action = System.Action;
 using TextBox = System.Windows.Controls.TextBox;
 
