@@ -103,7 +103,7 @@ namespace ValnoVia.ViewModels
 		private FiltroResumosNFesDTO filtro;
 		private FiltroResumosNFesDTO cloneDoFiltro;
 		private string argumentoBusca;
-		private bool th;
+		private bool isBotoesDoFiltroVisiveis;
 		private readonly FilterManager<ResumoVM> filterManager = new FilterManager<ResumoVM>();
 
 		#endregion Campos
@@ -123,13 +123,13 @@ namespace ValnoVia.ViewModels
 		{
 			get
 			{
-				return th;
+				return isBotoesDoFiltroVisiveis;
 			}
 			private set
 			{
 				// Setting the same value raises no notification.
-				if (th == value) { return; }
-				th = value;
+				if (isBotoesDoFiltroVisiveis == value) { return; }
+				isBotoesDoFiltroVisiveis = value;
 				notify();
 			}
 		}
@@ -606,14 +606,14 @@ namespace ValnoVia.ViewModels
 				view.showWaitCursor();
 				// Asks for the NSUs missing for the selected company. A null or empty answer means
 				// there is nothing to recover.
-				var ret = RestClient.Get<List<string>>("ComprasAPI/DFes/NsusAusentes", IdEmpresa);
+				var nsusAusentes = RestClient.Get<List<string>>("ComprasAPI/DFes/NsusAusentes", IdEmpresa);
 				view.showDefaultCursor();
-				if (ret == null || !ret.Any())
+				if (nsusAusentes == null || !nsusAusentes.Any())
 				{
 					view.showInfo("Não há documentos a recuperar!");
 					return;
 				}
-				view.RecuperaDocumentos(IdEmpresa, ret);
+				view.RecuperaDocumentos(IdEmpresa, nsusAusentes);
 			}
 			catch (ArgumentOutOfRangeException) { }
 			catch (Exception x)

@@ -692,13 +692,13 @@ namespace ValnoVia.ViewModels
                     : Cache.EmpresaCache.Consulta(idEmpresaPreferencia.Value);
 
                 // Inscrição estadual
-                var idsInscricoesEstaduaisDaEmpresa = CacheLocal.InscricoesEstaduais
+                var inscricoesEstaduaisDaEmpresa = CacheLocal.InscricoesEstaduais
                     .Where(i => i.Ativa && i.IdEmpresa == empresa.Id);
 
                 // An entry registration is preset only when the company has exactly one active
                 // registration.
-                var inscricaoEstadual = idsInscricoesEstaduaisDaEmpresa.Count() == 1
-                    ? idsInscricoesEstaduaisDaEmpresa.First()
+                var inscricaoEstadual = inscricoesEstaduaisDaEmpresa.Count() == 1
+                    ? inscricoesEstaduaisDaEmpresa.First()
                     : null;
 
                 var novaNota = new NotaFiscalDeCompraDTO
@@ -845,8 +845,8 @@ namespace ValnoVia.ViewModels
                 view.ShowWaitCursor();
 
                 //Deserializando XML
-                var nNfe = new NFeDeserializer();
-                var nfe = nNfe.Deserialize(nomeDoArquivo);
+                var nfeDeserializer = new NFeDeserializer();
+                var nfe = nfeDeserializer.Deserialize(nomeDoArquivo);
 
                 var nota = importaNota(nfe);
                 if (nota == null) 
@@ -1191,84 +1191,84 @@ namespace ValnoVia.ViewModels
                 var sb = new StringBuilder();
 
                 // Razão social
-                var razaoSocialNoCadasto = fornecedor.Nome == null ? string.Empty : fornecedor.Nome.ToUpper();
+                var razaoSocialNoCadastro = fornecedor.Nome == null ? string.Empty : fornecedor.Nome.ToUpper();
                 // A blank name in the note is neither reported as a difference nor copied over;
                 // the address fields below, in contrast, are compared even when empty.
-                if (!string.IsNullOrWhiteSpace(emitente.Nome) && razaoSocialNoCadasto != emitente.Nome.ToUpper())
+                if (!string.IsNullOrWhiteSpace(emitente.Nome) && razaoSocialNoCadastro != emitente.Nome.ToUpper())
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Razão social no cadastro: {razaoSocialNoCadasto} na nota: {emitente.Nome}");
+                    sb.AppendLine($"Razão social no cadastro: {razaoSocialNoCadastro} na nota: {emitente.Nome}");
                 }
 
                 // Nome fantasia
-                var nomeFantasiaNoCadasto = fornecedor.NomeFantasia == null ? string.Empty : fornecedor.NomeFantasia.ToUpper();
-                if (!string.IsNullOrWhiteSpace(emitente.NomeFantasia) && nomeFantasiaNoCadasto != emitente.NomeFantasia.ToUpper())
+                var nomeFantasiaNoCadastro = fornecedor.NomeFantasia == null ? string.Empty : fornecedor.NomeFantasia.ToUpper();
+                if (!string.IsNullOrWhiteSpace(emitente.NomeFantasia) && nomeFantasiaNoCadastro != emitente.NomeFantasia.ToUpper())
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Nome fantasia no cadastro: {nomeFantasiaNoCadasto} na nota: {emitente.NomeFantasia}");
+                    sb.AppendLine($"Nome fantasia no cadastro: {nomeFantasiaNoCadastro} na nota: {emitente.NomeFantasia}");
                 }
 
                 // Logradouro
-                var logradouroNoCadasto = fornecedor.Logradouro == null ? string.Empty : fornecedor.Logradouro.ToUpper();
+                var logradouroNoCadastro = fornecedor.Logradouro == null ? string.Empty : fornecedor.Logradouro.ToUpper();
                 var logradouroNaNota = emitente.Logradouro == null ? string.Empty : emitente.Logradouro.ToUpper();
-                if (logradouroNoCadasto != logradouroNaNota)
+                if (logradouroNoCadastro != logradouroNaNota)
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Logradouro no cadastro: {logradouroNoCadasto} na nota: {logradouroNaNota}");
+                    sb.AppendLine($"Logradouro no cadastro: {logradouroNoCadastro} na nota: {logradouroNaNota}");
                 }
 
                 // Número
-                var numeroNoCadasto = fornecedor.Numero == null ? string.Empty : fornecedor.Numero.ToUpper();
+                var numeroNoCadastro = fornecedor.Numero == null ? string.Empty : fornecedor.Numero.ToUpper();
                 var numeroNaNota = emitente.Numero == null ? string.Empty : emitente.Numero.ToUpper();
-                if (numeroNoCadasto != numeroNaNota)
+                if (numeroNoCadastro != numeroNaNota)
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Número no cadastro: {numeroNoCadasto} na nota: {numeroNaNota}");
+                    sb.AppendLine($"Número no cadastro: {numeroNoCadastro} na nota: {numeroNaNota}");
                 }
 
                 // Complemento
-                var compelmentoNoCadasto = fornecedor.Complemento == null ? string.Empty : fornecedor.Complemento.ToUpper();
-                var compelmentoNaNota = emitente.Complemento == null ? string.Empty : emitente.Complemento.ToUpper();
-                if (compelmentoNoCadasto != compelmentoNaNota)
+                var complementoNoCadastro = fornecedor.Complemento == null ? string.Empty : fornecedor.Complemento.ToUpper();
+                var complementoNaNota = emitente.Complemento == null ? string.Empty : emitente.Complemento.ToUpper();
+                if (complementoNoCadastro != complementoNaNota)
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Complemento no cadastro: {compelmentoNoCadasto} na nota: {compelmentoNaNota}");
+                    sb.AppendLine($"Complemento no cadastro: {complementoNoCadastro} na nota: {complementoNaNota}");
                 }
 
                 // Bairro
-                var bairroNoCadasto = fornecedor.Bairro == null ? string.Empty : fornecedor.Bairro.ToUpper();
+                var bairroNoCadastro = fornecedor.Bairro == null ? string.Empty : fornecedor.Bairro.ToUpper();
                 var bairroNaNota = emitente.Bairro == null ? string.Empty : emitente.Bairro.ToUpper();
-                if (bairroNoCadasto != bairroNaNota)
+                if (bairroNoCadastro != bairroNaNota)
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Bairro no cadastro: {bairroNoCadasto} na nota: {bairroNaNota}");
+                    sb.AppendLine($"Bairro no cadastro: {bairroNoCadastro} na nota: {bairroNaNota}");
                 }
 
                 // Cep
-                var cepNoCadasto = fornecedor.Cep == null ? string.Empty : fornecedor.Cep.RemoveNonNumericChars();
+                var cepNoCadastro = fornecedor.Cep == null ? string.Empty : fornecedor.Cep.RemoveNonNumericChars();
                 var cepNaNota = emitente.Cep == null ? string.Empty : emitente.Cep.RemoveNonNumericChars();
-                if (cepNoCadasto != cepNaNota)
+                if (cepNoCadastro != cepNaNota)
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Cep no cadastro: {cepNoCadasto.Format("#####-###")} na nota: {cepNaNota.Format("#####-###")}");
+                    sb.AppendLine($"Cep no cadastro: {cepNoCadastro.Format("#####-###")} na nota: {cepNaNota.Format("#####-###")}");
                 }
 
                 // Inscrição estadual
-                var inscricaoEstadualNoCadasto = fornecedor.InscricaoEstadual == null ? string.Empty : fornecedor.InscricaoEstadual.RemoveNonNumericChars();
+                var inscricaoEstadualNoCadastro = fornecedor.InscricaoEstadual == null ? string.Empty : fornecedor.InscricaoEstadual.RemoveNonNumericChars();
                 var inscricaoEstadualNaNota = emitente.InscricaoEstadual == null ? string.Empty : emitente.InscricaoEstadual.RemoveNonNumericChars();
-                if (inscricaoEstadualNoCadasto != inscricaoEstadualNaNota)
+                if (inscricaoEstadualNoCadastro != inscricaoEstadualNaNota)
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Inscrição estadual no cadastro: {inscricaoEstadualNoCadasto} na nota: {inscricaoEstadualNaNota}");
+                    sb.AppendLine($"Inscrição estadual no cadastro: {inscricaoEstadualNoCadastro} na nota: {inscricaoEstadualNaNota}");
                 }
 
                 //Inscrição municipal
-                string inscricaoMunicipalNoCadasto = fornecedor.InscricaoMunicipal == null ? string.Empty : fornecedor.InscricaoMunicipal.RemoveNonNumericChars();
+                string inscricaoMunicipalNoCadastro = fornecedor.InscricaoMunicipal == null ? string.Empty : fornecedor.InscricaoMunicipal.RemoveNonNumericChars();
                 var inscricaoMunicipalNaNota = emitente.InscricaoMunicipal == null ? string.Empty : emitente.InscricaoMunicipal.RemoveNonNumericChars();
-                if (inscricaoMunicipalNoCadasto != inscricaoMunicipalNaNota)
+                if (inscricaoMunicipalNoCadastro != inscricaoMunicipalNaNota)
                 {
                     sb.AppendLine();
-                    sb.AppendLine($"Inscrição municipal no cadastro: {inscricaoMunicipalNoCadasto} na nota: {inscricaoMunicipalNaNota}");
+                    sb.AppendLine($"Inscrição municipal no cadastro: {inscricaoMunicipalNoCadastro} na nota: {inscricaoMunicipalNaNota}");
                 }
 
                 // Município
@@ -1292,7 +1292,7 @@ namespace ValnoVia.ViewModels
                         fornecedor.NomeFantasia = string.IsNullOrWhiteSpace(emitente.NomeFantasia) ? fornecedor.NomeFantasia : emitente.NomeFantasia;
                         fornecedor.Logradouro = logradouroNaNota;
                         fornecedor.Numero = numeroNaNota;
-                        fornecedor.Complemento = compelmentoNaNota;
+                        fornecedor.Complemento = complementoNaNota;
                         fornecedor.Bairro = bairroNaNota;
                         fornecedor.Cep = cepNaNota;
                         fornecedor.InscricaoEstadual = inscricaoEstadualNaNota;
@@ -1384,17 +1384,17 @@ namespace ValnoVia.ViewModels
                             if (unidadeSelecionada == null)
                                 return false;
 
-                            var u = Cache.UnidadeDeMedidaCache.Unidades.FirstOrDefault(x => x.Id == unidadeSelecionada.Id);
-                            if (u == null)
+                            var unidadeCadastrada = Cache.UnidadeDeMedidaCache.Unidades.FirstOrDefault(x => x.Id == unidadeSelecionada.Id);
+                            if (unidadeCadastrada == null)
                                 return false;
 
-                            equivalenciaDeUnidade = criaEquivalencia(nota.IdFornecedor, "UnidadeDeMedida", unidade.Abreviatura, u.Id);
+                            equivalenciaDeUnidade = criaEquivalencia(nota.IdFornecedor, "UnidadeDeMedida", unidade.Abreviatura, unidadeCadastrada.Id);
                             RestClient.Post("EstoquesAPI/EquivalenciasFornecedores/Salva", equivalenciaDeUnidade);
                             EquivalenciaDeFornecedorCache.RemoveFornecedor(nota.IdFornecedor);
 
-                            unidade.IdUnidade = u.Id;
-                            unidade.Abreviatura = u.Abreviatura;
-                            unidade.FatorDeConversaoParaKg = u.FatorDeConversaoParaKg;
+                            unidade.IdUnidade = unidadeCadastrada.Id;
+                            unidade.Abreviatura = unidadeCadastrada.Abreviatura;
+                            unidade.FatorDeConversaoParaKg = unidadeCadastrada.FatorDeConversaoParaKg;
                         }
                     }
                 }

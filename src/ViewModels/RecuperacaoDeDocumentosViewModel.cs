@@ -243,12 +243,12 @@ namespace ValnoVia.ViewModels
 
                 // Takes the first two characters of the municipality code of the head office
                 // address and sends them with every sequence number query.
-                string codigoIBGe = empresa.EnderecoDaSede.CodigoIbgeDoMunicipio.Left(2);
+                string codigoIbgeUf = empresa.EnderecoDaSede.CodigoIbgeDoMunicipio.Left(2);
                 foreach (var nsu in nsusAusentes)
                 {
 
                     RetDistDFeInt retDistDFeInt = nFeConector.ConsultaDistribuicaoNFePeloNsu(
-                        codigoIBGe, empresa.CnpjCpf.DesformataCnpjCpf(), nsu);
+                        codigoIbgeUf, empresa.CnpjCpf.DesformataCnpjCpf(), nsu);
                     // One rejected query stops the whole loop through the catch block, so
                     // summaries built for earlier sequence numbers are never posted.
                     if (retDistDFeInt.IsRejeicao)
