@@ -366,9 +366,7 @@ namespace ValnoVia.UserControls
 
             tb.Text = dp.SelectedDate.Value.ToString("dd/MM/yyyy");
 
-            var be = tb.GetBindingExpression(TextBox.TextProperty);
-
-            be.UpdateSource();
+            tb.GetBindingExpression(TextBox.TextProperty).UpdateSource();
 
             dp.Text = "";
         }
@@ -386,9 +384,7 @@ namespace ValnoVia.UserControls
 
             tb.Text = dp.SelectedDate.Value.ToString("dd/MM/yyyy");
 
-            var be = tb.GetBindingExpression(TextBox.TextProperty);
-
-            be.UpdateSource();
+            tb.GetBindingExpression(TextBox.TextProperty).UpdateSource();
 
             dp.Text = "";
         }

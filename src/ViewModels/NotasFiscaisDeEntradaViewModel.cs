@@ -1319,7 +1319,7 @@ namespace ValnoVia.ViewModels
                 .GroupBy(i => i.AbreviaturaDaUnidade)
                 .Select(grupo => new Unidade {
                     Abreviatura = grupo.Key,
-                    Itens = grupo.Select(i => i).ToList()
+                    Itens = grupo.ToList()
                 }).ToList();
 
             foreach(var unidade in unidades)
@@ -1424,7 +1424,7 @@ namespace ValnoVia.ViewModels
                 .GroupBy(i => i.CodigoDoProduto)
                 .Select(grupo => new Produto { 
                     Codigo = grupo.Key,
-                    Itens = grupo.Select(i => i).ToList()
+                    Itens = grupo.ToList()
                 }).ToList();
 
             foreach (var produto in produtos)
