@@ -182,7 +182,7 @@ namespace ValnoVia.Scheduled
                         continue;
                     }
 
-                    if (resumo.CodigoManifestacao != 0)
+                    if (resumo.CodigoManifestacao != TipoDeManifestacaoDoDestinatarioVO.SemManifestacao.Codigo)
                     {
                         continue;
                     }

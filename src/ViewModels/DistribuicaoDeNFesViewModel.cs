@@ -688,7 +688,7 @@ namespace ValnoVia.ViewModels
 			// A recipient with no response recorded (code 0) first sends a "Ciencia" event before
 			// the download by access key. If that event is rejected, the reason is only shown and
 			// the download is still tried.
-			if (resumoVM.Resumo.CodigoManifestacao == 0)
+			if (resumoVM.Resumo.CodigoManifestacao == TipoDeManifestacaoDoDestinatarioVO.SemManifestacao.Codigo)
 			{
 				var resposta = conector.TransmiteManifestacaoDoDestinatario(TipoDeManifestacaoDoDestinatarioVO.Ciencia.Codigo, empresa.CnpjCpf.DesformataCnpjCpf(), null, resumoVM.Resumo.ChaveDeAcesso);
 				// A rejection for duplicity means the event already exists, so it is recorded
