@@ -20,18 +20,18 @@ namespace ValnoVia.ViewModels
         /// list hides it.
         /// </summary>
         public bool IsNomeDaMoedaVisivel => Itens.Any(i => i.NomeDaMoeda != "Real");
-        private ItensDeOrdensDeCompraAVincularDTO.Item atv;
+        private ItensDeOrdensDeCompraAVincularDTO.Item itemSelecionado;
         public ItensDeOrdensDeCompraAVincularDTO.Item ItemSelecionado
         {
-            get { return atv; }
+            get { return itemSelecionado; }
             private set
             {
                 // Skips the change notification when the same item is picked again.
-                if (Equals(atv, value))
+                if (Equals(itemSelecionado, value))
                 {
                     return;
                 }
-                atv = value;
+                itemSelecionado = value;
                 OnPropertyChanged(nameof(ItemSelecionado));
             }
         }
