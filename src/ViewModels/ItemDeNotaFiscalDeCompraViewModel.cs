@@ -1,17 +1,12 @@
-#region
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Constants;
 using Constants.VO;
 using DataTransfer.DTO;
 using DataTransfer.Proxy;
-using Domain.entity;
 using Domain.selectable;
 using Facilities.Caches;
 using GRBase.contabil.ViewModels;
-using GRBase.generico;
 using GRBase.viewModel;
 using ValnoVia.Interfaces;
 using GRGraos.Service;
@@ -20,8 +15,6 @@ using Infra.TypeExtension;
 using Presentation.Infra.Lookup;
 using WebserviceClients.Services;
 using static Facilities.classes.Login;
-
-#endregion
 
 namespace ValnoVia.ViewModels;
 

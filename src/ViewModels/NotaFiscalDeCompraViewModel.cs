@@ -1,15 +1,11 @@
-#region
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using DataTransfer.DTO;
 using DataTransfer.Factory;
-using DataTransfer.Proxy;
 using GRBase.viewModel;
 using Infra.Type;
 using Presentation.Infra.Lookup;
-using WebserviceClients;
 using Services = WebserviceClients.Services;
 using WebserviceClients.Rest;
 using Facilities.Caches;
@@ -22,12 +18,9 @@ using System.Text;
 using ValnoVia.Interfaces;
 using System.Text.RegularExpressions;
 using DataTransfer.DTO.Integracao;
-using Constants;
 using static Constants.Constants;
 using GRBase.generico;
 using Constants.Enumeracoes;
-
-#endregion
 
 namespace ValnoVia.ViewModels
 {

@@ -5,7 +5,6 @@ namespace ValnoVia.Views
 	using Facilities.classes;
 	using GRBase.components;
 	using GRBase.generico;
-	using GRBase.selecao;
 	using GRBase.selecao.Views;
 	using GRBase.Views;
 	using ValnoVia.Interfaces;
@@ -17,7 +16,6 @@ namespace ValnoVia.Views
 	using System.Linq;
 	using System.Windows.Forms;
 	using System.Windows.Interop;
-	using WebserviceClients;
 	using Services = WebserviceClients.Services;
 
 	/// <summary>
