@@ -1659,8 +1659,8 @@ namespace ValnoVia.ViewModels
 			{
 				var retencoes = Nota.Retencoes.Clona();
 				// The amount passed is products minus discounts, not the invoice net.
-				var descontos = Nota.ValorTotalDosProdutos - Nota.ValorTotalDosDescontos;
-				if (!view.EditaRetencoesDeImpostos(retencoes, descontos, false)) return;
+				var provavelValorDaBaseDeCalculo = Nota.ValorTotalDosProdutos - Nota.ValorTotalDosDescontos;
+				if (!view.EditaRetencoesDeImpostos(retencoes, provavelValorDaBaseDeCalculo, false)) return;
 				NotaFiscalDeCompraDTO.RetencoesDeImpostosDTO.Copia(retencoes, Nota.Retencoes);
 				NotifyPropertyChanged(nameof(ValorTotalDasRetencoes));
 				Calcula();
@@ -2076,8 +2076,8 @@ namespace ValnoVia.ViewModels
 				var itemDeNota = Nota.Itens[indices.First()];
 				// When the parameter allows a recipient different from the order's, the order
 				// search is not limited to this company.
-				var idEmpressa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
-				var itemDeOrdemDeCompra = view.SelecionaItemDeOrdemDeCompraParaVinculacao(Nota.IdFornecedor, itemDeNota.IdItem, idEmpressa);
+				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
+				var itemDeOrdemDeCompra = view.SelecionaItemDeOrdemDeCompraParaVinculacao(Nota.IdFornecedor, itemDeNota.IdItem, idEmpresa);
 				if (itemDeOrdemDeCompra == null) return;
 				// The stock item is taken from the order only if the note item has none yet.
 				if (itemDeOrdemDeCompra.IdItemDeEstoque != null) // Itens livres não exigem cadastro na tabela de itens (exemplo: mão-de-obra ou serviços)
@@ -2098,18 +2098,18 @@ namespace ValnoVia.ViewModels
 				// Order origins with a debit account split the item's net by quantity share. For
 				// example, origins of 3 and 1 on a net of 100 give 75 and 25. Rounding differences
 				// are then corrected against the net.
-				var quantidadeTotalDaOriagem = origens.Sum(o => o.Quantidade);
+				var quantidadeTotalDaOrigem = origens.Sum(o => o.Quantidade);
 				var inscricaoEstadual = CacheLocal.InscricoesEstaduais.FirstOrDefault(i => i.Id == Nota.IdInscricaoEstadual);
 				foreach (var origem in origens)
 				{
-					var proporcao = quantidadeTotalDaOriagem == 0 ? 0 : origem.Quantidade/quantidadeTotalDaOriagem;
-					var centroDecusto = origem.IdCentroDeCusto == null ? null : CacheLocal.CentrosDeCustos.FirstOrDefault(c => c.Id == origem.IdCentroDeCusto);
+					var proporcao = quantidadeTotalDaOrigem == 0 ? 0 : origem.Quantidade/quantidadeTotalDaOrigem;
+					var centroDeCusto = origem.IdCentroDeCusto == null ? null : CacheLocal.CentrosDeCustos.FirstOrDefault(c => c.Id == origem.IdCentroDeCusto);
 					var itemClassificacaoContabil = new ClassificacaoContabilDTO.Item {
 						Valor = decimal.Round(itemDeNota.ValorLiquido*proporcao, 2),
 						IdCentroDeCustos = origem.IdCentroDeCusto,
 						IdContaContabil = origem.IdContaDebito,
 						IdImovelRural = inscricaoEstadual?.IdImovelPrincipal,
-						IdUnidadeDeNegocio = centroDecusto?.IdUnidade
+						IdUnidadeDeNegocio = centroDeCusto?.IdUnidade
 					};
 					itemDeNota.ClassificacaoContabil.Itens.Add(itemClassificacaoContabil);
 				}
@@ -2218,8 +2218,8 @@ namespace ValnoVia.ViewModels
 			{
 				if (IsModoConsulta) return;
 				if (Nota.IdFornecedor == 0) throw new Exception("Para esta operação selecione primeiro o fornecedor!");
-				var idEmpressa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
-				var itensDeOrdemDeCompra = view.SelecionaItensDeOrdensDeCompra(Nota.IdFornecedor, Nota.NomeDoFornecedor, idEmpressa);
+				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
+				var itensDeOrdemDeCompra = view.SelecionaItensDeOrdensDeCompra(Nota.IdFornecedor, Nota.NomeDoFornecedor, idEmpresa);
 				if (itensDeOrdemDeCompra == null) return;
 				itensDeOrdemDeCompra = itensDeOrdemDeCompra.OrderBy(i => i.Id).ToList();
 				foreach (var itemDeOrdem in itensDeOrdemDeCompra)
