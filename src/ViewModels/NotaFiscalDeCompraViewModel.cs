@@ -528,7 +528,7 @@ namespace ValnoVia.ViewModels
 			set
 			{
 				if (IdUnidadeDeNegocio == value) return;
-				Nota.IdUnidadeDeNegocio = value == 0 ? (int?) null : value;
+				Nota.IdUnidadeDeNegocio = value == 0 ? null : value;
 				var unidade = Cache.UnidadeDeNegocioCache.Consulta(Nota.IdUnidadeDeNegocio);
 				Nota.NomeDaUnidadeDeNegocio = unidade == null ? string.Empty : unidade.Nome;
 				NotifyPropertyChanged(nameof(NomeDaUnidadeDeNegocio));
@@ -576,7 +576,7 @@ namespace ValnoVia.ViewModels
 			set
 			{
 				if (Equals(IdRemetente, value)) return;
-				Nota.IdRemetente = value == 0 ? (int?) null : value;
+				Nota.IdRemetente = value == 0 ? null : value;
 				remetente = null;
 				Nota.NomeRemetente = Remetente?.Nome;
 				Nota.CnpjRemetente = Remetente?.Cnpj;
@@ -2045,7 +2045,7 @@ namespace ValnoVia.ViewModels
 			// the difference.
 			if (Nota.IdPesagem == null) return true;
 			var pesoDoItemDeNota = Nota.Itens.Sum(i => i.PesoEmKg);
-			var pesoDoTicket = (decimal?)Pesagem.PesoLiquido;
+			var pesoDoTicket = Pesagem.PesoLiquido;
 			if (pesoDoItemDeNota == pesoDoTicket) return true;
 			if (IsDiferencaDePesoPermitida) return view.Confirma("O peso informado é diferente do peso líquido registrado na balança. Continuar?");
 			view.showMessage("O peso informado é diferente do peso líquido registrado na balança!");
@@ -2076,7 +2076,7 @@ namespace ValnoVia.ViewModels
 				var itemDeNota = Nota.Itens[indices.First()];
 				// When the parameter allows a recipient different from the order's, the order
 				// search is not limited to this company.
-				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
+				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : Nota.Empresa?.Id;
 				var itemDeOrdemDeCompra = view.SelecionaItemDeOrdemDeCompraParaVinculacao(Nota.IdFornecedor, itemDeNota.IdItem, idEmpresa);
 				if (itemDeOrdemDeCompra == null) return;
 				// The stock item is taken from the order only if the note item has none yet.
@@ -2218,7 +2218,7 @@ namespace ValnoVia.ViewModels
 			{
 				if (IsModoConsulta) return;
 				if (Nota.IdFornecedor == 0) throw new Exception("Para esta operação selecione primeiro o fornecedor!");
-				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
+				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : Nota.Empresa?.Id;
 				var itensDeOrdemDeCompra = view.SelecionaItensDeOrdensDeCompra(Nota.IdFornecedor, Nota.NomeDoFornecedor, idEmpresa);
 				if (itensDeOrdemDeCompra == null) return;
 				itensDeOrdemDeCompra = itensDeOrdemDeCompra.OrderBy(i => i.Id).ToList();
