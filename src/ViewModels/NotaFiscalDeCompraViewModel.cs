@@ -744,8 +744,8 @@ namespace ValnoVia.ViewModels
 		public bool IsEmpresaHabilitada => !IsModoConsulta && Nota.ValorIntegrado == 0;
 		public bool IsAnoAgricolaVisivel => Cache.ParametroDeSistemaCache.IsVerticalAgricola;
 		public bool IsNaturezaDaOperacaoVisivel => !string.IsNullOrEmpty(Nota.NaturezaDaOperacao);
-		public bool IsChaveDeAcessoVisivel => !string.IsNullOrEmpty(Nota.ChaveDeAcesso) || Nota.CodigoDocumentoFiscalIcms == "57" || Cache.ParametroDeSistemaCache.IsVerticalServicos;
-		public bool IsChaveDeAcessoReadOnly => Nota.CodigoDocumentoFiscalIcms != "57" && Cache.ParametroDeSistemaCache.IsVerticalAgricola;
+		public bool IsChaveDeAcessoVisivel => !string.IsNullOrEmpty(Nota.ChaveDeAcesso) || Nota.CodigoDocumentoFiscalIcms == DocumentoFiscalIcmsVO.ConhecimentoDeTransporteEletronicoCTe57.Codigo || Cache.ParametroDeSistemaCache.IsVerticalServicos;
+		public bool IsChaveDeAcessoReadOnly => Nota.CodigoDocumentoFiscalIcms != DocumentoFiscalIcmsVO.ConhecimentoDeTransporteEletronicoCTe57.Codigo && Cache.ParametroDeSistemaCache.IsVerticalAgricola;
 		public bool IsUnidadeDeNegocioVisivel => Cache.ParametroDeSistemaCache.ValorDeParametroAsBool("CLASSIFICAR_TITULOS_POR_UNIDADE_DE_NEGOCIO");
 		public bool IsPesagemVisivel => CacheLocal.Balancas.Any();
 		public bool IsCustomizacaoFrotas => Cache.ParametroDeSistemaCache.ValorDeParametroAsBool("DORNEVO_CUSTOMIZACAO_COMPRAS");
