@@ -209,15 +209,15 @@ public class ItemDeNotaFiscalDeCompraViewModel : VmBase
             {
                 var especialidade = Item.ItemDeImobilizado?.Especialidade;
                 var horimetro = Item.ItemDeImobilizado?.LeituraHorimetro ?? 0;
-                var cache = Cache.ItemDeImobilizadoCache.Itens.FirstOrDefault(i => i.Id == value);
+                var itemDeImobilizado = Cache.ItemDeImobilizadoCache.Itens.FirstOrDefault(i => i.Id == value);
                 Item.ItemDeImobilizado = new NotaFiscalDeCompraDTO.ItemDeImobilizadoDTO
                 {
-                    CodigoDeFrota = cache?.CodigoDeFrota,
-                    Descricao = cache?.Descricao,
+                    CodigoDeFrota = itemDeImobilizado?.CodigoDeFrota,
+                    Descricao = itemDeImobilizado?.Descricao,
                     Especialidade = especialidade,
                     LeituraHorimetro = horimetro,
                     Id = value.Value,
-                    UnidadeDeTrabalho = cache?.UnidadeDeTrabalho
+                    UnidadeDeTrabalho = itemDeImobilizado?.UnidadeDeTrabalho
                 };
             }
 
@@ -1509,9 +1509,9 @@ public class ItemDeNotaFiscalDeCompraViewModel : VmBase
     {
         try
         {
-            var conta1 = Cache.ContaContabilCache.ConsultaContaParametrizada("CONTA_CONTABIL_ICMS_A_RECUPERAR");
-            var conta2 = Cache.ContaContabilCache.ConsultaContaParametrizada("CONTA_CONTABIL_IPI_A_RECUPERAR");
-            if (conta1 == null && conta2 == null) return;
+            var contaIcmsARecuperar = Cache.ContaContabilCache.ConsultaContaParametrizada("CONTA_CONTABIL_ICMS_A_RECUPERAR");
+            var contaIpiARecuperar = Cache.ContaContabilCache.ConsultaContaParametrizada("CONTA_CONTABIL_IPI_A_RECUPERAR");
+            if (contaIcmsARecuperar == null && contaIpiARecuperar == null) return;
 
             if (Item.CfopSaida == null || Item.CfopSaida == 0)
             {
