@@ -156,7 +156,7 @@ namespace ValnoVia.Views
 		private Button btAlterarRetencoes;
 		private Button btRatearDesconto;
 		private LinkLabel btDesvincularOrdemDeCompra;
-		private PictureBox btExxcluirFrete;
+		private PictureBox btExcluirFrete;
 		private LookupTextBox lookupPesagem;
 		private Label lbCuponsFiscaisAcobertados;
 		private FlowLayoutPanel panelCuponsFiscaisAcobertados;
@@ -620,7 +620,7 @@ namespace ValnoVia.Views
 			DataGridFacilities.SelectRows(this.gridItens, indices);
 		}
 
-		private void btIncluirImovel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		private void btVincularImovel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			int[] indices = DataGridFacilities.SelectedIndexes(gridItens);
 			viewModel.VinculaImovel(DataGridFacilities.SelectedIndexes(gridItens));
@@ -985,7 +985,7 @@ namespace ValnoVia.Views
 			this.btIncluirFornecedor = new System.Windows.Forms.Button();
 			this.btRemoveInscricaoEstadual = new System.Windows.Forms.Button();
 			this.btDesvincularOrdemDeCompra = new System.Windows.Forms.LinkLabel();
-			this.btExxcluirFrete = new System.Windows.Forms.PictureBox();
+			this.btExcluirFrete = new System.Windows.Forms.PictureBox();
 			this.btSelecionaCuponsFiscais = new System.Windows.Forms.Button();
 			this.gridItens = new System.Windows.Forms.DataGridView();
 			this.IdOrdemDeCompra = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -1086,7 +1086,7 @@ namespace ValnoVia.Views
 			this.mnPadroesParaDataDeEntrada = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.PartidasBindingSource = new System.Windows.Forms.BindingSource(this.components);
 			((System.ComponentModel.ISupportInitialize)(this.btSelecionarNotaDeDebito)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.btExxcluirFrete)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.btExcluirFrete)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.gridItens)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.ItensBindingSource)).BeginInit();
 			this.panelNotaDeDebito.SuspendLayout();
@@ -1380,18 +1380,18 @@ namespace ValnoVia.Views
 			this.ToolTip.SetToolTip(this.btDesvincularOrdemDeCompra, "Desvincular ordem de compra");
 			this.btDesvincularOrdemDeCompra.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.btDesvincularOrdemDeCompra_LinkClicked);
 			// 
-			// btExxcluirFrete
+			// btExcluirFrete
 			// 
-			this.btExxcluirFrete.BackColor = System.Drawing.Color.WhiteSmoke;
-			this.btExxcluirFrete.Cursor = System.Windows.Forms.Cursors.Hand;
-			this.btExxcluirFrete.Image = ((System.Drawing.Image)(resources.GetObject("btExxcluirFrete.Image")));
-			this.btExxcluirFrete.Location = new System.Drawing.Point(928, 95);
-			this.btExxcluirFrete.Name = "btExxcluirFrete";
-			this.btExxcluirFrete.Size = new System.Drawing.Size(14, 14);
-			this.btExxcluirFrete.TabIndex = 94;
-			this.btExxcluirFrete.TabStop = false;
-			this.ToolTip.SetToolTip(this.btExxcluirFrete, "Excluir frete");
-			this.btExxcluirFrete.Click += new System.EventHandler(this.btExcluirFrete_Click);
+			this.btExcluirFrete.BackColor = System.Drawing.Color.WhiteSmoke;
+			this.btExcluirFrete.Cursor = System.Windows.Forms.Cursors.Hand;
+			this.btExcluirFrete.Image = ((System.Drawing.Image)(resources.GetObject("btExxcluirFrete.Image")));
+			this.btExcluirFrete.Location = new System.Drawing.Point(928, 95);
+			this.btExcluirFrete.Name = "btExcluirFrete";
+			this.btExcluirFrete.Size = new System.Drawing.Size(14, 14);
+			this.btExcluirFrete.TabIndex = 94;
+			this.btExcluirFrete.TabStop = false;
+			this.ToolTip.SetToolTip(this.btExcluirFrete, "Excluir frete");
+			this.btExcluirFrete.Click += new System.EventHandler(this.btExcluirFrete_Click);
 			// 
 			// btSelecionaCuponsFiscais
 			// 
@@ -2426,14 +2426,14 @@ namespace ValnoVia.Views
 			this.btVincularImovel.TabIndex = 8;
 			this.btVincularImovel.TabStop = true;
 			this.btVincularImovel.Text = "Vincular imóvel";
-			this.btVincularImovel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.btIncluirImovel_LinkClicked);
+			this.btVincularImovel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.btVincularImovel_LinkClicked);
 			// 
 			// panel7
 			// 
 			this.panel7.AutoSize = true;
 			this.panel7.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
 			this.panelLayout.SetColumnSpan(this.panel7, 2);
-			this.panel7.Controls.Add(this.btExxcluirFrete);
+			this.panel7.Controls.Add(this.btExcluirFrete);
 			this.panel7.Controls.Add(this.btRatearDesconto);
 			this.panel7.Controls.Add(this.btAlterarRetencoes);
 			this.panel7.Controls.Add(this.btAlterarFrete);
@@ -2694,7 +2694,7 @@ namespace ValnoVia.Views
 			this.Shown += new System.EventHandler(this.view_Shown);
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.view_KeyUp);
 			((System.ComponentModel.ISupportInitialize)(this.btSelecionarNotaDeDebito)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.btExxcluirFrete)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.btExcluirFrete)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.gridItens)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.ItensBindingSource)).EndInit();
 			this.panelNotaDeDebito.ResumeLayout(false);
