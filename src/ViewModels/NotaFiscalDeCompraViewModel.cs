@@ -1621,9 +1621,9 @@ namespace ValnoVia.ViewModels
 				var cfop = cfops.Where(c => c.Id == item.CfopSaida).FirstOrDefault();
 				if (cfop != null)
 				{
-					var uf = Constants.Constants.Procedencias.Procedencia(Nota.SiglaDoEstadoDeOrigem, Nota.SiglaDoEstadoDeDestino);
+					var procedencia = Constants.Constants.Procedencias.Procedencia(Nota.SiglaDoEstadoDeOrigem, Nota.SiglaDoEstadoDeDestino);
 					var empresa = Cache.EmpresaCache.Consulta(Nota.Empresa?.Id);
-					var cfopCorrespondente = cfop.CorrespondenteCfop(empresa?.AtividadePrincipal, uf);
+					var cfopCorrespondente = cfop.CorrespondenteCfop(empresa?.AtividadePrincipal, procedencia);
 					item.CfopEntrada = cfopCorrespondente?.Id;
 					item.GeraCreditoIcms = cfopCorrespondente != null && cfopCorrespondente.GeraCreditoIcms;
 					item.GeraCreditoIcmsSt = cfopCorrespondente != null && cfopCorrespondente.GeraCreditoIcmsSt;
