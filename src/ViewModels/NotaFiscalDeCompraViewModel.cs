@@ -1,15 +1,11 @@
-#region
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using DataTransfer.DTO;
 using DataTransfer.Factory;
-using DataTransfer.Proxy;
 using GRBase.viewModel;
 using Infra.Type;
 using Presentation.Infra.Lookup;
-using WebserviceClients;
 using Services = WebserviceClients.Services;
 using WebserviceClients.Rest;
 using Facilities.Caches;
@@ -22,12 +18,9 @@ using System.Text;
 using ValnoVia.Interfaces;
 using System.Text.RegularExpressions;
 using DataTransfer.DTO.Integracao;
-using Constants;
 using static Constants.Constants;
 using GRBase.generico;
 using Constants.Enumeracoes;
-
-#endregion
 
 namespace ValnoVia.ViewModels
 {
@@ -535,7 +528,7 @@ namespace ValnoVia.ViewModels
 			set
 			{
 				if (IdUnidadeDeNegocio == value) return;
-				Nota.IdUnidadeDeNegocio = value == 0 ? (int?) null : value;
+				Nota.IdUnidadeDeNegocio = value == 0 ? null : value;
 				var unidade = Cache.UnidadeDeNegocioCache.Consulta(Nota.IdUnidadeDeNegocio);
 				Nota.NomeDaUnidadeDeNegocio = unidade == null ? string.Empty : unidade.Nome;
 				NotifyPropertyChanged(nameof(NomeDaUnidadeDeNegocio));
@@ -583,7 +576,7 @@ namespace ValnoVia.ViewModels
 			set
 			{
 				if (Equals(IdRemetente, value)) return;
-				Nota.IdRemetente = value == 0 ? (int?) null : value;
+				Nota.IdRemetente = value == 0 ? null : value;
 				remetente = null;
 				Nota.NomeRemetente = Remetente?.Nome;
 				Nota.CnpjRemetente = Remetente?.Cnpj;
@@ -751,8 +744,8 @@ namespace ValnoVia.ViewModels
 		public bool IsEmpresaHabilitada => !IsModoConsulta && Nota.ValorIntegrado == 0;
 		public bool IsAnoAgricolaVisivel => Cache.ParametroDeSistemaCache.IsVerticalAgricola;
 		public bool IsNaturezaDaOperacaoVisivel => !string.IsNullOrEmpty(Nota.NaturezaDaOperacao);
-		public bool IsChaveDeAcessoVisivel => !string.IsNullOrEmpty(Nota.ChaveDeAcesso) || Nota.CodigoDocumentoFiscalIcms == "57" || Cache.ParametroDeSistemaCache.IsVerticalServicos;
-		public bool IsChaveDeAcessoReadOnly => Nota.CodigoDocumentoFiscalIcms != "57" && Cache.ParametroDeSistemaCache.IsVerticalAgricola;
+		public bool IsChaveDeAcessoVisivel => !string.IsNullOrEmpty(Nota.ChaveDeAcesso) || Nota.CodigoDocumentoFiscalIcms == DocumentoFiscalIcmsVO.ConhecimentoDeTransporteEletronicoCTe57.Codigo || Cache.ParametroDeSistemaCache.IsVerticalServicos;
+		public bool IsChaveDeAcessoReadOnly => Nota.CodigoDocumentoFiscalIcms != DocumentoFiscalIcmsVO.ConhecimentoDeTransporteEletronicoCTe57.Codigo && Cache.ParametroDeSistemaCache.IsVerticalAgricola;
 		public bool IsUnidadeDeNegocioVisivel => Cache.ParametroDeSistemaCache.ValorDeParametroAsBool("CLASSIFICAR_TITULOS_POR_UNIDADE_DE_NEGOCIO");
 		public bool IsPesagemVisivel => CacheLocal.Balancas.Any();
 		public bool IsCustomizacaoFrotas => Cache.ParametroDeSistemaCache.ValorDeParametroAsBool("DORNEVO_CUSTOMIZACAO_COMPRAS");
@@ -1628,9 +1621,9 @@ namespace ValnoVia.ViewModels
 				var cfop = cfops.Where(c => c.Id == item.CfopSaida).FirstOrDefault();
 				if (cfop != null)
 				{
-					var uf = Constants.Constants.Procedencias.Procedencia(Nota.SiglaDoEstadoDeOrigem, Nota.SiglaDoEstadoDeDestino);
+					var procedencia = Constants.Constants.Procedencias.Procedencia(Nota.SiglaDoEstadoDeOrigem, Nota.SiglaDoEstadoDeDestino);
 					var empresa = Cache.EmpresaCache.Consulta(Nota.Empresa?.Id);
-					var cfopCorrespondente = cfop.CorrespondenteCfop(empresa?.AtividadePrincipal, uf);
+					var cfopCorrespondente = cfop.CorrespondenteCfop(empresa?.AtividadePrincipal, procedencia);
 					item.CfopEntrada = cfopCorrespondente?.Id;
 					item.GeraCreditoIcms = cfopCorrespondente != null && cfopCorrespondente.GeraCreditoIcms;
 					item.GeraCreditoIcmsSt = cfopCorrespondente != null && cfopCorrespondente.GeraCreditoIcmsSt;
@@ -1666,8 +1659,8 @@ namespace ValnoVia.ViewModels
 			{
 				var retencoes = Nota.Retencoes.Clona();
 				// The amount passed is products minus discounts, not the invoice net.
-				var descontos = Nota.ValorTotalDosProdutos - Nota.ValorTotalDosDescontos;
-				if (!view.EditaRetencoesDeImpostos(retencoes, descontos, false)) return;
+				var provavelValorDaBaseDeCalculo = Nota.ValorTotalDosProdutos - Nota.ValorTotalDosDescontos;
+				if (!view.EditaRetencoesDeImpostos(retencoes, provavelValorDaBaseDeCalculo, false)) return;
 				NotaFiscalDeCompraDTO.RetencoesDeImpostosDTO.Copia(retencoes, Nota.Retencoes);
 				NotifyPropertyChanged(nameof(ValorTotalDasRetencoes));
 				Calcula();
@@ -2052,7 +2045,7 @@ namespace ValnoVia.ViewModels
 			// the difference.
 			if (Nota.IdPesagem == null) return true;
 			var pesoDoItemDeNota = Nota.Itens.Sum(i => i.PesoEmKg);
-			var pesoDoTicket = (decimal?)Pesagem.PesoLiquido;
+			var pesoDoTicket = Pesagem.PesoLiquido;
 			if (pesoDoItemDeNota == pesoDoTicket) return true;
 			if (IsDiferencaDePesoPermitida) return view.Confirma("O peso informado é diferente do peso líquido registrado na balança. Continuar?");
 			view.showMessage("O peso informado é diferente do peso líquido registrado na balança!");
@@ -2083,8 +2076,8 @@ namespace ValnoVia.ViewModels
 				var itemDeNota = Nota.Itens[indices.First()];
 				// When the parameter allows a recipient different from the order's, the order
 				// search is not limited to this company.
-				var idEmpressa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
-				var itemDeOrdemDeCompra = view.SelecionaItemDeOrdemDeCompraParaVinculacao(Nota.IdFornecedor, itemDeNota.IdItem, idEmpressa);
+				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : Nota.Empresa?.Id;
+				var itemDeOrdemDeCompra = view.SelecionaItemDeOrdemDeCompraParaVinculacao(Nota.IdFornecedor, itemDeNota.IdItem, idEmpresa);
 				if (itemDeOrdemDeCompra == null) return;
 				// The stock item is taken from the order only if the note item has none yet.
 				if (itemDeOrdemDeCompra.IdItemDeEstoque != null) // Itens livres não exigem cadastro na tabela de itens (exemplo: mão-de-obra ou serviços)
@@ -2105,18 +2098,18 @@ namespace ValnoVia.ViewModels
 				// Order origins with a debit account split the item's net by quantity share. For
 				// example, origins of 3 and 1 on a net of 100 give 75 and 25. Rounding differences
 				// are then corrected against the net.
-				var quantidadeTotalDaOriagem = origens.Sum(o => o.Quantidade);
+				var quantidadeTotalDaOrigem = origens.Sum(o => o.Quantidade);
 				var inscricaoEstadual = CacheLocal.InscricoesEstaduais.FirstOrDefault(i => i.Id == Nota.IdInscricaoEstadual);
 				foreach (var origem in origens)
 				{
-					var proporcao = quantidadeTotalDaOriagem == 0 ? 0 : origem.Quantidade/quantidadeTotalDaOriagem;
-					var centroDecusto = origem.IdCentroDeCusto == null ? null : CacheLocal.CentrosDeCustos.FirstOrDefault(c => c.Id == origem.IdCentroDeCusto);
+					var proporcao = quantidadeTotalDaOrigem == 0 ? 0 : origem.Quantidade/quantidadeTotalDaOrigem;
+					var centroDeCusto = origem.IdCentroDeCusto == null ? null : CacheLocal.CentrosDeCustos.FirstOrDefault(c => c.Id == origem.IdCentroDeCusto);
 					var itemClassificacaoContabil = new ClassificacaoContabilDTO.Item {
 						Valor = decimal.Round(itemDeNota.ValorLiquido*proporcao, 2),
 						IdCentroDeCustos = origem.IdCentroDeCusto,
 						IdContaContabil = origem.IdContaDebito,
 						IdImovelRural = inscricaoEstadual?.IdImovelPrincipal,
-						IdUnidadeDeNegocio = centroDecusto?.IdUnidade
+						IdUnidadeDeNegocio = centroDeCusto?.IdUnidade
 					};
 					itemDeNota.ClassificacaoContabil.Itens.Add(itemClassificacaoContabil);
 				}
@@ -2225,8 +2218,8 @@ namespace ValnoVia.ViewModels
 			{
 				if (IsModoConsulta) return;
 				if (Nota.IdFornecedor == 0) throw new Exception("Para esta operação selecione primeiro o fornecedor!");
-				var idEmpressa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : (int?) Nota.Empresa?.Id;
-				var itensDeOrdemDeCompra = view.SelecionaItensDeOrdensDeCompra(Nota.IdFornecedor, Nota.NomeDoFornecedor, idEmpressa);
+				var idEmpresa = IsPermitirDestinatarioDaNfDiferenteDaOc ? null : Nota.Empresa?.Id;
+				var itensDeOrdemDeCompra = view.SelecionaItensDeOrdensDeCompra(Nota.IdFornecedor, Nota.NomeDoFornecedor, idEmpresa);
 				if (itensDeOrdemDeCompra == null) return;
 				itensDeOrdemDeCompra = itensDeOrdemDeCompra.OrderBy(i => i.Id).ToList();
 				foreach (var itemDeOrdem in itensDeOrdemDeCompra)
