@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using WebserviceClients.Services;
 
 namespace ValnoVia
 {

@@ -1,9 +1,6 @@
-using Facilities;
 using Facilities.Caches;
 using Facilities.classes;
 using DataTransfer.DTO;
-using Domain.selectable;
-using Domain.service;
 using GRBase.generico;
 using GRBase.viewModel;
 using Infra.AlterData;
@@ -12,7 +9,6 @@ using Presentation.Infra.Filtro;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WebserviceClients.Rest;
 
 namespace ValnoVia.ViewModels
 {

@@ -5,7 +5,6 @@ using GRBase.viewModel;
 using Infra.Type;
 using System;
 using System.Linq;
-using WebserviceClients.Rest;
 
 namespace ValnoVia.ViewModels
 {

@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using DataTransfer.DTO;
 using DataTransfer.Proxy;
 using Domain.selectable;
 using Domain.service;
 using Facilities.Caches;
 using Facilities.classes;
-using GRBase.generico;
 using GRBase.viewModel;
 using ValnoVia.Interfaces;
 using Infra.Type;
-using WebserviceClients;
 using Services = WebserviceClients.Services;
 
 namespace ValnoVia.ViewModels {

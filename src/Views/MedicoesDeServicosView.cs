@@ -1,12 +1,8 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
-using GRBase;
 using GRBase.generico;
-using Constants.Enumeracoes;
 using ValnoVia.ViewModels;
 using ValnoVia.Interfaces;
-using System.ComponentModel;
 using Facilities.classes;
 
 namespace ValnoVia.Views
