@@ -27,13 +27,13 @@ namespace ValnoVia
         /// </summary>
         public int IdAnoAgricola
         {
-            get { return Login.GetPreferenciaAsInt("ID_ANO_AGRICOLA", (int)0); }
+            get { return Login.GetPreferenciaAsInt("ID_ANO_AGRICOLA", 0); }
             set
             {
                 if (IdAnoAgricola == value)
                     return;
 
-                if (value != Login.GetPreferenciaAsInt("ID_ANO_AGRICOLA", (int)0))
+                if (value != Login.GetPreferenciaAsInt("ID_ANO_AGRICOLA", 0))
                 {
                     Login.SetPreferencia("ID_ANO_AGRICOLA", value);
                     carregaFretes();
@@ -383,9 +383,7 @@ namespace ValnoVia
                 // not selected.
                 foreach (var nota in filterManager.FilteredData)
                 {
-                    var id = nota.IdAutorizacaoDePagamento;
-
-                    if (id == idAut)
+                    if (nota.IdAutorizacaoDePagamento == idAut)
                     {
                         nota.DataFechamento = null;
                         nota.IdAutorizacaoDePagamento = null;
