@@ -147,13 +147,13 @@ namespace ValnoVia
 
             // Totals cover only rows currently passing the filters, so the summary changes with
             // every filter applied.
-            var itensDeSemana = filterManager.FilteredData.Where(frete => frete.Id > 0).ToList();
+            var fretes = filterManager.FilteredData.Where(frete => frete.Id > 0).ToList();
 
-            totalizador.PesoLiquido = itensDeSemana.Sum(f => f.PesoLiquido);
-            totalizador.ValorTotalBruto = itensDeSemana.Sum(f => f.ValorTotalBruto);
-            totalizador.PesoBaseDesconto = itensDeSemana.Sum(f => f.PesoBaseDesconto);
-            totalizador.ValorDesconto = itensDeSemana.Sum(f => f.ValorDesconto);
-            totalizador.ValorTotalLiquido = itensDeSemana.Sum(f => f.ValorTotalLiquido);
+            totalizador.PesoLiquido = fretes.Sum(f => f.PesoLiquido);
+            totalizador.ValorTotalBruto = fretes.Sum(f => f.ValorTotalBruto);
+            totalizador.PesoBaseDesconto = fretes.Sum(f => f.PesoBaseDesconto);
+            totalizador.ValorDesconto = fretes.Sum(f => f.ValorDesconto);
+            totalizador.ValorTotalLiquido = fretes.Sum(f => f.ValorTotalLiquido);
 
             // Weights are in kg and the rate is per tonne, hence the factor 1000. Example: 50,000
             // kg at 7,500.00 gross gives 7,500 / 50,000 * 1000 = 150.00 per tonne. Zero weight

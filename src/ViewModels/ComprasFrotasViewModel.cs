@@ -163,13 +163,13 @@ namespace ValnoVia.ViewModels
                 var originalValues = filtroService.GetOptions(nomeDaPropriedade);
                 // The dialog works on a copy of the options, so they are written back only when
                 // the user confirms.
-                var originalOptions = originalValues.Clone();
+                var editableOptions = originalValues.Clone();
 
-                var hadPicked = view.SelecionaOpcoesDeAutoFiltro(originalOptions);
+                var hadPicked = view.SelecionaOpcoesDeAutoFiltro(editableOptions);
                 if (!hadPicked)
                     return;
 
-                originalOptions.CloneTo(originalValues);
+                editableOptions.CloneTo(originalValues);
                 // The totals row is taken before filtering, because FilteredData comes from the
                 // loaded rows and does not include it, and it is added back at the end. This
                 // assumes Detalhes is not empty, which holds after a load because a Rodape is
