@@ -165,8 +165,7 @@ namespace ValnoVia.ViewModels
                 // the user confirms.
                 var editableOptions = originalValues.Clone();
 
-                var hadPicked = view.SelecionaOpcoesDeAutoFiltro(editableOptions);
-                if (!hadPicked)
+                if (!view.SelecionaOpcoesDeAutoFiltro(editableOptions))
                     return;
 
                 editableOptions.CloneTo(originalValues);

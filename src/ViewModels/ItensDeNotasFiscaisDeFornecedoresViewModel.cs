@@ -207,8 +207,7 @@ namespace ValnoVia.ViewModels {
 				// edited; any other invoice needs permission 69.
 				var acessoDeEdicao = nota.ValorIntegrado > 0m ? Login.PodeAcessar(229) : Login.PodeAcessar(69);
 				var somenteLeitura = !acessoAosLocais || !acessoDeEdicao;
-				var apresentou = view.ApresentaNota(nota, somenteLeitura);
-				if (!apresentou) {
+				if (!view.ApresentaNota(nota, somenteLeitura)) {
 					return;
 				}
 				// ToList takes a snapshot first because items may be removed from Itens inside the
