@@ -1,9 +1,6 @@
-using Facilities;
 using Facilities.Caches;
 using Facilities.classes;
 using DataTransfer.DTO;
-using Domain.selectable;
-using Domain.service;
 using GRBase.generico;
 using GRBase.viewModel;
 using Infra.AlterData;
@@ -12,7 +9,6 @@ using Presentation.Infra.Filtro;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using WebserviceClients.Rest;
 
 namespace ValnoVia.ViewModels
 {
@@ -167,13 +163,12 @@ namespace ValnoVia.ViewModels
                 var originalValues = filtroService.GetOptions(nomeDaPropriedade);
                 // The dialog works on a copy of the options, so they are written back only when
                 // the user confirms.
-                var originalOptions = originalValues.Clone();
+                var editableOptions = originalValues.Clone();
 
-                var hadPicked = view.SelecionaOpcoesDeAutoFiltro(originalOptions);
-                if (!hadPicked)
+                if (!view.SelecionaOpcoesDeAutoFiltro(editableOptions))
                     return;
 
-                originalOptions.CloneTo(originalValues);
+                editableOptions.CloneTo(originalValues);
                 // The totals row is taken before filtering, because FilteredData comes from the
                 // loaded rows and does not include it, and it is added back at the end. This
                 // assumes Detalhes is not empty, which holds after a load because a Rodape is

@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using DataTransfer.DTO;
 using DataTransfer.Proxy;
 using Domain.selectable;
 using Domain.service;
 using Facilities.Caches;
 using Facilities.classes;
-using GRBase.generico;
 using GRBase.viewModel;
 using ValnoVia.Interfaces;
 using Infra.Type;
-using WebserviceClients;
 using Services = WebserviceClients.Services;
 
 namespace ValnoVia.ViewModels {
@@ -210,8 +207,7 @@ namespace ValnoVia.ViewModels {
 				// edited; any other invoice needs permission 69.
 				var acessoDeEdicao = nota.ValorIntegrado > 0m ? Login.PodeAcessar(229) : Login.PodeAcessar(69);
 				var somenteLeitura = !acessoAosLocais || !acessoDeEdicao;
-				var apresentou = view.ApresentaNota(nota, somenteLeitura);
-				if (!apresentou) {
+				if (!view.ApresentaNota(nota, somenteLeitura)) {
 					return;
 				}
 				// ToList takes a snapshot first because items may be removed from Itens inside the
