@@ -3,7 +3,6 @@ using Facilities.classes;
 using DataTransfer.DTO;
 using GRBase.generico;
 using GRBase.viewModel;
-using Infra.AlterData;
 using Infra.Type;
 using Presentation.Infra.Filtro;
 using System;
@@ -33,7 +32,7 @@ namespace ValnoVia.ViewModels
                     return;
 
                 textoBusca = value;
-                AlteredData(this, eu.TextoBusca);
+                notify(nameof(TextoBusca));
                 // The search runs on every change of text, so each keystroke can trigger a new
                 // search.
                 Detalhes.Search(textoBusca);
@@ -53,7 +52,7 @@ namespace ValnoVia.ViewModels
                 // reads the same key back, so the period carries over between sessions.
                 Login.SetPreferencia("ComprasDORNEVODataInicial", value);
                 notify(nameof(DescricaoDoPeriodo));
-                AlteredData(this, eu.DataInicial);
+                notify(nameof(DataInicial));
             }
         }
         public DateTime DataFinal
@@ -68,7 +67,7 @@ namespace ValnoVia.ViewModels
                 // lost.
                 Login.SetPreferencia("ComprasDORNEVODataFinal", value);
                 notify(nameof(DescricaoDoPeriodo));
-                AlteredData(this, eu.DataFinal);
+                notify(nameof(DataFinal));
             }
         }
         public string DescricaoDoPeriodo => periodo.Descricao;

@@ -1384,7 +1384,7 @@ namespace ValnoVia.Views
 			// 
 			this.btExcluirFrete.BackColor = System.Drawing.Color.WhiteSmoke;
 			this.btExcluirFrete.Cursor = System.Windows.Forms.Cursors.Hand;
-			this.btExcluirFrete.Image = ((System.Drawing.Image)(resources.GetObject("btExxcluirFrete.Image")));
+			this.btExcluirFrete.Image = ((System.Drawing.Image)(resources.GetObject("btExcluirFrete.Image")));
 			this.btExcluirFrete.Location = new System.Drawing.Point(928, 95);
 			this.btExcluirFrete.Name = "btExcluirFrete";
 			this.btExcluirFrete.Size = new System.Drawing.Size(14, 14);

@@ -30,8 +30,6 @@ namespace GRBase.viewModel
 
         protected void OnPropertyChanged(string nomeDaPropriedade) => notify(nomeDaPropriedade);
 
-        protected void AlteredData(object sender, string nomeDaPropriedade) => notify(nomeDaPropriedade);
-
         public void NotifyAll() => notify(string.Empty);
 
         public bool HasErrors => errors.Count > 0;
