@@ -434,11 +434,11 @@ namespace ValnoVia.ViewModels
 			{
 				// The view edits clones, so cancelling the dialog leaves item.Origens untouched.
 				// The edited list replaces the original only when the view reports a change.
-				List<OrdemDeCompraDTO.OrigemDeItem> requisiicoes = item.Origens.Select(o => o.Clona()).ToList();
-				var itemAlterado = view.EditaOrigens(item.NomeDoItem, item.AbreviaturaDaUnidade, requisiicoes, IsModoConsulta);
+				List<OrdemDeCompraDTO.OrigemDeItem> requisicoes = item.Origens.Select(o => o.Clona()).ToList();
+				var itemAlterado = view.EditaOrigens(item.NomeDoItem, item.AbreviaturaDaUnidade, requisicoes, IsModoConsulta);
 				if (!itemAlterado) return;
 
-				item.Origens = requisiicoes;
+				item.Origens = requisicoes;
 				// A line tied to requisitions takes its quantity from the sum of their quantities,
 				// which is why IsQuantidadeHabilitada is off in that case. It is set on item
 				// directly to skip the setter, so the totals are recalculated explicitly just
