@@ -66,8 +66,8 @@ namespace ValnoVia.Writers
             // The workbook is written to a generated file name, and that path is returned instead
             // of a stream.
             string file = excelFileNameGenerator.Name();
-            FileStream sw = new FileStream(file, FileMode.Create);
-            workbook.Write(sw);
+            FileStream stream = new FileStream(file, FileMode.Create);
+            workbook.Write(stream);
 
             return file;
         }
@@ -164,22 +164,22 @@ namespace ValnoVia.Writers
                     switch (i)
                     {
                         case 0:
-                            kl(cotacao.Preco1, cotacao.Quantidade1, cotacao.ValorTotal1, row, ref colIndex);
+                            escrevePreco(cotacao.Preco1, cotacao.Quantidade1, cotacao.ValorTotal1, row, ref colIndex);
                             break;
                         case 1:
-                            kl(cotacao.Preco2, cotacao.Quantidade2, cotacao.ValorTotal2, row, ref colIndex);
+                            escrevePreco(cotacao.Preco2, cotacao.Quantidade2, cotacao.ValorTotal2, row, ref colIndex);
                             break;
                         case 2:
-                            kl(cotacao.Preco3, cotacao.Quantidade3, cotacao.ValorTotal3, row, ref colIndex);
+                            escrevePreco(cotacao.Preco3, cotacao.Quantidade3, cotacao.ValorTotal3, row, ref colIndex);
                             break;
                         case 3:
-                            kl(cotacao.Preco4, cotacao.Quantidade4, cotacao.ValorTotal4, row, ref colIndex);
+                            escrevePreco(cotacao.Preco4, cotacao.Quantidade4, cotacao.ValorTotal4, row, ref colIndex);
                             break;
                         case 4:
-                            kl(cotacao.Preco5, cotacao.Quantidade5, cotacao.ValorTotal5, row, ref colIndex);
+                            escrevePreco(cotacao.Preco5, cotacao.Quantidade5, cotacao.ValorTotal5, row, ref colIndex);
                             break;
                         case 5:
-                            kl(cotacao.Preco6, cotacao.Quantidade6, cotacao.ValorTotal6, row, ref colIndex);
+                            escrevePreco(cotacao.Preco6, cotacao.Quantidade6, cotacao.ValorTotal6, row, ref colIndex);
                             break;
 
                         default:
@@ -195,7 +195,7 @@ namespace ValnoVia.Writers
         /// Writes one supplier's three cells and advances colIndex by 3 in either branch, so later
         /// columns stay aligned. When there is no price, styled empty cells fill the block.
         /// </summary>
-        private void kl(decimal? preco, decimal? quantidade, decimal? valorTotal, IRow row, ref int colIndex)
+        private void escrevePreco(decimal? preco, decimal? quantidade, decimal? valorTotal, IRow row, ref int colIndex)
         {
             if (preco.HasValue)
             {
