@@ -77,11 +77,10 @@ namespace ValnoVia.UserControls
                 // the TabItem, so the grid is found by matching the presenter whose Content is the
                 // selected tab's view model.
                 var contentPresenters = tabControlMapas.FindVisualChildren<ContentPresenter>();
-                var selectedTab = tabItem;
                 var contentPresenter = default(ContentPresenter);
                 foreach (var presenter in contentPresenters)
                 {
-                    if (presenter.Content != selectedTab.DataContext)
+                    if (presenter.Content != tabItem.DataContext)
                         continue;
                     contentPresenter = presenter;
                     break;
@@ -260,11 +259,10 @@ namespace ValnoVia.UserControls
                 return null;
 
             var contentPresenters = tabControlMapas.FindVisualChildren<ContentPresenter>();
-            var selectedTab = tabItem;
             var contentPresenter = default(ContentPresenter);
             foreach (var presenter in contentPresenters)
             {
-                if (presenter.Content != selectedTab.DataContext)
+                if (presenter.Content != tabItem.DataContext)
                     continue;
                 contentPresenter = presenter;
                 break;
@@ -351,7 +349,7 @@ namespace ValnoVia.UserControls
             if (button.IsDefault && !button.IsFocused)
                 button.Focus();
             // The attached documents are refreshed only after a save that reports success.
-            if (((CurrentDataGrid.DataContext as MapaDeCotacoesViewModel.MapaVM)).Salva())
+            if ((CurrentDataGrid.DataContext as MapaDeCotacoesViewModel.MapaVM).Salva())
             {
                 AtualizaDocumentosAnexados();
             }
@@ -359,7 +357,7 @@ namespace ValnoVia.UserControls
 
         private void btDesfazer_OnClick(object sender, RoutedEventArgs e)
         {
-            ((MapaDeCotacoesViewModel.MapaVM)((CurrentDataGrid.DataContext))).DesfazAlteracoes();
+            ((MapaDeCotacoesViewModel.MapaVM)CurrentDataGrid.DataContext).DesfazAlteracoes();
         }
 
         private void cell_OnGotFocus(object sender, RoutedEventArgs e)
@@ -496,7 +494,7 @@ namespace ValnoVia.UserControls
             // Resolves the tab that owns this X button, since the button's tab may not be the
             // selected one.
             var tabItem = (TabItem)ItemsControl.
-                ContainerFromElement(tabControlMapas, (DependencyObject)target);
+                ContainerFromElement(tabControlMapas, target);
 
             var mapaVm = tabItem?.DataContext as MapaDeCotacoesViewModel.MapaVM;
             if (mapaVm is null) return;
