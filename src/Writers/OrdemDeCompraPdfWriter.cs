@@ -306,13 +306,13 @@ namespace ValnoVia.Writers
 		{			
 			// The underscores form a rule line across the footer. The count is tuned to the page
 			// width at this font size.
-			var p2 = new iTextSharp.text.Phrase("".Complete(124, "_"), PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL);
-			pageFooter = new iTextSharp.text.HeaderFooter(p2, false);
+			var linhaDoRodape = new iTextSharp.text.Phrase("".Complete(124, "_"), PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL);
+			pageFooter = new iTextSharp.text.HeaderFooter(linhaDoRodape, false);
 
 			// The spaces push the timestamp towards the right edge. The time is captured once, so
 			// every page shows the moment the PDF was generated.
 			var textoPerfil = Presentation.Infra.Context.Context.NomeDoAplicativo + "".Complete(192, " ") + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss");
-			var p1 = new iTextSharp.text.Phrase(textoPerfil, PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL);
+			var frasePerfil = new iTextSharp.text.Phrase(textoPerfil, PdfUtility.BasicPdfWriter.ARIAL_8_NORMAL);
 
 			var textoRodape = Facilities.Caches.Cache.ParametroDeSistemaCache.ValorDeParametro("TEXTO_RODAPE_ORDENS_DE_COMPRA");
 			// Whitespace-only text is treated as absent, so no empty paragraph is placed above the
@@ -324,9 +324,9 @@ namespace ValnoVia.Writers
 
 			// The rule line comes first, followed by the application name and timestamp in the
 			// same paragraph.
-			var p = new iTextSharp.text.Paragraph(p2);
-			p.Add(p1);
-			pageFooter.After = p;
+			var paragrafo = new iTextSharp.text.Paragraph(linhaDoRodape);
+			paragrafo.Add(frasePerfil);
+			pageFooter.After = paragrafo;
 			// A zero border keeps iTextSharp from drawing a box around the footer.
 			pageFooter.BorderWidth = 0;
 			document.Footer = pageFooter;
