@@ -80,9 +80,7 @@ namespace ValnoVia.Writers
 
             writer.document.Close();
 
-            MemoryStream stream = writer.GetMemoryStream();
-
-            return stream;
+            return writer.GetMemoryStream();
         }
 
         /// <summary>
@@ -100,19 +98,19 @@ namespace ValnoVia.Writers
         {
             currentFont = BasicPdfWriter.HELVETICA_10_UNDERLINE;
             Paragraph paragraph = new Paragraph();
-            Phrase name = new Phrase("Fornecedor: ", BasicPdfWriter.ARIAL_8_BOLD);
-            paragraph.Add(name);
+            Phrase phrase = new Phrase("Fornecedor: ", BasicPdfWriter.ARIAL_8_BOLD);
+            paragraph.Add(phrase);
 
-            name = new Phrase(ordem.Fornecedor.Nome, BasicPdfWriter.ARIAL_8_NORMAL);
-            paragraph.Add(name);
+            phrase = new Phrase(ordem.Fornecedor.Nome, BasicPdfWriter.ARIAL_8_NORMAL);
+            paragraph.Add(phrase);
             document.Add(paragraph);
 
             paragraph = new Paragraph();
-            name = new Phrase("Endereço: ", BasicPdfWriter.ARIAL_8_BOLD);
-            paragraph.Add(name);
+            phrase = new Phrase("Endereço: ", BasicPdfWriter.ARIAL_8_BOLD);
+            paragraph.Add(phrase);
             // The street is appended with no check, unlike the other parts. The remaining parts
             // get the same blank check and CEP format as the billing address.
-            name = new Phrase
+            phrase = new Phrase
             (
                    ordem.Fornecedor.Logradouro +
                    (string.IsNullOrEmpty(ordem.Fornecedor.Bairro) || ordem.Fornecedor.Bairro.Trim().Length == 0 ? string.Empty : " - " + ordem.Fornecedor.Bairro) +
@@ -121,18 +119,18 @@ namespace ValnoVia.Writers
                    (string.IsNullOrEmpty(ordem.Fornecedor.Cep) || ordem.Fornecedor.Cep.Trim().Length == 0 ? string.Empty : " - " + MyString.OnlyNumbers(ordem.Fornecedor.Cep).Format("#####-###")),
                    BasicPdfWriter.ARIAL_8_NORMAL
             );
-            paragraph.Add(name);
+            paragraph.Add(phrase);
             document.Add(paragraph);
 
             paragraph = new Paragraph();
-            name = new Phrase("Telefone: ", BasicPdfWriter.ARIAL_8_BOLD);
-            paragraph.Add(name);
-            name = new Phrase
+            phrase = new Phrase("Telefone: ", BasicPdfWriter.ARIAL_8_BOLD);
+            paragraph.Add(phrase);
+            phrase = new Phrase
             (
                    ordem.Fornecedor.Telefone,
                    BasicPdfWriter.ARIAL_8_NORMAL
             );
-            paragraph.Add(name);
+            paragraph.Add(phrase);
             document.Add(paragraph);
 
 
@@ -217,8 +215,7 @@ namespace ValnoVia.Writers
         private static Image GetImageFromArray(byte[] byteArrayIn)
         {
             // The bytes are handed to iTextSharp as they are, so any format it reads (PNG, JPEG, GIF, BMP) is accepted.
-            Image returnImage = Image.GetInstance(byteArrayIn);
-            return returnImage;
+            return Image.GetInstance(byteArrayIn);
         }
     }
 }
