@@ -153,9 +153,9 @@ namespace ValnoVia {
                     int papel = configura.cbPapel.SelectedIndex;
                     // The flag is true when the chosen orientation text is "Paisagem", and it is
                     // passed to PdfBuilder in that position.
-                    bool retrato = configura.cbOrientacao.Text == "Paisagem";
+                    bool paisagem = configura.cbOrientacao.Text == "Paisagem";
 
-                    var conteudo = PdfBuilder.Build(papel, grid, Text, DescricaoDosFiltros(), Presentation.Infra.Context.Context.NomeDoAplicativo, retrato, false);
+                    var conteudo = PdfBuilder.Build(papel, grid, Text, DescricaoDosFiltros(), Presentation.Infra.Context.Context.NomeDoAplicativo, paisagem, false);
                     var filePath = FileWriter.Write(conteudo);
 
                     PdfViewer.View(filePath);
