@@ -1,4 +1,3 @@
-using Constants;
 using System.Collections.Generic;
 using DataTransfer.DTO;
 using Domain.entity;

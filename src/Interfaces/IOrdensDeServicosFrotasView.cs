@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DataTransfer.DTO;
-using DataTransfer.Proxy;
 using GRBase.generico;
 
 namespace ValnoVia.Interfaces

@@ -14,7 +14,6 @@ using ValnoVia.Views;
 using GRFinanceiro.UserControls;
 using Infra.TypeExtension;
 using Presentation.Infra.Wpf;
-using Point = System.Windows.Point;
 
 namespace ValnoVia.UserControls
 {

@@ -3,7 +3,6 @@ using GRBase;
 using GRBase.Interfaces;
 using GRBase.viewModel;
 using System;
-using System.Runtime.CompilerServices;
 
 namespace ValnoVia.ViewModels
 {

@@ -1,4 +1,3 @@
-using Constants;
 using DataTransfer.DTO;
 using Facilities.Caches;
 using GRBase.viewModel;

@@ -9,7 +9,6 @@ using Presentation.Infra.Context;
 using DataTransfer.DTO;
 using static ValnoVia.ViewModels.MapaDeCotacoesViewModel;
 using PdfUtility;
-using ValnoVia.ViewModels;
 
 namespace ValnoVia.Writers
 {
@@ -215,7 +214,7 @@ namespace ValnoVia.Writers
             // the timestamp towards the right margin, so a change to the font or page width moves
             // it. The time is taken once, when the document is built.
             Phrase frase = new Phrase(string.Empty.Complete(124, "_"), ARIAL_8_NORMAL);
-            frase.Add((Context.NomeDoAplicativo + string.Empty.Complete(197, " ") + DateTime.Now.ToString("dd/MM/yyyy HH:mm")));
+            frase.Add(Context.NomeDoAplicativo + string.Empty.Complete(197, " ") + DateTime.Now.ToString("dd/MM/yyyy HH:mm"));
             pageFooter = new HeaderFooter(frase, false);
             pageFooter.BorderWidth = 0;
             document.Footer = pageFooter;

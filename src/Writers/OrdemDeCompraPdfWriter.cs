@@ -5,7 +5,6 @@ using System.Text;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DataTransfer.DTO;
-using Xceed.Wpf.Toolkit;
 using Infra.TypeExtension;
 
 namespace ValnoVia.Writers

@@ -247,7 +247,7 @@ namespace ValnoVia.Writers
         private void iniciaFooter()
         {
             Phrase frase = new Phrase("".Complete(124, "_"), ARIAL_8_NORMAL);
-            frase.Add((Context.NomeDoAplicativo + "".Complete(170, " ") + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " - Página: "));
+            frase.Add(Context.NomeDoAplicativo + "".Complete(170, " ") + DateTime.Now.ToString("dd/MM/yyyy HH:mm:ss") + " - Página: ");
             // Passing true to HeaderFooter appends the page number after "Página: ". The timestamp
             // includes seconds and is fixed when the document is built.
             pageFooter = new HeaderFooter(frase, true) { BorderWidth = 0 };

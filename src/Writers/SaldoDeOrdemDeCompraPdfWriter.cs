@@ -5,8 +5,6 @@ using DataTransfer.DTO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
-using Constants.DataAccess;
-
 using PdfUtility;
 
 using static Facilities.Caches.Cache;
