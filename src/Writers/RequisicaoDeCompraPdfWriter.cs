@@ -255,8 +255,8 @@ namespace ValnoVia.Writers
         }
 
         /// <summary>
-        /// Returns null for a missing logo. The bytes are decoded through System.Drawing and
-        /// re-encoded as BMP for iTextSharp, so any format System.Drawing can read is accepted.
+        /// Returns null for a missing logo. The bytes are first decoded through System.Drawing, so
+        /// data it can't read is refused, and then handed to iTextSharp as they are.
         /// </summary>
         private static Image getImageFromArray(byte[] byteArrayIn)
         {
