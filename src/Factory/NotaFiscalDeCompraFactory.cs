@@ -53,8 +53,7 @@ namespace ValnoVia.Factory
             // the one written in the document, whatever the machine's time zone.
             DateTime dataDeEmissao = Convert.ToDateTime(nfe.ide.dEmi);
 
-            int? qtdeParcelas = nfe.cobr?.dup?.Length;
-            int quantidadeDeParcelas = qtdeParcelas ?? 0;
+            int quantidadeDeParcelas = nfe.cobr?.dup?.Length ?? 0;
 
             // The agricultural year is the first one whose inclusive date range contains the
             // emission date. If none matches, the Id is 0 and the name is null.
@@ -74,7 +73,7 @@ namespace ValnoVia.Factory
                 CodigoDocumentoFiscalIcms = "55",
                 DataDeEntrada = dataDeEntrada(dataDeEmissao),
                 DataDeEmissao = dataDeEmissao,
-                DataDeVencimento = quantidadeDeParcelas == 0 || quantidadeDeParcelas > 1 || nfe.cobr.dup[0].dVenc == null ? dataDeEmissao : ((DateTime?)Convert.ToDateTime(nfe.cobr.dup[0].dVenc)),
+                DataDeVencimento = quantidadeDeParcelas == 0 || quantidadeDeParcelas > 1 || nfe.cobr.dup[0].dVenc == null ? dataDeEmissao : Convert.ToDateTime(nfe.cobr.dup[0].dVenc),
                 NumeroNotaFiscal = Convert.ToInt32(nfe.ide.nNF),
                 SerieNotaFiscal = nfe.ide.serie,
                 SiglaDoEstadoDeDestino = notaEhDeEntrada ? nfe.emit.enderEmit.UF.ToString() : nfe.dest.enderDest.UF.ToString(),
@@ -123,7 +122,7 @@ namespace ValnoVia.Factory
                 // Each tax choice is matched by its exact runtime type, so a subclass would not
                 // match. A null Items array throws here, whereas the 4.00 path swaps it for an
                 // empty array.
-                foreach (var imp in (object[])item.imposto.Items)
+                foreach (var imp in item.imposto.Items)
                 {
                     if (imp.GetType() == typeof(nfe200.TNFeInfNFeDetImpostoICMS))
                     {
@@ -524,8 +523,7 @@ namespace ValnoVia.Factory
 
             DateTime dataDeEmissao = DateTimeOffset.Parse(nfe.ide.dhEmi).Date;
 
-            int? qtdeParcelas = nfe.cobr?.dup?.Length;
-            int quantidadeDeParcelas = qtdeParcelas ?? 0;
+            int quantidadeDeParcelas = nfe.cobr?.dup?.Length ?? 0;
 
             var anoAgricola = anosAgricolas.FirstOrDefault(a => a.DataInicial <= dataDeEmissao &&
                                                                 a.DataFinal >= dataDeEmissao);
@@ -543,7 +541,7 @@ namespace ValnoVia.Factory
                 CodigoDocumentoFiscalIcms = nfe.ide.mod == nfe310.TMod.Item55 ? "55" : "65",
                 DataDeEntrada = dataDeEntrada(dataDeEmissao),
                 DataDeEmissao = dataDeEmissao,
-                DataDeVencimento = (quantidadeDeParcelas == 0 || quantidadeDeParcelas > 1 || nfe.cobr.dup[0].dVenc == null ? dataDeEmissao : ((DateTime?)Convert.ToDateTime(nfe.cobr.dup[0].dVenc))),
+                DataDeVencimento = quantidadeDeParcelas == 0 || quantidadeDeParcelas > 1 || nfe.cobr.dup[0].dVenc == null ? dataDeEmissao : Convert.ToDateTime(nfe.cobr.dup[0].dVenc),
                 NumeroNotaFiscal = Convert.ToInt32(nfe.ide.nNF),
                 SerieNotaFiscal = nfe.ide.serie,
                 SiglaDoEstadoDeDestino = notaEhDeEntrada ? nfe.emit.enderEmit.UF.ToString() : nfe.dest.enderDest.UF.ToString(),
@@ -589,7 +587,7 @@ namespace ValnoVia.Factory
 
                 notaFiscalDeCompra.Itens.Add(itemDto);
 
-                foreach (var imp in (object[])item.imposto.Items)
+                foreach (var imp in item.imposto.Items)
                 {
                     if (imp.GetType() == typeof(nfe310.TNFeInfNFeDetImpostoICMS))
                     {
@@ -961,8 +959,7 @@ namespace ValnoVia.Factory
 
             DateTime dataDeEmissao = DateTimeOffset.Parse(nfe.ide.dhEmi).Date;
 
-            int? qtdeParcelas = nfe.cobr?.dup?.Length;
-            int quantidadeDeParcelas = qtdeParcelas ?? 0;
+            int quantidadeDeParcelas = nfe.cobr?.dup?.Length ?? 0;
 
             var anoAgricola = anosAgricolas.FirstOrDefault(a => a.DataInicial <= dataDeEmissao &&
                                                                 a.DataFinal >= dataDeEmissao);
@@ -980,7 +977,7 @@ namespace ValnoVia.Factory
                 CodigoDocumentoFiscalIcms = nfe.ide.mod == nfe400.TMod.Item55 ? "55" : "65",
                 DataDeEntrada = dataDeEntrada(dataDeEmissao),
                 DataDeEmissao = dataDeEmissao,
-                DataDeVencimento = (quantidadeDeParcelas == 0 || quantidadeDeParcelas > 1 || nfe.cobr.dup[0].dVenc == null ? dataDeEmissao : ((DateTime?)Convert.ToDateTime(nfe.cobr.dup[0].dVenc))),
+                DataDeVencimento = quantidadeDeParcelas == 0 || quantidadeDeParcelas > 1 || nfe.cobr.dup[0].dVenc == null ? dataDeEmissao : Convert.ToDateTime(nfe.cobr.dup[0].dVenc),
                 NumeroNotaFiscal = Convert.ToInt32(nfe.ide.nNF),
                 SerieNotaFiscal = nfe.ide.serie,
                 SiglaDoEstadoDeDestino = notaEhDeEntrada ? nfe.emit.enderEmit.UF.ToString() : nfe.dest.enderDest.UF.ToString(),
@@ -1028,7 +1025,7 @@ namespace ValnoVia.Factory
                 notaFiscalDeCompra.Itens.Add(itemDto);
 
                 // A null Items array is treated as having no ICMS or IPI, so the loop is skipped.
-                foreach (var imp in (object[])item.imposto.Items ?? new object[0])
+                foreach (var imp in item.imposto.Items ?? new object[0])
                 {
                     if (imp.GetType() == typeof(nfe400.TNFeInfNFeDetImpostoICMS))
                     {
