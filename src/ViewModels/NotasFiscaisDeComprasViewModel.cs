@@ -790,7 +790,7 @@ namespace ValnoVia.ViewModels
                 // An invoice counts as already posted when its integrated value has reached its
                 // net value. For example, 1000 posted against a net value of 1000 blocks the whole
                 // batch.
-                if (idsDasNotas.Where(n => n.ValorIntegrado >= n.ValorLiquido).ToList().Any())
+                if (idsDasNotas.Where(n => n.ValorIntegrado >= n.ValorLiquido).Any())
                     throw new Exception("Nota(s) já lançada(s) em contas a pagar!");
                 foreach (var nota in idsDasNotas)
                 {
@@ -805,7 +805,7 @@ namespace ValnoVia.ViewModels
                         throw new Exception($"Operação não permitida para o tipo de entrada '{tipoDeEntrada?.Nome}'!");
                     }
                 }
-                if (idsDasNotas.Where(nota => nota.Contabilizada == "Não").ToList().Any())
+                if (idsDasNotas.Where(nota => nota.Contabilizada == "Não").Any())
                     throw new Exception("Para esta operação selecione apenas notas já contabilizadas!");
                 // All invoices in one entry must share the same recipient company and the same
                 // supplier. Purchases made without an order must be approved, while those with no
@@ -1538,7 +1538,7 @@ namespace ValnoVia.ViewModels
                 {
                     xml.Nome = regex.Replace(xml.Nome, string.Empty);
                     var stream = File.OpenWrite(pasta + "\\\\" + xml.Nome + xml.Extensao);
-                    stream.Write(xml.Dados, 0, Convert.ToInt32(xml.Dados.Length));
+                    stream.Write(xml.Dados, 0, xml.Dados.Length);
                     stream.Close();
                     stream.Dispose();
                 }
@@ -2119,7 +2119,7 @@ namespace ValnoVia.ViewModels
                                .Select(grupo => new Unidade
                                {
                                    Abreviatura = grupo.Key,
-                                   Itens = grupo.Select(i => i).ToList()
+                                   Itens = grupo.ToList()
                                }).ToList();
             foreach (var unidade in unidades)
             {
@@ -2276,15 +2276,15 @@ namespace ValnoVia.ViewModels
         {
             public NotasFiscaisDeEntradaDTO.Nota Nota { get; }
 
-            public virtual DateTime? DataDeEmissao => new DateTime?(Nota.DataDeEmissao);
+            public virtual DateTime? DataDeEmissao => Nota.DataDeEmissao;
 
-            public virtual DateTime? DataDeEntrada => new DateTime?(Nota.DataDeEntrada);
+            public virtual DateTime? DataDeEntrada => Nota.DataDeEntrada;
 
             public virtual DateTime? DataDeVencimento => Nota.DataDeVencimento;
 
-            public virtual int? Id => new int?(Nota.Id);
+            public virtual int? Id => Nota.Id;
 
-            public virtual int? NumeroNotaFiscal => new int?(Nota.NumeroNotaFiscal);
+            public virtual int? NumeroNotaFiscal => Nota.NumeroNotaFiscal;
 
             public virtual string SerieNotaFiscal => Nota.SerieNotaFiscal;
 
@@ -2292,10 +2292,10 @@ namespace ValnoVia.ViewModels
                 TipoDeEntradaVO.Tipo(Nota.IdTipoDeEntrada)?.Nome;
 
             public virtual string NumerosDasOrdensDeCompra =>
-                Nota.NumerosDasOrdensDeCompra != null && Nota.NumerosDasOrdensDeCompra.Any() ? Nota.NumerosDasOrdensDeCompra.ToSeparatedString() : (string)null;
+                Nota.NumerosDasOrdensDeCompra != null && Nota.NumerosDasOrdensDeCompra.Any() ? Nota.NumerosDasOrdensDeCompra.ToSeparatedString() : null;
 
             public virtual string NumerosDosPedidos =>
-                Nota.NumerosDosPedidos != null && Nota.NumerosDosPedidos.Any() ? Nota.NumerosDosPedidos.ToSeparatedString() : (string)null;
+                Nota.NumerosDosPedidos != null && Nota.NumerosDosPedidos.Any() ? Nota.NumerosDosPedidos.ToSeparatedString() : null;
 
             public virtual string NomeDoCliente => Nota.Cliente?.Nome;
 
@@ -2313,7 +2313,7 @@ namespace ValnoVia.ViewModels
             public virtual string InscricaoEstadualDoFornecedor => Nota.Fornecedor?.NumeraDaInscricaoEstadual;
 
             public virtual string NomeDoLocalDeArmazenagem =>
-                Nota.LocaisDeArmazenagem == null || !Nota.LocaisDeArmazenagem.Any() ? (string)null : 
+                Nota.LocaisDeArmazenagem == null || !Nota.LocaisDeArmazenagem.Any() ? null : 
                 Nota.LocaisDeArmazenagem.Select(l => l.Nome).ToSeparatedString();
 
             public virtual string NomeDaUnidadeDeNegocio => Nota.UnidadeDeNegocio?.Nome;
@@ -2332,7 +2332,7 @@ namespace ValnoVia.ViewModels
 
             public virtual decimal? ValorTotalLiquidoFrete => Nota.ValorTotalLiquidoFrete;
 
-            public virtual string Contabilizada => (string)null;
+            public virtual string Contabilizada => null;
 
             public virtual string Tag1 => Nota.Tag1;
 
@@ -2343,7 +2343,7 @@ namespace ValnoVia.ViewModels
             public virtual string ChaveDeAcesso => Nota.ChaveDeAcesso;
 
             public virtual string SituacaoDeCompraSemOrdem =>
-                Nota.SituacaoDeCompraSemOrdem.HasValue ? SituacaoDeAprovacaoVO.Situacao(Nota.SituacaoDeCompraSemOrdem.Value).Nome : (string)null;
+                Nota.SituacaoDeCompraSemOrdem.HasValue ? SituacaoDeAprovacaoVO.Situacao(Nota.SituacaoDeCompraSemOrdem.Value).Nome : null;
 
             public NotaVM()
             {
@@ -2365,41 +2365,41 @@ namespace ValnoVia.ViewModels
 
             private IEnumerable<NotaVM> notas => notasVM.Take(notasVM.LastIndex);
 
-            public override DateTime? DataDeEmissao => default(DateTime?);
+            public override DateTime? DataDeEmissao => null;
 
-            public override DateTime? DataDeEntrada => default(DateTime?);
+            public override DateTime? DataDeEntrada => null;
 
-            public override DateTime? DataDeVencimento => default(DateTime?);
+            public override DateTime? DataDeVencimento => null;
 
-            public override int? Id => default(int?);
+            public override int? Id => null;
 
-            public override int? NumeroNotaFiscal => default(int?);
+            public override int? NumeroNotaFiscal => null;
 
-            public override string SerieNotaFiscal => (string)null;
+            public override string SerieNotaFiscal => null;
 
-            public override string NomeDoTipoDeEntrada => (string)null;
+            public override string NomeDoTipoDeEntrada => null;
 
-            public override string NumerosDasOrdensDeCompra => (string)null;
+            public override string NumerosDasOrdensDeCompra => null;
 
-            public override string NumerosDosPedidos => (string)null;
+            public override string NumerosDosPedidos => null;
 
-            public override string NomeDoCliente => (string)null;
+            public override string NomeDoCliente => null;
 
-            public override string NomeDaEmpresa => (string)null;
+            public override string NomeDaEmpresa => null;
 
-            public override string NumeroDaInscricaoEstadual => (string)null;
+            public override string NumeroDaInscricaoEstadual => null;
 
-            public override string NomeDoFornecedor => (string)null;
+            public override string NomeDoFornecedor => null;
 
-            public override string NomeFantasiaDoFornecedor => (string)null;
+            public override string NomeFantasiaDoFornecedor => null;
 
-            public override string CnpjCpfDoFornecedor => (string)null;
+            public override string CnpjCpfDoFornecedor => null;
 
-            public override string InscricaoEstadualDoFornecedor => (string)null;
+            public override string InscricaoEstadualDoFornecedor => null;
 
-            public override string NomeDoLocalDeArmazenagem => (string)null;
+            public override string NomeDoLocalDeArmazenagem => null;
 
-            public override string NomeDaUnidadeDeNegocio => (string)null;
+            public override string NomeDaUnidadeDeNegocio => null;
 
             public override decimal ValorBruto => notas.Sum(n => n.ValorBruto);
 
@@ -2414,17 +2414,17 @@ namespace ValnoVia.ViewModels
             /// </summary>
             public override decimal? ValorTotalLiquidoFrete => notas.Sum(n => n.ValorTotalLiquidoFrete);
 
-            public override string Contabilizada => (string)null;
+            public override string Contabilizada => null;
 
-            public override string Tag1 => (string)null;
+            public override string Tag1 => null;
 
-            public override string CodigoDocumentoFiscalIcms => (string)null;
+            public override string CodigoDocumentoFiscalIcms => null;
 
-            public override int? ModalidadeFrete => default(int?);
+            public override int? ModalidadeFrete => null;
 
-            public override string ChaveDeAcesso => (string)null;
+            public override string ChaveDeAcesso => null;
 
-            public override string SituacaoDeCompraSemOrdem => (string)null;
+            public override string SituacaoDeCompraSemOrdem => null;
 
             public SumarioVM(ExtendedBindingList<NotaVM> notasVM)
             {
