@@ -468,10 +468,10 @@ namespace ValnoVia.ViewModels
         {
             try
             {
-                var selectedTodos = filterManager.GetOptions(nomeDaPropriedade);
-                var options = CloneObject<SelectableList>.Clone(selectedTodos);
+                var originalOptions = filterManager.GetOptions(nomeDaPropriedade);
+                var options = CloneObject<SelectableList>.Clone(originalOptions);
                 if (!view.SelecionaOpcoesDeAutoFiltro(options)) return;
-                CloneObject<SelectableList>.Clone(options, ref selectedTodos);
+                CloneObject<SelectableList>.Clone(options, ref originalOptions);
                 view.showWaitCursor();
                 var sumario = Notas.Last();
                 filterManager.ApplyFilters();
@@ -784,15 +784,15 @@ namespace ValnoVia.ViewModels
                 indices.Valida(Notas.LastIndex - 1);
                 var notasVM = indices.Select(i => Notas[i]).ToList();
                 view.showWaitCursor();
-                var idsDasNotas = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId,
+                var notasDTO = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId,
                                                      notasVM.Select(n => n.Id.Value).ToArray()).ToList();
                 view.showDefaultCursor();
                 // An invoice counts as already posted when its integrated value has reached its
                 // net value. For example, 1000 posted against a net value of 1000 blocks the whole
                 // batch.
-                if (idsDasNotas.Where(n => n.ValorIntegrado >= n.ValorLiquido).Any())
+                if (notasDTO.Where(n => n.ValorIntegrado >= n.ValorLiquido).Any())
                     throw new Exception("Nota(s) já lançada(s) em contas a pagar!");
-                foreach (var nota in idsDasNotas)
+                foreach (var nota in notasDTO)
                 {
                     // These entry types never go to payables. Any one of them in the selection
                     // stops the batch.
@@ -805,16 +805,16 @@ namespace ValnoVia.ViewModels
                         throw new Exception($"Operação não permitida para o tipo de entrada '{tipoDeEntrada?.Nome}'!");
                     }
                 }
-                if (idsDasNotas.Where(nota => nota.Contabilizada == "Não").Any())
+                if (notasDTO.Where(nota => nota.Contabilizada == "Não").Any())
                     throw new Exception("Para esta operação selecione apenas notas já contabilizadas!");
                 // All invoices in one entry must share the same recipient company and the same
                 // supplier. Purchases made without an order must be approved, while those with no
                 // approval state pass.
-                if (idsDasNotas.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
+                if (notasDTO.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
                     throw new Exception($"Para esta operação selecione apenas notas do mesmo destinatário!");
-                if (idsDasNotas.Select(n => n.IdFornecedor).Distinct().Count() > 1)
+                if (notasDTO.Select(n => n.IdFornecedor).Distinct().Count() > 1)
                     throw new Exception($"Para esta operação selecione apenas notas do mesmo emitente!");
-                if (idsDasNotas.Where(n => n.SituacaoDeCompraSemOrdem != null
+                if (notasDTO.Where(n => n.SituacaoDeCompraSemOrdem != null
                                       && n.SituacaoDeCompraSemOrdem != SituacaoDeAprovacaoVO.Aprovada.Codigo).Any())
                     throw new Exception("Para esta operação selecione apenas compras autorizadas!");
                 var itens = new List<NotaFiscalDeCompraDTO.ItemDTO>();
@@ -822,7 +822,7 @@ namespace ValnoVia.ViewModels
                 // service-order customer, whose name goes into the entry.
                 if (IsCustomizacaoFrotas)
                 {
-                    foreach (var nota in idsDasNotas)
+                    foreach (var nota in notasDTO)
                         itens.AddRange(nota.Itens);
                     if (itens.Select(i => i.IdCliente).Distinct().Count() > 1)
                         throw new Exception($"Notas associadas a ordens de serviços de clientes diferentes!");
@@ -830,10 +830,10 @@ namespace ValnoVia.ViewModels
                 // The currency is taken from the first item of the first invoice only. It assumes
                 // the first invoice has at least one item. A null id or id 1 skips the
                 // exchange-rate lookup.
-                var idMoeda = idsDasNotas.First().Itens.First().IdMoedaDaOrdemDeCompra;
+                var idMoeda = notasDTO.First().Itens.First().IdMoedaDaOrdemDeCompra;
                 var valorDeMoeda = idMoeda == null || idMoeda == 1
                     ? null : recuperaValorDeMoeda(idMoeda.Value, DateTime.Today);
-                var fornecedor = Cache.ClienteFornecedorCache.Consulta(idsDasNotas.First().IdFornecedor);
+                var fornecedor = Cache.ClienteFornecedorCache.Consulta(notasDTO.First().IdFornecedor);
                 if (fornecedor == null)
                     throw new Exception("Fornecedor não cadastrado!");
 
@@ -843,19 +843,19 @@ namespace ValnoVia.ViewModels
                     var idCliente = itens.Where(item => item.IdCliente != null).Select(item => item.IdCliente).FirstOrDefault();
                     var cliente = Cache.ClienteFornecedorCache.Consulta(idCliente);
                     var nomeDoCliente = cliente == null ? string.Empty : cliente.NomeFantasia;
-                    var valorTotal = idsDasNotas.Sum(n => n.SaldoAIntegrarComFinanceiro);
-                    var idsDasNotasDTO = idsDasNotas.Select(n => n.Id).ToArray();
+                    var valorTotal = notasDTO.Sum(n => n.SaldoAIntegrarComFinanceiro);
+                    var idsDasNotas = notasDTO.Select(n => n.Id).ToArray();
                     view.showWaitCursor();
-                    var prazosDePagamento = Financeiro.CalculaPrazoDePagamento(Login.SessionId, valorTotal, idsDasNotasDTO);
+                    var prazosDePagamento = Financeiro.CalculaPrazoDePagamento(Login.SessionId, valorTotal, idsDasNotas);
                     view.showDefaultCursor();
-                    lancamento = new LancamentoDeContasAPagarFactory().Cria(idsDasNotas, valorDeMoeda, prazosDePagamento, fornecedor.FormaDeCobranca, nomeDoCliente);
+                    lancamento = new LancamentoDeContasAPagarFactory().Cria(notasDTO, valorDeMoeda, prazosDePagamento, fornecedor.FormaDeCobranca, nomeDoCliente);
                 }
                 else
-                    lancamento = new LancamentoDeContasAPagarFactory().Cria(idsDasNotas, valorDeMoeda, fornecedor.FormaDeCobranca);
+                    lancamento = new LancamentoDeContasAPagarFactory().Cria(notasDTO, valorDeMoeda, fornecedor.FormaDeCobranca);
                 // Rows are refreshed only after the user confirms the entry. Once confirmed, each
                 // posted invoice is marked as fully integrated, which brings its balance to zero.
-                if (!view.EditaLancamentoEmContaAPagar(idsDasNotas, lancamento)) return;
-                foreach (var nota in idsDasNotas)
+                if (!view.EditaLancamentoEmContaAPagar(notasDTO, lancamento)) return;
+                foreach (var nota in notasDTO)
                 {
                     var notaVM = Notas.FirstOrDefault(p => p.Id == nota.Id);
                     adapta(nota, notaVM);
@@ -892,20 +892,20 @@ namespace ValnoVia.ViewModels
                 if (indices.Contains(ultimaLinha))
                     throw new Exception("Seleção incorreta!");
                 var idsDasNotas = indices.Select(indice => Notas[indice]).Select(p => p.Id.Value).ToArray();
-                var idsDasNotasDTO = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId, idsDasNotas).ToList();
-                if (idsDasNotasDTO.Any(n => n.SaldoAIntegrarComFinanceiro <= 0))
+                var notasDTO = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId, idsDasNotas).ToList();
+                if (notasDTO.Any(n => n.SaldoAIntegrarComFinanceiro <= 0))
                     throw new Exception("Nota(s) já lançada(s) em contas a pagar!");
-                if (idsDasNotasDTO.Any(nota => nota.Contabilizada == "Não"))
+                if (notasDTO.Any(nota => nota.Contabilizada == "Não"))
                     throw new Exception("Para esta operação selecione apenas notas já contabilizadas!");
-                if (idsDasNotasDTO.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
+                if (notasDTO.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
                     throw new Exception("Para esta operação selecione apenas notas do mesmo destinatário!");
-                if (idsDasNotasDTO.Select(n => n.IdFornecedor).Distinct().Count() > 1)
+                if (notasDTO.Select(n => n.IdFornecedor).Distinct().Count() > 1)
                     throw new Exception("Para esta operação selecione apenas notas do mesmo emitente!");
-                if (idsDasNotasDTO.Where(n => n.SituacaoDeCompraSemOrdem != null
+                if (notasDTO.Where(n => n.SituacaoDeCompraSemOrdem != null
                                         && n.SituacaoDeCompraSemOrdem != SituacaoDeAprovacaoVO.Aprovada.Codigo).Any())
                     throw new Exception("Para esta operação selecione apenas compras autorizadas!");
-                if (!view.ApresentaContasAPagarParaVinculacao(idsDasNotasDTO)) return;
-                foreach (var nota in idsDasNotasDTO)
+                if (!view.ApresentaContasAPagarParaVinculacao(notasDTO)) return;
+                foreach (var nota in notasDTO)
                 {
                     var notaVM = Notas.FirstOrDefault(p => p.Id == nota.Id);
                     adapta(nota, notaVM);
@@ -1103,13 +1103,13 @@ namespace ValnoVia.ViewModels
                     if (!unidades.ContainsKey(item.IdUnidade.Value))
                         throw new Exception($"Unidade de medida do produto {item.NomeDoItemDeEstoque} não cadastrada!");
                     var unidade = unidades[item.IdUnidade.Value];
-                    var ub = unidade.IdUnidadeBasica ?? unidade.Id;
-                    if (!unidades.ContainsKey(ub))
+                    var idUnidadeBasica = unidade.IdUnidadeBasica ?? unidade.Id;
+                    if (!unidades.ContainsKey(idUnidadeBasica))
                         throw new Exception($"Unidade de medida do produto {item.NomeDoItemDeEstoque} não cadastrada!");
-                    var ubConsulta = unidades[ub];
+                    var unidadeBasica = unidades[idUnidadeBasica];
                     var aplicacao = new FichaDeAplicacaoDeInsumosDTO.Aplicacao
                     {
-                        AbreviaturaDaUnidadeDeMedida = ubConsulta.Abreviatura,
+                        AbreviaturaDaUnidadeDeMedida = unidadeBasica.Abreviatura,
                         IdAnoAgricola = nota.LancamentoContabil.IdAnoAgricola,
                         IdContaContabilCusto = item.IdContaCustoDespesa.Value,
                         IdContaContabilEstoque = item.IdContaEstoque.Value,
@@ -2070,12 +2070,12 @@ namespace ValnoVia.ViewModels
                 diverge.AppendLine();
                 diverge.AppendLine($"Inscrição municipal no cadastro: {im} na nota: {imNota}");
             }
-            var m = fornecedor.Municipio == null ? string.Empty : fornecedor.Municipio.Nome.ToUpper();
-            var mNota = municipio == null ? string.Empty : municipio.Nome.ToUpper();
-            if (m != mNota)
+            var nomeDoMunicipio = fornecedor.Municipio == null ? string.Empty : fornecedor.Municipio.Nome.ToUpper();
+            var nomeDoMunicipioNota = municipio == null ? string.Empty : municipio.Nome.ToUpper();
+            if (nomeDoMunicipio != nomeDoMunicipioNota)
             {
                 diverge.AppendLine();
-                diverge.AppendLine($"Município no cadastro: {m} na nota: {mNota}");
+                diverge.AppendLine($"Município no cadastro: {nomeDoMunicipio} na nota: {nomeDoMunicipioNota}");
             }
             if (diverge.Length > 0)
             {
@@ -2243,9 +2243,9 @@ namespace ValnoVia.ViewModels
             var relatorio = new StringBuilder();
             if (!filtro.LancadasEmContasAPagar && !filtro.NaoLancadasEmContasAPagar)
                 relatorio.AppendLine("Marque pelo menos uma situação!");
-            // The name aside, this is true only when both dates are filled in.
-            var preenchidaDataInicial = filtro.DataDeEntradaInicial != null && filtro.DataDeEntradaFinal != null;
-            if (filtro.LancadasEmContasAPagar && !preenchidaDataInicial)
+            // True only when both dates are filled in.
+            var preenchidasAsDatas = filtro.DataDeEntradaInicial != null && filtro.DataDeEntradaFinal != null;
+            if (filtro.LancadasEmContasAPagar && !preenchidasAsDatas)
                 relatorio.AppendLine("A situação 'Lançadas em contas a pagar' requer informação da data de entrada inicial e final!");
             bool dataInicialValida = filtro.DataDeEntradaInicial == null
                                    || filtro.DataDeEntradaInicial >= (DateTime)SqlDateTime.MinValue && filtro.DataDeEntradaInicial <= (DateTime)SqlDateTime.MaxValue;
@@ -2260,8 +2260,8 @@ namespace ValnoVia.ViewModels
                 var periodoMaximo = Cache.ParametroDeSistemaCache.ValorDeParametroAsInt("PERIODO_MAXIMO_FILTRO_NFS_FORNECEDORES");
                 // The span is counted by DiferencaEmDias. For example, with a limit of 90, 1
                 // January to 15 May is refused.
-                var periodoDias = preenchidaDataInicial ? filtro.DataDeEntradaInicial.Value.DiferencaEmDias(filtro.DataDeEntradaFinal.Value) : 0;
-                if (filtro.LancadasEmContasAPagar & preenchidaDataInicial && periodoDias > periodoMaximo)
+                var periodoDias = preenchidasAsDatas ? filtro.DataDeEntradaInicial.Value.DiferencaEmDias(filtro.DataDeEntradaFinal.Value) : 0;
+                if (filtro.LancadasEmContasAPagar & preenchidasAsDatas && periodoDias > periodoMaximo)
                     relatorio.AppendLine(string.Format("O período máximo permitido para a situação 'Lançadas em contas a pagar' é de {0} dias!", periodoMaximo));
             }
             if (relatorio.Length > 0)
