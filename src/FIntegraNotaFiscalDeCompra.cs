@@ -439,11 +439,11 @@ namespace ValnoVia
                     // so a partly linked invoice may fall into a lower band.
                     decimal somaComplemento = notas.Select(nota => nota.SaldoAIntegrarComFinanceiro).Sum();
                     FaixaDePrazoDePagamentoDTO faixa = enquadraNaFaixaDePrazos(somaComplemento);
-                    contasAPagar = new LancamentoDeContasAPagarFactory().Cria(notas, (ValorDeMoedaDTO)null, faixa, fornecedor.FormaDeCobranca, nomeFantasia);
+                    contasAPagar = new LancamentoDeContasAPagarFactory().Cria(notas, null, faixa, fornecedor.FormaDeCobranca, nomeFantasia);
                 }
                 else
                 {
-                    contasAPagar = new LancamentoDeContasAPagarFactory().Cria(notas, (ValorDeMoedaDTO)null, fornecedor.FormaDeCobranca);
+                    contasAPagar = new LancamentoDeContasAPagarFactory().Cria(notas, null, fornecedor.FormaDeCobranca);
                 }
                 
 
