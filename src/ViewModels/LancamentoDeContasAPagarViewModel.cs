@@ -95,14 +95,14 @@ namespace ValnoVia.ViewModels
 
         public List<string> FormasDeCobranca { get { return Constants.Constants.FormasDeCobranca.Opcoes; } }
 
-        List<NotaFiscalDeCompraDTO> age;
+        List<NotaFiscalDeCompraDTO> notas;
         public List<NotaFiscalDeCompraDTO> Notas
         {
-            get => age;
+            get => notas;
             set
             {
-                if (object.Equals(age, value)) return;
-                age = value;
+                if (object.Equals(notas, value)) return;
+                notas = value;
                 notify(nameof(Notas));
             }
         }
@@ -635,13 +635,13 @@ namespace ValnoVia.ViewModels
 
         private void geraParcelas()
         {
-            // Example: total 100.00 in 3 instalments gives 33.33 each, 99.99 in all, so vlrDif is
+            // Example: total 100.00 in 3 instalments gives 33.33 each, 99.99 in all, so diferenca is
             // 0.01 and the last instalment is 33.34. Rounding first and putting the remainder on
             // the last instalment keeps the sum equal to ValorTotal.
-            var valorDoEmprestimo = Math.Round(lancamento.ValorTotal / lancamento.NumeroDeParcelas, 2);
-            var somaDosEmprestimos = valorDoEmprestimo * lancamento.NumeroDeParcelas;
-            var vlrDif = lancamento.ValorTotal - somaDosEmprestimos;
-            var valorDoEmprestimoAjustado = valorDoEmprestimo + vlrDif;
+            var valorDaParcela = Math.Round(lancamento.ValorTotal / lancamento.NumeroDeParcelas, 2);
+            var somaDasParcelas = valorDaParcela * lancamento.NumeroDeParcelas;
+            var diferenca = lancamento.ValorTotal - somaDasParcelas;
+            var valorDaUltimaParcela = valorDaParcela + diferenca;
             var parcelas = new List<LancamentoDeContasAPagarDTO.ParcelaDTO>();
             for (int i = 1; i <= lancamento.NumeroDeParcelas; i++)
             {
@@ -654,7 +654,7 @@ namespace ValnoVia.ViewModels
                 // The last instalment takes the rounding remainder, which may be negative when
                 // rounding went up. Example: 200.00 over 3 gives 66.67 each, and the last becomes
                 // 66.66.
-                parcela.ValorPrincipal = i == lancamento.NumeroDeParcelas ? valorDoEmprestimoAjustado : valorDoEmprestimo;
+                parcela.ValorPrincipal = i == lancamento.NumeroDeParcelas ? valorDaUltimaParcela : valorDaParcela;
                 parcelas.Add(parcela);
             }
             lancamento.Parcelas = parcelas;
