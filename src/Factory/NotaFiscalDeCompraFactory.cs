@@ -1,7 +1,6 @@
 using Constants.VO;
 using DataTransfer.DTO;
 using DataTransfer.Factory;
-using Facilities.Caches;
 using Facilities.classes;
 using Infra.NFe;
 using Infra.Type;

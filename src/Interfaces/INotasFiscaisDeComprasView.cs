@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DataTransfer.DTO;
-using Domain.entity;
 using GRBase.generico;
 
 

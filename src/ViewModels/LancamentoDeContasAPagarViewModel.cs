@@ -1,7 +1,5 @@
-using Constants;
 using DataTransfer.DTO;
 using DataTransfer.Proxy;
-using Domain.entity;
 using Domain.selectable;
 using Domain.type;
 using Facilities;

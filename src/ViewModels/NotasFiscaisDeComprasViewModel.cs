@@ -1,12 +1,10 @@
 using DataTransfer.DTO;
 using DataTransfer.Requests;
 using Domain.Compras;
-using Domain.entity;
 using Domain.selectable;
 using Domain.service;
 using Facilities.Caches;
 using Facilities.classes;
-using GRBase.generico;
 using GRBase.servicos;
 using GRBase.viewModel;
 using ValnoVia.Factory;
@@ -14,7 +12,6 @@ using ValnoVia.Interfaces;
 using GRNFe.Conector;
 using Infra;
 using Infra.NFe;
-using Infra.Service;
 using Infra.Type;
 using Infra.TypeExtension;
 using Presentation.Infra.Factory;
@@ -22,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -30,7 +26,6 @@ using Constants.VO;
 using WebserviceClients.Rest;
 using WebserviceClients.Services;
 using static Constants.Constants;
-using CacheLocal = Facilities.Caches.CacheLocal;
 
 namespace ValnoVia.ViewModels
 {
