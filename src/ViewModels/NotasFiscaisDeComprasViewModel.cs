@@ -1492,14 +1492,13 @@ namespace ValnoVia.ViewModels
                     var arquivo = Administracao.ConsultaArquivo(Login.SessionId, documento.Id);
                     if (arquivo == null)
                         throw new Exception("Arquivo xml não encontrado!");
-                    var xmlInDisk = XmlExtractor.ExtrairXml(arquivo.Dados);
-                    xmls.Add(xmlInDisk);
+                    xmls.Add(XmlExtractor.ExtrairXml(arquivo.Dados));
                 }
-                var temp = xmls.Count == 1
+                var caminhoDoPdf = xmls.Count == 1
                     ? component.GeraDanfeEmPdf(xmls.First())
                     : component.GeraDanfeEmPdfEmLote(xmls);
                 view.showDefaultCursor();
-                view.ApresentaDocumentoPdf(temp);
+                view.ApresentaDocumentoPdf(caminhoDoPdf);
             }
             catch (Exception e)
             {
