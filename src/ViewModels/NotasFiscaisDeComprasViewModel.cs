@@ -1,12 +1,10 @@
 using DataTransfer.DTO;
 using DataTransfer.Requests;
 using Domain.Compras;
-using Domain.entity;
 using Domain.selectable;
 using Domain.service;
 using Facilities.Caches;
 using Facilities.classes;
-using GRBase.generico;
 using GRBase.servicos;
 using GRBase.viewModel;
 using ValnoVia.Factory;
@@ -14,7 +12,6 @@ using ValnoVia.Interfaces;
 using GRNFe.Conector;
 using Infra;
 using Infra.NFe;
-using Infra.Service;
 using Infra.Type;
 using Infra.TypeExtension;
 using Presentation.Infra.Factory;
@@ -22,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -30,7 +26,6 @@ using Constants.VO;
 using WebserviceClients.Rest;
 using WebserviceClients.Services;
 using static Constants.Constants;
-using CacheLocal = Facilities.Caches.CacheLocal;
 
 namespace ValnoVia.ViewModels
 {
@@ -468,10 +463,10 @@ namespace ValnoVia.ViewModels
         {
             try
             {
-                var selectedTodos = filterManager.GetOptions(nomeDaPropriedade);
-                var options = CloneObject<SelectableList>.Clone(selectedTodos);
+                var originalOptions = filterManager.GetOptions(nomeDaPropriedade);
+                var options = CloneObject<SelectableList>.Clone(originalOptions);
                 if (!view.SelecionaOpcoesDeAutoFiltro(options)) return;
-                CloneObject<SelectableList>.Clone(options, ref selectedTodos);
+                CloneObject<SelectableList>.Clone(options, ref originalOptions);
                 view.showWaitCursor();
                 var sumario = Notas.Last();
                 filterManager.ApplyFilters();
@@ -784,15 +779,15 @@ namespace ValnoVia.ViewModels
                 indices.Valida(Notas.LastIndex - 1);
                 var notasVM = indices.Select(i => Notas[i]).ToList();
                 view.showWaitCursor();
-                var idsDasNotas = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId,
+                var notasDTO = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId,
                                                      notasVM.Select(n => n.Id.Value).ToArray()).ToList();
                 view.showDefaultCursor();
                 // An invoice counts as already posted when its integrated value has reached its
                 // net value. For example, 1000 posted against a net value of 1000 blocks the whole
                 // batch.
-                if (idsDasNotas.Where(n => n.ValorIntegrado >= n.ValorLiquido).ToList().Any())
+                if (notasDTO.Where(n => n.ValorIntegrado >= n.ValorLiquido).Any())
                     throw new Exception("Nota(s) já lançada(s) em contas a pagar!");
-                foreach (var nota in idsDasNotas)
+                foreach (var nota in notasDTO)
                 {
                     // These entry types never go to payables. Any one of them in the selection
                     // stops the batch.
@@ -805,16 +800,16 @@ namespace ValnoVia.ViewModels
                         throw new Exception($"Operação não permitida para o tipo de entrada '{tipoDeEntrada?.Nome}'!");
                     }
                 }
-                if (idsDasNotas.Where(nota => nota.Contabilizada == "Não").ToList().Any())
+                if (notasDTO.Where(nota => nota.Contabilizada == "Não").Any())
                     throw new Exception("Para esta operação selecione apenas notas já contabilizadas!");
                 // All invoices in one entry must share the same recipient company and the same
                 // supplier. Purchases made without an order must be approved, while those with no
                 // approval state pass.
-                if (idsDasNotas.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
+                if (notasDTO.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
                     throw new Exception($"Para esta operação selecione apenas notas do mesmo destinatário!");
-                if (idsDasNotas.Select(n => n.IdFornecedor).Distinct().Count() > 1)
+                if (notasDTO.Select(n => n.IdFornecedor).Distinct().Count() > 1)
                     throw new Exception($"Para esta operação selecione apenas notas do mesmo emitente!");
-                if (idsDasNotas.Where(n => n.SituacaoDeCompraSemOrdem != null
+                if (notasDTO.Where(n => n.SituacaoDeCompraSemOrdem != null
                                       && n.SituacaoDeCompraSemOrdem != SituacaoDeAprovacaoVO.Aprovada.Codigo).Any())
                     throw new Exception("Para esta operação selecione apenas compras autorizadas!");
                 var itens = new List<NotaFiscalDeCompraDTO.ItemDTO>();
@@ -822,7 +817,7 @@ namespace ValnoVia.ViewModels
                 // service-order customer, whose name goes into the entry.
                 if (IsCustomizacaoFrotas)
                 {
-                    foreach (var nota in idsDasNotas)
+                    foreach (var nota in notasDTO)
                         itens.AddRange(nota.Itens);
                     if (itens.Select(i => i.IdCliente).Distinct().Count() > 1)
                         throw new Exception($"Notas associadas a ordens de serviços de clientes diferentes!");
@@ -830,10 +825,10 @@ namespace ValnoVia.ViewModels
                 // The currency is taken from the first item of the first invoice only. It assumes
                 // the first invoice has at least one item. A null id or id 1 skips the
                 // exchange-rate lookup.
-                var idMoeda = idsDasNotas.First().Itens.First().IdMoedaDaOrdemDeCompra;
+                var idMoeda = notasDTO.First().Itens.First().IdMoedaDaOrdemDeCompra;
                 var valorDeMoeda = idMoeda == null || idMoeda == 1
                     ? null : recuperaValorDeMoeda(idMoeda.Value, DateTime.Today);
-                var fornecedor = Cache.ClienteFornecedorCache.Consulta(idsDasNotas.First().IdFornecedor);
+                var fornecedor = Cache.ClienteFornecedorCache.Consulta(notasDTO.First().IdFornecedor);
                 if (fornecedor == null)
                     throw new Exception("Fornecedor não cadastrado!");
 
@@ -843,19 +838,19 @@ namespace ValnoVia.ViewModels
                     var idCliente = itens.Where(item => item.IdCliente != null).Select(item => item.IdCliente).FirstOrDefault();
                     var cliente = Cache.ClienteFornecedorCache.Consulta(idCliente);
                     var nomeDoCliente = cliente == null ? string.Empty : cliente.NomeFantasia;
-                    var valorTotal = idsDasNotas.Sum(n => n.SaldoAIntegrarComFinanceiro);
-                    var idsDasNotasDTO = idsDasNotas.Select(n => n.Id).ToArray();
+                    var valorTotal = notasDTO.Sum(n => n.SaldoAIntegrarComFinanceiro);
+                    var idsDasNotas = notasDTO.Select(n => n.Id).ToArray();
                     view.showWaitCursor();
-                    var prazosDePagamento = Financeiro.CalculaPrazoDePagamento(Login.SessionId, valorTotal, idsDasNotasDTO);
+                    var prazosDePagamento = Financeiro.CalculaPrazoDePagamento(Login.SessionId, valorTotal, idsDasNotas);
                     view.showDefaultCursor();
-                    lancamento = new LancamentoDeContasAPagarFactory().Cria(idsDasNotas, valorDeMoeda, prazosDePagamento, fornecedor.FormaDeCobranca, nomeDoCliente);
+                    lancamento = new LancamentoDeContasAPagarFactory().Cria(notasDTO, valorDeMoeda, prazosDePagamento, fornecedor.FormaDeCobranca, nomeDoCliente);
                 }
                 else
-                    lancamento = new LancamentoDeContasAPagarFactory().Cria(idsDasNotas, valorDeMoeda, fornecedor.FormaDeCobranca);
+                    lancamento = new LancamentoDeContasAPagarFactory().Cria(notasDTO, valorDeMoeda, fornecedor.FormaDeCobranca);
                 // Rows are refreshed only after the user confirms the entry. Once confirmed, each
                 // posted invoice is marked as fully integrated, which brings its balance to zero.
-                if (!view.EditaLancamentoEmContaAPagar(idsDasNotas, lancamento)) return;
-                foreach (var nota in idsDasNotas)
+                if (!view.EditaLancamentoEmContaAPagar(notasDTO, lancamento)) return;
+                foreach (var nota in notasDTO)
                 {
                     var notaVM = Notas.FirstOrDefault(p => p.Id == nota.Id);
                     adapta(nota, notaVM);
@@ -892,20 +887,20 @@ namespace ValnoVia.ViewModels
                 if (indices.Contains(ultimaLinha))
                     throw new Exception("Seleção incorreta!");
                 var idsDasNotas = indices.Select(indice => Notas[indice]).Select(p => p.Id.Value).ToArray();
-                var idsDasNotasDTO = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId, idsDasNotas).ToList();
-                if (idsDasNotasDTO.Any(n => n.SaldoAIntegrarComFinanceiro <= 0))
+                var notasDTO = Compras.ListaNotasFiscaisDeCompraIdentificadas(Login.SessionId, idsDasNotas).ToList();
+                if (notasDTO.Any(n => n.SaldoAIntegrarComFinanceiro <= 0))
                     throw new Exception("Nota(s) já lançada(s) em contas a pagar!");
-                if (idsDasNotasDTO.Any(nota => nota.Contabilizada == "Não"))
+                if (notasDTO.Any(nota => nota.Contabilizada == "Não"))
                     throw new Exception("Para esta operação selecione apenas notas já contabilizadas!");
-                if (idsDasNotasDTO.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
+                if (notasDTO.Select(nota => nota.Empresa?.Id).Distinct().Count() > 1)
                     throw new Exception("Para esta operação selecione apenas notas do mesmo destinatário!");
-                if (idsDasNotasDTO.Select(n => n.IdFornecedor).Distinct().Count() > 1)
+                if (notasDTO.Select(n => n.IdFornecedor).Distinct().Count() > 1)
                     throw new Exception("Para esta operação selecione apenas notas do mesmo emitente!");
-                if (idsDasNotasDTO.Where(n => n.SituacaoDeCompraSemOrdem != null
+                if (notasDTO.Where(n => n.SituacaoDeCompraSemOrdem != null
                                         && n.SituacaoDeCompraSemOrdem != SituacaoDeAprovacaoVO.Aprovada.Codigo).Any())
                     throw new Exception("Para esta operação selecione apenas compras autorizadas!");
-                if (!view.ApresentaContasAPagarParaVinculacao(idsDasNotasDTO)) return;
-                foreach (var nota in idsDasNotasDTO)
+                if (!view.ApresentaContasAPagarParaVinculacao(notasDTO)) return;
+                foreach (var nota in notasDTO)
                 {
                     var notaVM = Notas.FirstOrDefault(p => p.Id == nota.Id);
                     adapta(nota, notaVM);
@@ -1103,13 +1098,13 @@ namespace ValnoVia.ViewModels
                     if (!unidades.ContainsKey(item.IdUnidade.Value))
                         throw new Exception($"Unidade de medida do produto {item.NomeDoItemDeEstoque} não cadastrada!");
                     var unidade = unidades[item.IdUnidade.Value];
-                    var ub = unidade.IdUnidadeBasica ?? unidade.Id;
-                    if (!unidades.ContainsKey(ub))
+                    var idUnidadeBasica = unidade.IdUnidadeBasica ?? unidade.Id;
+                    if (!unidades.ContainsKey(idUnidadeBasica))
                         throw new Exception($"Unidade de medida do produto {item.NomeDoItemDeEstoque} não cadastrada!");
-                    var ubConsulta = unidades[ub];
+                    var unidadeBasica = unidades[idUnidadeBasica];
                     var aplicacao = new FichaDeAplicacaoDeInsumosDTO.Aplicacao
                     {
-                        AbreviaturaDaUnidadeDeMedida = ubConsulta.Abreviatura,
+                        AbreviaturaDaUnidadeDeMedida = unidadeBasica.Abreviatura,
                         IdAnoAgricola = nota.LancamentoContabil.IdAnoAgricola,
                         IdContaContabilCusto = item.IdContaCustoDespesa.Value,
                         IdContaContabilEstoque = item.IdContaEstoque.Value,
@@ -1497,14 +1492,13 @@ namespace ValnoVia.ViewModels
                     var arquivo = Administracao.ConsultaArquivo(Login.SessionId, documento.Id);
                     if (arquivo == null)
                         throw new Exception("Arquivo xml não encontrado!");
-                    var xmlInDisk = XmlExtractor.ExtrairXml(arquivo.Dados);
-                    xmls.Add(xmlInDisk);
+                    xmls.Add(XmlExtractor.ExtrairXml(arquivo.Dados));
                 }
-                var temp = xmls.Count == 1
+                var caminhoDoPdf = xmls.Count == 1
                     ? component.GeraDanfeEmPdf(xmls.First())
                     : component.GeraDanfeEmPdfEmLote(xmls);
                 view.showDefaultCursor();
-                view.ApresentaDocumentoPdf(temp);
+                view.ApresentaDocumentoPdf(caminhoDoPdf);
             }
             catch (Exception e)
             {
@@ -1538,7 +1532,7 @@ namespace ValnoVia.ViewModels
                 {
                     xml.Nome = regex.Replace(xml.Nome, string.Empty);
                     var stream = File.OpenWrite(pasta + "\\\\" + xml.Nome + xml.Extensao);
-                    stream.Write(xml.Dados, 0, Convert.ToInt32(xml.Dados.Length));
+                    stream.Write(xml.Dados, 0, xml.Dados.Length);
                     stream.Close();
                     stream.Dispose();
                 }
@@ -2070,12 +2064,12 @@ namespace ValnoVia.ViewModels
                 diverge.AppendLine();
                 diverge.AppendLine($"Inscrição municipal no cadastro: {im} na nota: {imNota}");
             }
-            var m = fornecedor.Municipio == null ? string.Empty : fornecedor.Municipio.Nome.ToUpper();
-            var mNota = municipio == null ? string.Empty : municipio.Nome.ToUpper();
-            if (m != mNota)
+            var nomeDoMunicipio = fornecedor.Municipio == null ? string.Empty : fornecedor.Municipio.Nome.ToUpper();
+            var nomeDoMunicipioNota = municipio == null ? string.Empty : municipio.Nome.ToUpper();
+            if (nomeDoMunicipio != nomeDoMunicipioNota)
             {
                 diverge.AppendLine();
-                diverge.AppendLine($"Município no cadastro: {m} na nota: {mNota}");
+                diverge.AppendLine($"Município no cadastro: {nomeDoMunicipio} na nota: {nomeDoMunicipioNota}");
             }
             if (diverge.Length > 0)
             {
@@ -2119,7 +2113,7 @@ namespace ValnoVia.ViewModels
                                .Select(grupo => new Unidade
                                {
                                    Abreviatura = grupo.Key,
-                                   Itens = grupo.Select(i => i).ToList()
+                                   Itens = grupo.ToList()
                                }).ToList();
             foreach (var unidade in unidades)
             {
@@ -2243,9 +2237,9 @@ namespace ValnoVia.ViewModels
             var relatorio = new StringBuilder();
             if (!filtro.LancadasEmContasAPagar && !filtro.NaoLancadasEmContasAPagar)
                 relatorio.AppendLine("Marque pelo menos uma situação!");
-            // The name aside, this is true only when both dates are filled in.
-            var preenchidaDataInicial = filtro.DataDeEntradaInicial != null && filtro.DataDeEntradaFinal != null;
-            if (filtro.LancadasEmContasAPagar && !preenchidaDataInicial)
+            // True only when both dates are filled in.
+            var preenchidasAsDatas = filtro.DataDeEntradaInicial != null && filtro.DataDeEntradaFinal != null;
+            if (filtro.LancadasEmContasAPagar && !preenchidasAsDatas)
                 relatorio.AppendLine("A situação 'Lançadas em contas a pagar' requer informação da data de entrada inicial e final!");
             bool dataInicialValida = filtro.DataDeEntradaInicial == null
                                    || filtro.DataDeEntradaInicial >= (DateTime)SqlDateTime.MinValue && filtro.DataDeEntradaInicial <= (DateTime)SqlDateTime.MaxValue;
@@ -2260,8 +2254,8 @@ namespace ValnoVia.ViewModels
                 var periodoMaximo = Cache.ParametroDeSistemaCache.ValorDeParametroAsInt("PERIODO_MAXIMO_FILTRO_NFS_FORNECEDORES");
                 // The span is counted by DiferencaEmDias. For example, with a limit of 90, 1
                 // January to 15 May is refused.
-                var periodoDias = preenchidaDataInicial ? filtro.DataDeEntradaInicial.Value.DiferencaEmDias(filtro.DataDeEntradaFinal.Value) : 0;
-                if (filtro.LancadasEmContasAPagar & preenchidaDataInicial && periodoDias > periodoMaximo)
+                var periodoDias = preenchidasAsDatas ? filtro.DataDeEntradaInicial.Value.DiferencaEmDias(filtro.DataDeEntradaFinal.Value) : 0;
+                if (filtro.LancadasEmContasAPagar & preenchidasAsDatas && periodoDias > periodoMaximo)
                     relatorio.AppendLine(string.Format("O período máximo permitido para a situação 'Lançadas em contas a pagar' é de {0} dias!", periodoMaximo));
             }
             if (relatorio.Length > 0)
@@ -2276,15 +2270,15 @@ namespace ValnoVia.ViewModels
         {
             public NotasFiscaisDeEntradaDTO.Nota Nota { get; }
 
-            public virtual DateTime? DataDeEmissao => new DateTime?(Nota.DataDeEmissao);
+            public virtual DateTime? DataDeEmissao => Nota.DataDeEmissao;
 
-            public virtual DateTime? DataDeEntrada => new DateTime?(Nota.DataDeEntrada);
+            public virtual DateTime? DataDeEntrada => Nota.DataDeEntrada;
 
             public virtual DateTime? DataDeVencimento => Nota.DataDeVencimento;
 
-            public virtual int? Id => new int?(Nota.Id);
+            public virtual int? Id => Nota.Id;
 
-            public virtual int? NumeroNotaFiscal => new int?(Nota.NumeroNotaFiscal);
+            public virtual int? NumeroNotaFiscal => Nota.NumeroNotaFiscal;
 
             public virtual string SerieNotaFiscal => Nota.SerieNotaFiscal;
 
@@ -2292,10 +2286,10 @@ namespace ValnoVia.ViewModels
                 TipoDeEntradaVO.Tipo(Nota.IdTipoDeEntrada)?.Nome;
 
             public virtual string NumerosDasOrdensDeCompra =>
-                Nota.NumerosDasOrdensDeCompra != null && Nota.NumerosDasOrdensDeCompra.Any() ? Nota.NumerosDasOrdensDeCompra.ToSeparatedString() : (string)null;
+                Nota.NumerosDasOrdensDeCompra != null && Nota.NumerosDasOrdensDeCompra.Any() ? Nota.NumerosDasOrdensDeCompra.ToSeparatedString() : null;
 
             public virtual string NumerosDosPedidos =>
-                Nota.NumerosDosPedidos != null && Nota.NumerosDosPedidos.Any() ? Nota.NumerosDosPedidos.ToSeparatedString() : (string)null;
+                Nota.NumerosDosPedidos != null && Nota.NumerosDosPedidos.Any() ? Nota.NumerosDosPedidos.ToSeparatedString() : null;
 
             public virtual string NomeDoCliente => Nota.Cliente?.Nome;
 
@@ -2313,7 +2307,7 @@ namespace ValnoVia.ViewModels
             public virtual string InscricaoEstadualDoFornecedor => Nota.Fornecedor?.NumeraDaInscricaoEstadual;
 
             public virtual string NomeDoLocalDeArmazenagem =>
-                Nota.LocaisDeArmazenagem == null || !Nota.LocaisDeArmazenagem.Any() ? (string)null : 
+                Nota.LocaisDeArmazenagem == null || !Nota.LocaisDeArmazenagem.Any() ? null : 
                 Nota.LocaisDeArmazenagem.Select(l => l.Nome).ToSeparatedString();
 
             public virtual string NomeDaUnidadeDeNegocio => Nota.UnidadeDeNegocio?.Nome;
@@ -2332,7 +2326,7 @@ namespace ValnoVia.ViewModels
 
             public virtual decimal? ValorTotalLiquidoFrete => Nota.ValorTotalLiquidoFrete;
 
-            public virtual string Contabilizada => (string)null;
+            public virtual string Contabilizada => null;
 
             public virtual string Tag1 => Nota.Tag1;
 
@@ -2343,7 +2337,7 @@ namespace ValnoVia.ViewModels
             public virtual string ChaveDeAcesso => Nota.ChaveDeAcesso;
 
             public virtual string SituacaoDeCompraSemOrdem =>
-                Nota.SituacaoDeCompraSemOrdem.HasValue ? SituacaoDeAprovacaoVO.Situacao(Nota.SituacaoDeCompraSemOrdem.Value).Nome : (string)null;
+                Nota.SituacaoDeCompraSemOrdem.HasValue ? SituacaoDeAprovacaoVO.Situacao(Nota.SituacaoDeCompraSemOrdem.Value).Nome : null;
 
             public NotaVM()
             {
@@ -2365,41 +2359,41 @@ namespace ValnoVia.ViewModels
 
             private IEnumerable<NotaVM> notas => notasVM.Take(notasVM.LastIndex);
 
-            public override DateTime? DataDeEmissao => default(DateTime?);
+            public override DateTime? DataDeEmissao => null;
 
-            public override DateTime? DataDeEntrada => default(DateTime?);
+            public override DateTime? DataDeEntrada => null;
 
-            public override DateTime? DataDeVencimento => default(DateTime?);
+            public override DateTime? DataDeVencimento => null;
 
-            public override int? Id => default(int?);
+            public override int? Id => null;
 
-            public override int? NumeroNotaFiscal => default(int?);
+            public override int? NumeroNotaFiscal => null;
 
-            public override string SerieNotaFiscal => (string)null;
+            public override string SerieNotaFiscal => null;
 
-            public override string NomeDoTipoDeEntrada => (string)null;
+            public override string NomeDoTipoDeEntrada => null;
 
-            public override string NumerosDasOrdensDeCompra => (string)null;
+            public override string NumerosDasOrdensDeCompra => null;
 
-            public override string NumerosDosPedidos => (string)null;
+            public override string NumerosDosPedidos => null;
 
-            public override string NomeDoCliente => (string)null;
+            public override string NomeDoCliente => null;
 
-            public override string NomeDaEmpresa => (string)null;
+            public override string NomeDaEmpresa => null;
 
-            public override string NumeroDaInscricaoEstadual => (string)null;
+            public override string NumeroDaInscricaoEstadual => null;
 
-            public override string NomeDoFornecedor => (string)null;
+            public override string NomeDoFornecedor => null;
 
-            public override string NomeFantasiaDoFornecedor => (string)null;
+            public override string NomeFantasiaDoFornecedor => null;
 
-            public override string CnpjCpfDoFornecedor => (string)null;
+            public override string CnpjCpfDoFornecedor => null;
 
-            public override string InscricaoEstadualDoFornecedor => (string)null;
+            public override string InscricaoEstadualDoFornecedor => null;
 
-            public override string NomeDoLocalDeArmazenagem => (string)null;
+            public override string NomeDoLocalDeArmazenagem => null;
 
-            public override string NomeDaUnidadeDeNegocio => (string)null;
+            public override string NomeDaUnidadeDeNegocio => null;
 
             public override decimal ValorBruto => notas.Sum(n => n.ValorBruto);
 
@@ -2414,17 +2408,17 @@ namespace ValnoVia.ViewModels
             /// </summary>
             public override decimal? ValorTotalLiquidoFrete => notas.Sum(n => n.ValorTotalLiquidoFrete);
 
-            public override string Contabilizada => (string)null;
+            public override string Contabilizada => null;
 
-            public override string Tag1 => (string)null;
+            public override string Tag1 => null;
 
-            public override string CodigoDocumentoFiscalIcms => (string)null;
+            public override string CodigoDocumentoFiscalIcms => null;
 
-            public override int? ModalidadeFrete => default(int?);
+            public override int? ModalidadeFrete => null;
 
-            public override string ChaveDeAcesso => (string)null;
+            public override string ChaveDeAcesso => null;
 
-            public override string SituacaoDeCompraSemOrdem => (string)null;
+            public override string SituacaoDeCompraSemOrdem => null;
 
             public SumarioVM(ExtendedBindingList<NotaVM> notasVM)
             {
