@@ -14,7 +14,7 @@ namespace ValnoVia.ViewModels
         private readonly int? idItemDeEstoque;
         private readonly int? idEmpresa;
         public ExtendedBindingList<ItensDeOrdensDeCompraAVincularDTO.Item> Itens { get; } = new ExtendedBindingList<ItensDeOrdensDeCompraAVincularDTO.Item>();
-        public bool isNumeroDoPedidoVisivel => Itens.Any(i => !string.IsNullOrWhiteSpace(i.NumeroDoPedido));
+        public bool IsNumeroDoPedidoVisivel => Itens.Any(i => !string.IsNullOrWhiteSpace(i.NumeroDoPedido));
         /// <summary>
         /// Any item whose currency name differs from "Real" shows the currency column; an empty
         /// list hides it.

@@ -26,7 +26,7 @@ namespace ValnoVia.Views
         public override void AtribuiDataSources()
         {
             gridItens.DataSource = viewModel.Itens;
-            gridItens.Columns["NumeroDoPedido"].Visible = viewModel.isNumeroDoPedidoVisivel;
+            gridItens.Columns["NumeroDoPedido"].Visible = viewModel.IsNumeroDoPedidoVisivel;
             gridItens.Columns["NomeDaMoeda"].Visible = viewModel.IsNomeDaMoedaVisivel;
         }
 
