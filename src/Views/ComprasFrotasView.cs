@@ -117,10 +117,8 @@ namespace ValnoVia.Views
         {
             var alinhamento = formato == null ? DataGridViewContentAlignment.MiddleLeft
                 : formato.StartsWith("#") ? DataGridViewContentAlignment.MiddleRight : DataGridViewContentAlignment.MiddleCenter;
-            var coluna = new DataGridViewTextBoxColumn { DataPropertyName = propriedade, Name = propriedade, HeaderText = titulo, ReadOnly = true, Width = largura,
-                SortMode = DataGridViewColumnSortMode.Programmatic };
-            coluna.DefaultCellStyle.Format = formato;
-            coluna.DefaultCellStyle.Alignment = alinhamento;
+            var coluna = DataGridFacilities.Coluna(propriedade, titulo, formato, alinhamento, largura);
+            coluna.SortMode = DataGridViewColumnSortMode.Programmatic;
             return coluna;
         }
 
